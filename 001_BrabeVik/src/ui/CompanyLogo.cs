@@ -1,0 +1,103 @@
+using Microsoft.Xna.Framework;
+using DaldeRio.engineCore.input;
+using DaldeRio.engineCore.objects;
+using DaldeRio.engineCore.sound;
+using DaldeRio.engineCore.ui;
+using DaldeRio.engineCore.utils;
+using DaldeRio.engineCore;
+
+namespace BrabeVik.ui
+{
+	public class CompanyLogo : MenuScreen
+	{
+        private DecoEntity logo;
+
+        /// <summary>
+        /// Starts at -500 ms so the logo stays transparent for half a second before fading in.
+        /// </summary>
+        private double time = -500;
+
+        private double totalTime = 5000;
+        private double fadeInTime = 1000;
+        private double fadeOutTime = 1000;
+
+        public CompanyLogo()
+            : base()
+        {
+            ContentType = AssetLoader.ContentType.STANDALONE;
+
+            _disableBack = true;
+            _disposeOnClear = true;
+
+            focusGroup.CurrentControlMode = FocusGroup.ControlMode.Chaotic;
+
+            logo = NewDeco(0, 0, "ui/companyLogo");
+            // Centres the logo on a 1280x720 screen.
+            logo.X = (1280 - logo.renderObject.renderRect.Width) / 2;
+            logo.Y = (720 - logo.renderObject.renderRect.Height) / 2;
+            logo.renderObject.color = Color.Transparent;
+            deco.Add(logo);
+        }
+
+        public override void onShow(object args = null)
+        {
+            // The delay restarts every time the screen is shown.
+            time = -500;
+
+            SoundManager.playBGM("M_Menu_Intro");
+            base.onShow(args);
+        }
+
+        public override void update()
+        {
+            Color temp;
+
+            if (time <= 0)
+            {
+                temp = Color.Transparent;
+            }
+            else if (time <= fadeInTime)
+            {
+                // Fades in over the first 1000 ms after the delay.
+                temp = Color.Lerp(Color.Transparent, Color.White, (float)(time / fadeInTime));
+            }
+            else if (time >= totalTime - fadeOutTime)
+            {
+                // Fades out over the last 1000 ms; at time 4500 the alpha is 0.5.
+                temp = Color.Lerp(Color.Transparent, Color.White, (float)((totalTime - time) / fadeOutTime));
+            }
+            else
+            {
+                temp = Color.White;
+            }
+
+            logo.renderObject.color = temp;
+
+            // Moves on when the 5000 ms run ends or a player presses R1, L1 or Pause.
+            if (time >= totalTime || GameInput.anyPlayerPressed(GameInput.Key.R1) || GameInput.anyPlayerPressed(GameInput.Key.L1) || GameInput.anyPlayerPressed(GameInput.Key.Pause))
+            {
+                nextScreen();
+            }
+
+            // Time advances after the check, so the fully opaque frame still draws before moving
+            // on.
+            time += GameData.elapsedTime;
+            
+            base.update();
+        }
+        
+        private void nextScreen()
+        {
+            // Demo
+            if (GameData.XBOX && GameData.DEMO)
+            {
+                // Trial builds on Xbox go to the game logo; all others go to the intro.
+                GameData.ui.ShowScreen(UI.MenuScreen.GameLogo);
+            }
+            else
+            {
+                GameData.ui.ShowScreen(UI.MenuScreen.Intro);
+            }
+        }
+	}
+}

@@ -1,0 +1,26 @@
+using DaldeRio.engineCore.settings;
+using DaldeRio.engineCore.utils;
+using DaldeRio.engineCore.ui;
+using dataClasses.Settings;
+using DaldeRio.engineCore.tools.filters;
+using BrabeVik.settings;
+using BrabeVik.achievements;
+using dataClasses.gameCode;
+
+namespace BrabeVik.ui {
+    /// <summary>
+    /// Intro cutscene that moves on to the game logo screen. It loads as global content, and its
+    /// focus group only accepts confirm input.
+    /// </summary>
+    public class Intro : CutsceneScreen{
+
+        public Intro()
+            : base(UI.MenuScreen.GameLogo, "cutscenes/intro", true, true) {
+                this.ContentType = AssetLoader.ContentType.Global;
+                this.focusGroup.CurrentControlMode = DaldeRio.engineCore.ui.FocusGroup.ControlMode.OnlyAccept;
+                this.Font = "font/Menu_30pt";
+                // Starts with no caption. The Text setter is called explicitly here.
+                this.Text = "";
+        }
+    }
+}
