@@ -2,7 +2,6 @@ using System;
 using DaldeRio.engineCore.core;
 using DaldeRio.engineCore.utils;
 using DaldeRio.engineCore.ui;
-using DaldeRio.engineCore.providers;
 using DaldeRio.engineCore.sound;
 using DaldeRio.engineCore.input;
 

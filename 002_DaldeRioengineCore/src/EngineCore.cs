@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using Microsoft.Xna.Framework.Graphics;
-using DaldeRio.engineCore.sprite;
 using Microsoft.Xna.Framework;
 using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.core;

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using DaldeRio.engineCore.objects;
 using BrabeVik.objects;
 using DaldeRio.engineCore.sound;
-using BrabeVik.objects.pickups;
 using dataClasses.levelStructure;
 
 namespace BrabeVik.ai

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using DaldeRio.engineCore;
 using DaldeRio.engineCore.sound;
 using BrabeVik.objects;
-using BrabeVik.collectibles;
 
 namespace BrabeVik.ai
 {

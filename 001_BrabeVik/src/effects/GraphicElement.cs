@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using dataClasses.levelStructure;
 using DaldeRio.engineCore.utils;
 using BrabeVik.objects;
-using DaldeRio.engineCore.tools.filters;
 using DaldeRio.engineCore.core;
 
 namespace BrabeVik.effects

@@ -1,5 +1,4 @@
 using DaldeRio.engineCore.core;
-using DaldeRio.engineCore.GlobalComponents;
 using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.particleSystem;
 using DaldeRio.engineCore.utils;

@@ -1,4 +1,3 @@
-using DaldeRio.engineCore.GlobalComponents;
 using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.sound;
 using DaldeRio.engineCore.ui;

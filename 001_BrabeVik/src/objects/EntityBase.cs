@@ -1,7 +1,5 @@
 using Microsoft.Xna.Framework;
-using DaldeRio.art;
 using DaldeRio.engineCore;
-using DaldeRio.engineCore.art;
 using DaldeRio.engineCore.core;
 using DaldeRio.engineCore.input;
 using DaldeRio.engineCore.objects;

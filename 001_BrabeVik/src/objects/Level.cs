@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using DaldeRio.engineCore;
 using DaldeRio.engineCore.core;
 using DaldeRio.engineCore.objects;
-using DaldeRio.engineCore.particle;
 using DaldeRio.engineCore.ui;
 using DaldeRio.engineCore.utils;
 using DaldeRio.engineCore.sound;

@@ -5,7 +5,6 @@ using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.sound;
 using DaldeRio.engineCore.utils;
 using Microsoft.Xna.Framework;
-using DaldeRio.engineCore.particle;
 using BrabeVik.objects.bosses;
 
 namespace BrabeVik.objects

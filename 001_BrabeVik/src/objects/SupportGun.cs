@@ -1,10 +1,8 @@
 using System;
 using DaldeRio.engineCore;
-using DaldeRio.engineCore.GameWorld;
 using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.sound;
 using DaldeRio.engineCore.utils;
-using BrabeVik.ui.world;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace BrabeVik.objects

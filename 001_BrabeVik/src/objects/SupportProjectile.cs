@@ -1,5 +1,4 @@
 using DaldeRio.engineCore;
-using DaldeRio.engineCore.math;
 using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.particleSystem;
 using DaldeRio.engineCore.utils;

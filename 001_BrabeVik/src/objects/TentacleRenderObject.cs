@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DaldeRio.engineCore;
 using DaldeRio.engineCore.objects;
-using DaldeRio.engineCore.camera;
 using BrabeVik;
 using System;
 

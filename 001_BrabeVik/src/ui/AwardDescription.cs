@@ -1,9 +1,7 @@
-using dataClasses.gameCode;
 using DaldeRio.engineCore;
 using DaldeRio.engineCore.achievements;
 using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.ui;
-using BrabeVik.achievements;
 
 namespace BrabeVik.ui {
     /// <summary>

@@ -2,7 +2,6 @@ using DaldeRio.engineCore.input;
 using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.sound;
 using DaldeRio.engineCore.ui;
-using DaldeRio.engineCore.ui.elements;
 using DaldeRio.engineCore.utils;
 using DaldeRio.engineCore;
 using BrabeVik.objects;

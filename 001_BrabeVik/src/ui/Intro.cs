@@ -1,11 +1,5 @@
-using DaldeRio.engineCore.settings;
 using DaldeRio.engineCore.utils;
 using DaldeRio.engineCore.ui;
-using dataClasses.Settings;
-using DaldeRio.engineCore.tools.filters;
-using BrabeVik.settings;
-using BrabeVik.achievements;
-using dataClasses.gameCode;
 
 namespace BrabeVik.ui {
     /// <summary>

@@ -6,7 +6,6 @@ using DaldeRio.engineCore.input;
 using DaldeRio.engineCore.ui;
 using DaldeRio.engineCore.objects;
 using BrabeVik.objects;
-using BrabeVik.activeData;
 using BrabeVik.ui.elements;
 
 namespace BrabeVik.ui

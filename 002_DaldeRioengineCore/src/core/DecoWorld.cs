@@ -6,11 +6,8 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using DaldeRio.engineCore.utils;
-using DaldeRio.engineCore.animations;
 using DaldeRio.engineCore.mask;
 using DaldeRio.engineCore.objects;
-using DaldeRio.engineCore.particles;
-using DaldeRio.engineCore.animations.spritemap;
 
 namespace DaldeRio.engineCore.core
 {

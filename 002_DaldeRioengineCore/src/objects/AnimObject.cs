@@ -4,7 +4,6 @@ using DaldeRio.engineCore.core;
 using Microsoft.Xna.Framework.Graphics;
 using DaldeRio.engineCore.utils;
 using device = Microsoft.Xna.Framework.Graphics.GraphicsDevice;
-using DaldeRio.engineCore.sprite;
 using DaldeRio.engineCore.sound;
 
 namespace DaldeRio.engineCore.objects

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using DaldeRio.engineCore.render;
 using DaldeRio.engineCore.mask;
 using DaldeRio.engineCore.utils;
-using DaldeRio.engineCore.collision;
 using dataClasses.spriteSheetData;
 
 namespace DaldeRio.engineCore.objects

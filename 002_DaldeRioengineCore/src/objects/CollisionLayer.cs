@@ -31,8 +31,8 @@ namespace DaldeRio.engineCore.objects
             {
                 for (int y = 0; y < h; y++)
                 {
-                    p.X = x * GameData.tileWidth;
-                    p.Y = y * GameData.tileHeight;
+                    p.X = x * (int)GameData.tileWidth;
+                    p.Y = y * (int)GameData.tileHeight;
                     if (tileInfo[x,y].renderList.spriteSheet != null)
                     {
                         // Only tiles whose sprite sheet key is misc/collisionTemp|2 become solid.

@@ -8,7 +8,6 @@ using DaldeRio.engineCore.core;
 using DaldeRio.engineCore.sound;
 using DaldeRio.engineCore.utils;
 using Microsoft.Xna.Framework;
-using DaldeRio.engineCore.screen;
 
 namespace DaldeRio.engineCore.objects
 {

@@ -4,7 +4,6 @@
  */
 using Microsoft.Xna.Framework;
 using DaldeRio.engineCore.mask;
-using DaldeRio.engineCore.ai;
 
 namespace DaldeRio.engineCore.objects
 {

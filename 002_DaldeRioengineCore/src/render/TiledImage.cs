@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using DaldeRio.engineCore.objects;
 using Microsoft.Xna.Framework.Content;
-using DaldeRio.engineCore.sprite;
 using DaldeRio.engineCore.render;
 
 

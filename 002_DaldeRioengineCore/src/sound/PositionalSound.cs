@@ -5,7 +5,6 @@
  * cue. A name the bank cannot provide leaves the cue null, and every method then does nothing.
  */
 using dataClasses;
-using dataClasses.soundData;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -13,7 +12,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using DaldeRio.engineCore.core;
 using DaldeRio.engineCore.file;
-using DaldeRio.engineCore.font;
 using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.utils;
 using System;

@@ -5,11 +5,9 @@
 using System;
 using Microsoft.Xna.Framework;
 using DaldeRio.engineCore.effects;
-using DaldeRio.engineCore.graphics;
 using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.core;
 using Microsoft.Xna.Framework.Input;
-using DaldeRio.engineCore.types;
 using DaldeRio.engineCore.utils;
 using Microsoft.Xna.Framework.Graphics;
 

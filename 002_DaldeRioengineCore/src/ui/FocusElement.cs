@@ -10,6 +10,7 @@ using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.core;
 using DaldeRio.engineCore.input;
 using DaldeRio.engineCore.sound;
+using DaldeRio.engineCore.utils;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework;
 

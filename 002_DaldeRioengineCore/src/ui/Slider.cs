@@ -9,7 +9,6 @@ using System;
 using System.Linq;
 using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.input;
-using DaldeRio.engineCore.graphics.text;
 using DaldeRio.engineCore.mask;
 using DaldeRio.engineCore.core;
 using Microsoft.Xna.Framework;

@@ -8,7 +8,6 @@ using DaldeRio.engineCore.utils;
 using BrabeVik.ai;
 using BrabeVik.effects;
 using BrabeVik.editor;
-using BrabeVik.levels;
 using BrabeVik.objects.bosses;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using DaldeRio.engineCore.ui;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using DaldeRio.engineCore.utils;
-using DaldeRio.engineCore.settings;
 using dataClasses;
 using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.core;

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DaldeRio.engineCore.core;
-using DaldeRio.engineCore.data;
 using DaldeRio.engineCore.input;
 using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.ui;

@@ -4,7 +4,6 @@ using DaldeRio.engineCore.input;
 using DaldeRio.engineCore.objects;
 using DaldeRio.engineCore.ui;
 using DaldeRio.engineCore.utils;
-using DaldeRio.engineCore.providers;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace BrabeVik.ui.elements
