@@ -60,7 +60,7 @@ namespace BrabeVik
             GameData.ui = new UI();
 
             // DataType must be set before Initialize, which uses it to build the save data.
-            GameData.DataType = typeof(SaveData);
+            GameData.DataType = typeof(BrabeVik.file.SaveData);
             GameData.Initialize();
 
             AchievementManager.InfoPath = "achievement_data";
@@ -87,7 +87,7 @@ namespace BrabeVik
         /// </summary>
         public override void InitializeLoad()
         {
-            FileManager.InitializeFileManager("defenders.sav", "Storage for RISE OF THE RAVAGER", typeof(SaveData.Serialize));
+            FileManager.InitializeFileManager("defenders.sav", "Storage for RISE OF THE RAVAGER", typeof(BrabeVik.file.SaveData.Serialize));
             FileManager.Load();
 
             // Trial state is only read on Xbox; elsewhere DEMO keeps whatever GameData set.
@@ -139,8 +139,8 @@ namespace BrabeVik
             GameData.ACTIVEAREA.Width = 1280 + 200;
             GameData.ACTIVEAREA.Height = 720 + 200;
 
-            GameData.levelList = AssetLoader.Load<LevelStorage[]>("levels/levels", AssetLoader.ContentType.XNB);
-            bossFlash = AssetLoader.Load<Effect>("FlashBoss", AssetLoader.ContentType.XNB);
+            GameData.levelList = AssetLoader.Load<LevelStorage[]>("levels/levels", AssetLoader.ContentType.Default);
+            bossFlash = AssetLoader.Load<Effect>("FlashBoss", AssetLoader.ContentType.Default);
             // The parameter handle is cached so bosses can set the flash amount without a
             // dictionary lookup each hit.
             bossFlashAmount = bossFlash.Parameters["percent"];

@@ -7,6 +7,7 @@ using DaldeRio.engineCore.input;
 
 using Microsoft.Xna.Framework;
 using DaldeRio.engineCore;
+using DaldeRio.engineCore.achievements;
 
 namespace BrabeVik
 {
@@ -19,7 +20,7 @@ namespace BrabeVik
 		public UI()
 		{
             back = new GameInput.Key[] { GameInput.Key.Back };
-            select = new GameInput.Key[] { GameInput.Key.Select, GameInput.Key.LMB };
+            select = new GameInput.Key[] { GameInput.Key.A };
 
             _rootScr = MenuScreen.CompanyLogo;
             _pauseScr = MenuScreen.Pause;
@@ -87,6 +88,11 @@ namespace BrabeVik
 
             base.ShowPause();
         }
+
+		/// <summary>
+		/// How the game ended; the victory cutscene awards the matching clear-game achievement.
+		/// </summary>
+		public enum Outcome { NormalEnding = (int)Achievement.NH_CLEAR_GAME, PlusEnding = (int)Achievement.NH_CLEAR_GAME_PLUS };
 
 		#region Menu Enum
 		public enum MenuScreen { Start, Pause, Briefing, LevelSummary, CompanyLogo, Intro, PlayersSelect, Options, ControllerSetup, Confirmation, Tutorial, GameOver, Awards, AwardDescription, More, Credits, HowToPlay_0, HowToPlay_1, HowToPlay_2,

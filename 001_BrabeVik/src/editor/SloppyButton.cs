@@ -25,7 +25,7 @@ namespace BrabeVik.editor
             // loaded for every button.
             if (defaultButton == null)
             {
-                defaultButton = AssetLoader.Load<Texture2D>("editor/basicButton_32", AssetLoader.ContentType.TEXTURE);
+                defaultButton = AssetLoader.Load<Texture2D>("editor/basicButton_32", AssetLoader.ContentType.Default);
             }
 
             if (graphic == null)

@@ -19,11 +19,11 @@ namespace BrabeVik.objects
         public BackgroundEnemy(Color Color, float Scale, float x=0, float y=0)
             : base(x, y, 0)
         {
-            ContentType = AssetLoader.ContentType.level;
+            ContentType = AssetLoader.ContentType.Level;
             explosion = ParticleDatabase.enemyExplosion();
             trail = ParticleDatabase.enemySmoke();
 
-            renderObject.useSpriteSheet(SpriteSheet.getSpriteSheet("backgrounds/backgroundEnemy", "BACKGROUND_ENEMY", AssetLoader.ContentType.global));
+            renderObject.useSpriteSheet(SpriteSheet.getSpriteSheet("backgrounds/backgroundEnemy", "BACKGROUND_ENEMY", AssetLoader.ContentType.Default));
 
             renderObject.color = trail.colorEnd = trail.colorStart = Color;
             renderObject.scale.X = renderObject.scale.Y = Scale;

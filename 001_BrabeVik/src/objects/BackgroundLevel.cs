@@ -71,7 +71,7 @@ namespace BrabeVik.objects
                 }
 
                 Entity graphical = new Entity();
-                graphical.ContentType = AssetLoader.ContentType.STANDALONE;
+                graphical.ContentType = AssetLoader.ContentType.Default;
                 graphical.renderObject.useSpriteSheet(background);
                 // The sprite is placed at layer 1 and the turrets and enemies added below use
                 // their own layers.

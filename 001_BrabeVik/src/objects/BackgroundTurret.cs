@@ -24,7 +24,7 @@ namespace BrabeVik.objects
 	    public BackgroundTurret(Color Color, float Scale, float x = 0, float y = 0)
             : base(x, y)
         {
-            ContentType = AssetLoader.ContentType.MGCB;
+            ContentType = AssetLoader.ContentType.Default;
 
             trail = ParticleDatabase.backgroundFire();
             trail.colorStart = trail.colorEnd = Color;

@@ -28,7 +28,7 @@ namespace BrabeVik.objects
            {
                _healthUnits[i] = new RenderObject(this);
                _healthUnits[i].useSpriteSheet(SpriteSheet.getSpriteSheet(_healthPath, _healthFullKey,
-                                                                         AssetLoader.ContentType.XML));
+                                                                         AssetLoader.ContentType.Default));
                 // Units are laid out left to right, each offset by one sprite width.
                 _healthUnits[i].X = i * _healthUnits[i].renderRect.Width;
 
@@ -46,12 +46,12 @@ namespace BrabeVik.objects
                 if (PlayerStatus.HP > i)
                 {
                     _healthUnits[i].useSpriteSheet(SpriteSheet.getSpriteSheet(_healthPath, _healthFullKey,
-                                                                              AssetLoader.ContentType.XML));
+                                                                              AssetLoader.ContentType.Default));
                 }
                 else
                 {
                     _healthUnits[i].useSpriteSheet(SpriteSheet.getSpriteSheet(_healthPath, _healthEmptyKey,
-                                                                              AssetLoader.ContentType.XML));
+                                                                              AssetLoader.ContentType.Default));
                 }
             }
 

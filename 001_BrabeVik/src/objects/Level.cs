@@ -168,7 +168,7 @@ namespace BrabeVik.objects
 				GameData.difficultyModifier *= 2;
 			
 			Entity bg = new Entity(){layer = GROUND_LAYER};
-			bg.renderObject.useSpriteSheet(SpriteSheet.getSpriteSheet("backgrounds/GENERIC", "BACKGROUND_GROUND", AssetLoader.ContentType.XML));
+			bg.renderObject.useSpriteSheet(SpriteSheet.getSpriteSheet("backgrounds/GENERIC", "BACKGROUND_GROUND", AssetLoader.ContentType.Default));
 			add(bg);
 			add(new SupportGun(){ X = 640, Y = 600});
 			add(new HealthBar(){X = 1100, Y = 660, layer = HUD_LAYER});
@@ -185,7 +185,7 @@ namespace BrabeVik.objects
 			if ((bool)GameData.GetData("NewGame"))
 			{
 				GameData.ui.ShowScreen(UI.MenuScreen.HowToPlay_0);
-				EngineCore.DoMode(EngineCore.EngineMode.Paused);
+				EngineCore.DoMode(EngineCore.EngineMode.Menu);
 			}
             if (GameData.BossLevel)
             {
@@ -290,7 +290,7 @@ namespace BrabeVik.objects
             if (victoryCooldown <= 0)
             {
 				GameData.ui.ShowScreen(UI.MenuScreen.LevelSummary, currentLevel);
-				EngineCore.DoMode(EngineCore.EngineMode.Paused);
+				EngineCore.DoMode(EngineCore.EngineMode.Menu);
                 // The summary is shown before clearing, and clearing makes waves.Count the test
                 // that stops further frames until the next load.
                 ClearLevel();

@@ -97,7 +97,7 @@ namespace BrabeVik.objects
             {
                 float val = value;
                 // Out-of-range input is clamped, so 1.5 gives 20 and -1 gives 10.
-                val = val.clamp(0, 1);
+                val = FP.clamp(val, 0, 1);
                 _currentSensitivity = (float)MinSensitivity + ((float)MaxSensitivity - (float)MinSensitivity) * val;
             }
         }
@@ -106,12 +106,12 @@ namespace BrabeVik.objects
         {
             // Keyboard players stay in Keyboard mode; both methods flip between Buttons and
             // Bumpers.
-            if (Input.InputType == GameInput.InputType.Keyboard) return;
+            if (Input.InputType == GameInput.InputType.KEYBOARD) return;
             CurrentFireMode = (CurrentFireMode == FireModes.Buttons) ? FireModes.Bumpers : FireModes.Buttons;
         }
         public void PrevFireMode()
         {
-            if (Input.InputType == GameInput.InputType.Keyboard) return;
+            if (Input.InputType == GameInput.InputType.KEYBOARD) return;
             CurrentFireMode = (CurrentFireMode == FireModes.Buttons) ? FireModes.Bumpers : FireModes.Buttons;
         }
 
@@ -127,7 +127,7 @@ namespace BrabeVik.objects
                 // The assigned input is stamped with this actor's player index.
                 _input.playerIndex = _player;
                 // A switch to a pad leaves Keyboard mode in place until the fire mode is changed.
-                if (_input.InputType == GameInput.InputType.Keyboard)
+                if (_input.InputType == GameInput.InputType.KEYBOARD)
                 {
                     CurrentFireMode = FireModes.Keyboard;
                 }
@@ -183,7 +183,7 @@ namespace BrabeVik.objects
 
             base.update();
 
-            if (Input.InputType == GameInput.InputType.Keyboard)
+            if (Input.InputType == GameInput.InputType.KEYBOARD)
             {
                 if (Input.HatUp.pressed)
                 {

@@ -162,7 +162,7 @@ namespace BrabeVik.objects
                         // Integer division, so with 3 players a score of 10 gives each 3 and the
                         // remainder is lost. With numPlayers at 0 the loop finds no players, so
                         // nothing is divided.
-                        if (Players[i] != null) ReceiveScore(Players[i].index, (int)(score / numPlayers));
+                        if (Players[i] != null) ReceiveScore(Players[i].PlayerIndex(), (int)(score / numPlayers));
                     }
                 }
                 return;
@@ -238,7 +238,7 @@ namespace BrabeVik.objects
                     // Once the wait runs out, effects and music stop, the death cutscene screen
                     // shows and the level is cleared.
                     DaldeRio.engineCore.GameData.ui.ShowScreen(UI.MenuScreen.DeathCutscene);
-                    DaldeRio.engineCore.EngineCore.DoMode(DaldeRio.engineCore.EngineCore.EngineMode.Splash);
+                    DaldeRio.engineCore.EngineCore.DoMode(DaldeRio.engineCore.EngineCore.EngineMode.Menu);
                     Level.ClearLevel();
                 }
             }

@@ -56,11 +56,11 @@ namespace BrabeVik.objects
 
 			string colorName = "RED";
 			string size = "SMALL";
-			if(color == GameData.ColorRef[(int)BulletColor.Blue])
+			if(color == GameData.ColorRef[(int)GameData.ColorType.Color2])
 				colorName = "BLUE";
-			if (color == GameData.ColorRef[(int)BulletColor.Green])
+			if (color == GameData.ColorRef[(int)GameData.ColorType.Color3])
 				colorName = "GREEN";
-			if (color == GameData.ColorRef[(int)BulletColor.Yellow])
+			if (color == GameData.ColorRef[(int)GameData.ColorType.Color4])
 				colorName = "YELLOW";
 			// Levels 3 to 5 use the medium sprite and 6 to 7 the large one, matching the AOE tiers
 			// in AreaDamage; any other level keeps SMALL.
@@ -77,7 +77,7 @@ namespace BrabeVik.objects
 					break;
 			}
 
-			renderObject.useSpriteSheet(SpriteSheet.getSpriteSheet("effects/bulletsXML", colorName + "_" + size, AssetLoader.ContentType.XML));
+			renderObject.useSpriteSheet(SpriteSheet.getSpriteSheet("effects/bulletsXML", colorName + "_" + size, AssetLoader.ContentType.Default));
 			renderObject.reset();
 			// The origin defaults to the small sprite's pivot; wider sprites move the X pivot so
 			// rotation stays centered.
@@ -198,7 +198,7 @@ namespace BrabeVik.objects
 
 			
 			AnimObject impact = world.create(typeof(AnimObject), true) as AnimObject;
-			impact.setup(X, Y, SpriteSheet.getSpriteSheet("effects/bulletEffects", "BULLET_IMPACT", AssetLoader.ContentType.XML), false);
+			impact.setup(X, Y, SpriteSheet.getSpriteSheet("effects/bulletEffects", "BULLET_IMPACT", AssetLoader.ContentType.Default), false);
 			impact.renderObject.rotation = Convert.ToSingle(currentAngle + (Math.PI * .5));
 			impact.renderObject.color = color;
 			impact.renderObject.origin = new Vector2(impact.renderObject.renderRect.Width / 2, 10);
@@ -242,7 +242,7 @@ namespace BrabeVik.objects
 			AoE.color = color;
 			AoE.fromPlayer = Origin;
 			AoE.damage = PlayerStatus.bulletDamage;
-			AoE.renderObject.useSpriteSheet(SpriteSheet.getSpriteSheet("effects/bulletEffects", AOE == 200 ? "LARGE_AREAOFEFFECT" : "SMALL_AREAOFEFFECT", AssetLoader.ContentType.XML));
+			AoE.renderObject.useSpriteSheet(SpriteSheet.getSpriteSheet("effects/bulletEffects", AOE == 200 ? "LARGE_AREAOFEFFECT" : "SMALL_AREAOFEFFECT", AssetLoader.ContentType.Default));
 			AoE.renderObject.color = color;
 			AoE.renderObject.setCallback(AoE.ANIMATION_OVER, false);
 			AoE.setHitbox(AOE, AOE, 0, 0);

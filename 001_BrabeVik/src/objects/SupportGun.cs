@@ -17,7 +17,7 @@ namespace BrabeVik.objects
         public SupportGun()
             : base()
         {
-            renderObject.useSpriteSheet(SpriteSheet.getSpriteSheet("turret/Turret_n_ReticlesXML", "supportBase", AssetLoader.ContentType.Game));
+            renderObject.useSpriteSheet(SpriteSheet.getSpriteSheet("turret/Turret_n_ReticlesXML", "supportBase", AssetLoader.ContentType.Default));
         }
 
         public override void render()

@@ -15,7 +15,7 @@ namespace BrabeVik.ui {
         private uint id;
 
         public AwardDescription()
-            : base() {
+            : base(0) {
 
                 _bgAlpha = 65;
 

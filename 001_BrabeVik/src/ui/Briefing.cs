@@ -74,12 +74,12 @@ namespace BrabeVik.ui {
 			this._backPrompt.Position = elements.InputElement.LabelPosition.Left;
 			this.entities.Add(this._backPrompt);
 
-			this._fakeStart = new ui.elements.InputElement(GameInput.Key.Continue, this.focusGroup, "", 0, 0);
+			this._fakeStart = new ui.elements.InputElement(GameInput.Key.A, this.focusGroup, "", 0, 0);
 			this._fakeStart.Visible = false;
 			this.entities.Add(this._fakeStart);
 
 			// </Background>
-			this.focusGroup.CurrentControlMode = FocusGroup.ControlMode.DirectionalLock;
+			this.focusGroup.CurrentControlMode = FocusGroup.ControlMode.SPECIFIED;
 
 			this.briefingSlab = this.NewDeco(0, 0, "ui/UI_PrimaryXML", "BriefingSlab", 0.01f);			
 			this.briefingSlab.layer = 0.5f;
@@ -148,7 +148,7 @@ namespace BrabeVik.ui {
 			if (this.t >= 1)
 				this.t = 0;
 
-			if (this.startButton.currentState == DaldeRio.engineCore.ui.Button.ButtonState.Highlighted) {
+			if (this.startButton.currentState == DaldeRio.engineCore.ui.Button.ButtonState.SELECTED) {
 				this.startButtonEffect.renderObject.scale.X = this.startButtonEffect.renderObject.scale.Y = MathHelper.Lerp(1f, 1.15f, this.t);
 				this.startButtonEffect.renderObject.color = Color.Lerp(Color.Gold, Color.Transparent, this.t);
 			} else {
@@ -161,7 +161,7 @@ namespace BrabeVik.ui {
 				GameData.ui.ShowScreen(UI.MenuScreen.Start);
 			}
 
-			if (this.focusGroup.InputPressed(GameInput.Key.Special3)) { 
+			if (this.focusGroup.InputPressed(GameInput.Key.Y)) { 
 				GameData.ui.ShowScreen(UI.MenuScreen.Briefing);
 			}
 
@@ -206,7 +206,7 @@ namespace BrabeVik.ui {
                 }
             }
 
-			this.focusGroup.CurrentControlMode = FocusGroup.ControlMode.DirectionalLock;
+			this.focusGroup.CurrentControlMode = FocusGroup.ControlMode.SPECIFIED;
 			if (this.focusGroup.SpecifiedController == null)
 				this.focusGroup.SpecifiedController = GameInput.PrimaryInput;
 		   

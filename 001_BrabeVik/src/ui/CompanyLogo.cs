@@ -22,14 +22,14 @@ namespace BrabeVik.ui
         private double fadeOutTime = 1000;
 
         public CompanyLogo()
-            : base()
+            : base(0)
         {
-            ContentType = AssetLoader.ContentType.STANDALONE;
+            ContentType = AssetLoader.ContentType.Default;
 
             _disableBack = true;
             _disposeOnClear = true;
 
-            focusGroup.CurrentControlMode = FocusGroup.ControlMode.Chaotic;
+            focusGroup.CurrentControlMode = FocusGroup.ControlMode.ANY;
 
             logo = NewDeco(0, 0, "ui/companyLogo");
             // Centres the logo on a 1280x720 screen.
@@ -74,7 +74,7 @@ namespace BrabeVik.ui
             logo.renderObject.color = temp;
 
             // Moves on when the 5000 ms run ends or a player presses R1, L1 or Pause.
-            if (time >= totalTime || GameInput.anyPlayerPressed(GameInput.Key.R1) || GameInput.anyPlayerPressed(GameInput.Key.L1) || GameInput.anyPlayerPressed(GameInput.Key.Pause))
+            if (time >= totalTime || GameInput.anyPlayerPressed(GameInput.Key.RightBumper) || GameInput.anyPlayerPressed(GameInput.Key.LeftBumper) || GameInput.anyPlayerPressed(GameInput.Key.Start))
             {
                 nextScreen();
             }

@@ -22,7 +22,7 @@ namespace BrabeVik.ui
         public Confirmation()
             : base(1,2)
         {
-            focusGroup.CurrentControlMode = FocusGroup.ControlMode.Hover;
+            focusGroup.CurrentControlMode = FocusGroup.ControlMode.PRIMARY_ONLY;
             _useSnapshot = true;
             _disableBack = true;
             _confirmationTitle = NewTextObject("", "font/Menu_45pt", 0f, 150f, 0);
@@ -36,7 +36,7 @@ namespace BrabeVik.ui
         }
 
         /// <summary>
-        /// Takes an anonymous object with method, obj, param and title properties; the call is
+        /// Takes a confirmationDelegate (method, obj, param and title properties); the call is
         /// stored and run only when Yes is chosen.
         /// </summary>
         public override void onShow(object args = null)

@@ -13,7 +13,7 @@ namespace BrabeVik.ui
             : base(0)
         {
             entities.Add(_backPrompt);
-            focusGroup.CurrentControlMode = FocusGroup.ControlMode.Hover;
+            focusGroup.CurrentControlMode = FocusGroup.ControlMode.PRIMARY_ONLY;
 
             // Four fixed slots, one per controller index 1 to 4, laid side by side at slot width
             // apart.

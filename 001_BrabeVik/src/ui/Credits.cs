@@ -50,11 +50,11 @@ namespace BrabeVik.ui {
 
 		public Credits() : base(0) {
 			_useBg = false;
-			focusGroup.CurrentControlMode = FocusGroup.ControlMode.keyboard; //works better if we don't use controller
+			focusGroup.CurrentControlMode = FocusGroup.ControlMode.PRIMARY_ONLY; //works better if we don't use controller
 
 			entities.Add(_backPrompt);
 
-			data = AssetLoader.Load<CreditsData>("credits_data", AssetLoader.ContentType.independent);
+			data = AssetLoader.Load<CreditsData>("credits_data", AssetLoader.ContentType.Default);
 
 			List<TextObject> temp = new List<TextObject>();
 
@@ -65,13 +65,13 @@ namespace BrabeVik.ui {
 				foreach(InfoElement i in s.InfoElements) {
 					header = NewTextObject(i.Header, "font/Menu_20pt");
 					header.TextboxWidth = 600;
-					header.Align = TextObject.Alignment.center;
+					header.Align = TextObject.Alignment.Center;
 					header.X = GameData.UIFRAME.Center.X - header.HalfWidth;
 					temp.Add(header);
 
 					body = NewTextObject(i.Body, "font/Menu_14pt");
 					body.TextboxWidth = 600;
-					body.Align = TextObject.Alignment.center;
+					body.Align = TextObject.Alignment.Center;
 					body.X = GameData.UIFRAME.Center.X - body.HalfWidth;
 					temp.Add(body);
 				}
@@ -141,7 +141,7 @@ namespace BrabeVik.ui {
 				return;
 			}
 
-			if (focusGroup.InputPressed(GameInput.Key.start)) {
+			if (focusGroup.InputPressed(GameInput.Key.Start)) {
 				// Pressing start begins logging keys and blocks back, so typing the code doesn't
 				// leave the menu.
 				_disableBack = focusGroup.InputLogKeys = true;

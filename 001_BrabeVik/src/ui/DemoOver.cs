@@ -18,7 +18,7 @@ namespace BrabeVik.ui
             // On Xbox, input here is ignored; the screen can only be left when DEMO is cleared.
             if (!GameData.XBOX)
             {
-                if( GameInput.anyPlayerPressed(GameInput.Key.Start) || GameInput.anyPlayerPressed(GameInput.Key.Confirm) || GameInput.anyPlayerPressed(GameInput.Key.Pause) )
+                if( GameInput.anyPlayerPressed(GameInput.Key.Start) || GameInput.anyPlayerPressed(GameInput.Key.A) || GameInput.anyPlayerPressed(GameInput.Key.Start) )
                 {
                     GameData.ui.ShowScreen(UI.MenuScreen.Start);
                 }

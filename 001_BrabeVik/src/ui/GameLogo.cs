@@ -13,7 +13,7 @@ namespace BrabeVik.ui {
     /// press A or Start as primary.
     /// </summary>
     public class GameLogo : MenuScreen {
-        public GameLogo() : base() {
+        public GameLogo() : base(0) {
             // Negative time holds everything transparent for 500 ms before the fade-in begins.
             time = -500;
 
@@ -24,11 +24,11 @@ namespace BrabeVik.ui {
             textFadeDelay = 4000;
             textFadeInTime = 500;
 
-            this.ContentType = AssetLoader.ContentType.IN_GAME;
+            this.ContentType = AssetLoader.ContentType.Level;
             this._disableBack = true;
             this._disposeOnClear = true;
 
-            focusGroup.CurrentControlMode = FocusGroup.ControlMode.SINGLE;
+            focusGroup.CurrentControlMode = FocusGroup.ControlMode.ANY;
 
             logo = this.NewDeco(0,0,"ui/gameLogo", null);
             logo.X = (1280-logo.renderObject.renderRect.Width)/2;

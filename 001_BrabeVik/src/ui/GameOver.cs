@@ -21,7 +21,7 @@ namespace BrabeVik.ui {
         public GameOver()
             : base(1, 2) {
             this._disableBack = true;
-            this.focusGroup.CurrentControlMode = FocusGroup.ControlMode.MouseTwoWays;
+            this.focusGroup.CurrentControlMode = FocusGroup.ControlMode.PRIMARY_ONLY;
 
             this._bgAlpha = 65;
             // The padding spaces in the label widen the button so both buttons end up close in

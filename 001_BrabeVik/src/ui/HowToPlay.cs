@@ -25,7 +25,7 @@ namespace BrabeVik.ui
             // first page it does nothing.
             _disableBack = true;
             _useSnapshot = true;
-            focusGroup.CurrentControlMode = FocusGroup.ControlMode.Single;
+            focusGroup.CurrentControlMode = FocusGroup.ControlMode.SPECIFIED;
 
             // The popup is centred on the UI frame, and the arrows, prompts and page number are
             // placed relative to its rectangle afterwards.
@@ -134,7 +134,7 @@ namespace BrabeVik.ui
             {
                 // A new game goes on into play. Otherwise the tutorial was opened from the pause
                 // menu and returns there.
-                if (global::GameData.NewGame)
+                if (BrabeVik.GameData.NewGame)
                 {
                     ContinueToGame();
                 }
@@ -162,9 +162,9 @@ namespace BrabeVik.ui
             // The flag is cleared before the save so the tutorial is not shown as a new game on
             // the next start.
             DaldeRio.engineCore.GameData.SetData("NewGame", false);
-            DaldeRio.engineCore.EngineCore.DoMode(EngineCore.EngineMode.Splash);
+            DaldeRio.engineCore.EngineCore.DoMode(EngineCore.EngineMode.Game);
             FileManager.Save();
-            focusGroup.CurrentControlMode = FocusGroup.ControlMode.Single;
+            focusGroup.CurrentControlMode = FocusGroup.ControlMode.SPECIFIED;
 
         }
         private void ShowPage(uint page)

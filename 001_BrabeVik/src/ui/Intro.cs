@@ -10,8 +10,8 @@ namespace BrabeVik.ui {
 
         public Intro()
             : base(UI.MenuScreen.GameLogo, "cutscenes/intro", true, true) {
-                this.ContentType = AssetLoader.ContentType.Global;
-                this.focusGroup.CurrentControlMode = DaldeRio.engineCore.ui.FocusGroup.ControlMode.OnlyAccept;
+                this.ContentType = AssetLoader.ContentType.Default;
+                this.focusGroup.CurrentControlMode = DaldeRio.engineCore.ui.FocusGroup.ControlMode.ANY;
                 this.Font = "font/Menu_30pt";
                 // Starts with no caption. The Text setter is called explicitly here.
                 this.Text = "";

@@ -78,7 +78,7 @@ namespace BrabeVik.ui
             // Until SummaryCalculation runs, only the primary controller drives this menu. After
             // the tally the top scorer's controller takes over.
             focusGroup.SpecifiedController = GameInput.PrimaryInput;
-            focusGroup.CurrentControlMode = FocusGroup.ControlMode.SpecifiedController;
+            focusGroup.CurrentControlMode = FocusGroup.ControlMode.SPECIFIED;
 
             _menuTitle = NewTextObject("", "font/Menu_30pt", 0, 0);
             _totalScore_Left = NewTextObject("Total Score: ", "font/Menu_24pt", 0, 0);
@@ -107,15 +107,15 @@ namespace BrabeVik.ui
                 _playerScore[i].Color = Microsoft.Xna.Framework.Color.White;
             }
                 
-            _continue = new ui.elements.InputElement(GameInput.Key.MENU_CONFIRM, focusGroup, "Continue", 0, 0);
+            _continue = new ui.elements.InputElement(GameInput.Key.A, focusGroup, "Continue", 0, 0);
             _continue.Position = ui.elements.InputElement.LabelPosition.Left;
             entities.Add(_continue);
 
-            _replay = new ui.elements.InputElement(GameInput.Key.MENU_REPLAY, focusGroup, "Replay", 0, 0);
+            _replay = new ui.elements.InputElement(GameInput.Key.Y, focusGroup, "Replay", 0, 0);
             _replay.Position = ui.elements.InputElement.LabelPosition.Left;
             entities.Add(_replay);
 
-            _mainMenu = new ui.elements.InputElement(GameInput.Key.MENU_BACK, focusGroup, "Main Menu", 0, 0);
+            _mainMenu = new ui.elements.InputElement(GameInput.Key.B, focusGroup, "Main Menu", 0, 0);
             _mainMenu.Position = ui.elements.InputElement.LabelPosition.Left;
             entities.Add(_mainMenu);
 
@@ -264,7 +264,7 @@ namespace BrabeVik.ui
             EngineCore.doSnapshot();
             // ReplayYES is looked up by name, so renaming it or making it non-public breaks the
             // confirmation.
-            GameData.ui.ShowScreen(UI.MenuScreen.Confirmation, new Tuple<string, System.Reflection.MethodInfo, LevelSummary, object[]>("REPLAY LEVEL", this.GetType().GetMethod("ReplayYES"), this, new object[] { }));
+            GameData.ui.ShowScreen(UI.MenuScreen.Confirmation, new confirmationDelegate("REPLAY LEVEL", this.GetType().GetMethod("ReplayYES"), this, new object[] { }));
         }
 
         public override void update()
@@ -312,15 +312,15 @@ namespace BrabeVik.ui
                 }
             }
 
-            if (focusGroup.InputPressed(GameInput.Key.MENU_CONFIRM))
+            if (focusGroup.InputPressed(GameInput.Key.A))
             {
                 handleContinue();
             }
-            if (focusGroup.InputPressed(GameInput.Key.MENU_REPLAY))
+            if (focusGroup.InputPressed(GameInput.Key.Y))
             {
                 handleReplay();
             }
-            if (focusGroup.InputPressed(GameInput.Key.MENU_BACK))
+            if (focusGroup.InputPressed(GameInput.Key.B))
             {
                 handleMainMenu();
             }

@@ -51,7 +51,7 @@ namespace BrabeVik.ui
             entities.Add(aContinue);
 
             // Only player one's input controls the popup.
-            focusGroup.CurrentControlMode = FocusGroup.ControlMode.PLAYER_1;
+            focusGroup.CurrentControlMode = FocusGroup.ControlMode.PRIMARY_ONLY;
         }
 
         public override void update()

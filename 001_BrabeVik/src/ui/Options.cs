@@ -127,7 +127,7 @@ namespace BrabeVik.ui
             entities.Add(_backPrompt);
             entities.Add(_acceptPrompt);
 
-            focusGroup.CurrentControlMode = FocusGroup.ControlMode.Single;
+            focusGroup.CurrentControlMode = FocusGroup.ControlMode.SPECIFIED;
 
             float startX = 350;
             float startY = 225;

@@ -32,7 +32,7 @@ namespace BrabeVik.ui
         #region Constructor
         public Pause() : base((uint)UI.MenuScreen.Pause)
         {
-            focusGroup.CurrentControlMode = FocusGroup.ControlMode.Individual;
+            focusGroup.CurrentControlMode = FocusGroup.ControlMode.SPECIFIED;
 
             // Draws over a snapshot of the game. Back is disabled here, and the B button resumes
             // the game in update instead.
@@ -99,7 +99,7 @@ namespace BrabeVik.ui
 
         public void handleResume()
         {
-            DaldeRio.engineCore.EngineCore.DoMode( DaldeRio.engineCore.EngineCore.EngineMode.Running );
+            DaldeRio.engineCore.EngineCore.DoMode( DaldeRio.engineCore.EngineCore.EngineMode.Game );
         }
 
         public void handleHowToPlay()
@@ -116,15 +116,15 @@ namespace BrabeVik.ui
 
         public void handleRestartMission()
         {
-            // The Confirmation screen calls Method on Target through reflection with Parameters
-            // once the player accepts. GetMethod("ShowScreen") throws if ShowScreen ever gains an
+            // The Confirmation screen calls the method on its object through reflection with the
+            // parameters once the player accepts. GetMethod("ShowScreen") throws if ShowScreen ever gains an
             // overload.
-            GameData.ui.ShowScreen(UI.MenuScreen.Confirmation, new { Text = "RESTART MISSION", Method = GameData.ui.GetType().GetMethod("ShowScreen"), Target = GameData.ui, Parameters = new object[] { UI.MenuScreen.Briefing, GameData.GetLevelData(GameData.CurrentLevel), false } });
+            GameData.ui.ShowScreen(UI.MenuScreen.Confirmation, new confirmationDelegate("RESTART MISSION", GameData.ui.GetType().GetMethod("ShowScreen"), GameData.ui, new object[] { UI.MenuScreen.Briefing, GameData.GetLevelData(GameData.CurrentLevel), false }));
         }
 
         public void handleChangePlayers()
         {
-            GameData.ui.ShowScreen(UI.MenuScreen.Confirmation, new { Text = "CHANGE PLAYERS", Method = GameData.ui.GetType().GetMethod("ShowScreen"), Target = GameData.ui, Parameters = new object[] { UI.MenuScreen.PlayersSelect, null, false } });
+            GameData.ui.ShowScreen(UI.MenuScreen.Confirmation, new confirmationDelegate("CHANGE PLAYERS", GameData.ui.GetType().GetMethod("ShowScreen"), GameData.ui, new object[] { UI.MenuScreen.PlayersSelect, null, false }));
         }
 
         public void handleOptions()
@@ -137,15 +137,15 @@ namespace BrabeVik.ui
         public void handleMainMenu()
         {
             GameData.ui.ShowScreen(UI.MenuScreen.Confirmation
-                , new { Text = "EXIT TO MAIN MENU"
-                , Method = GameData.ui.GetType().GetMethod("ShowScreen")
-                , Target = GameData.ui
-                , Parameters = new object[] { UI.MenuScreen.Start, null, false } });
+                , new confirmationDelegate("EXIT TO MAIN MENU"
+                , GameData.ui.GetType().GetMethod("ShowScreen")
+                , GameData.ui
+                , new object[] { UI.MenuScreen.Start, null, false }));
         }
         public void handleQuit()
         {
-            // No Parameters are given here, so Exit is called with none.
-            GameData.ui.ShowScreen(UI.MenuScreen.Confirmation, new { Text = "EXIT GAME", Method = GameData.engine.GetType().GetMethod("Exit"), Target = GameData.engine });
+            // No parameters are given here, so Exit is called with none.
+            GameData.ui.ShowScreen(UI.MenuScreen.Confirmation, new confirmationDelegate("EXIT GAME", GameData.engine.GetType().GetMethod("Exit"), GameData.engine, null));
         }
         #endregion
     }

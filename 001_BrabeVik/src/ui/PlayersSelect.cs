@@ -19,13 +19,13 @@ namespace BrabeVik.ui
         private TextObject actionLeft, actionMiddle, actionRight;
         private DecoEntity actionIcon0, actionIcon1;
 
-        public PlayersSelect() : base()
+        public PlayersSelect() : base(0)
         {
             slots = new ControllerSetupElement[4];
 
             _menuTitle.Text = "";
             _disableBack = true;
-            focusGroup.CurrentControlMode = FocusGroup.ControlMode.Both;
+            focusGroup.CurrentControlMode = FocusGroup.ControlMode.ANY;
             entities.Add(_backPrompt);
 
             for(int i = 0; i < 4; i++)
@@ -98,12 +98,12 @@ namespace BrabeVik.ui
             // Enter starts only when at least one player joined. The briefing screen then listens
             // to the first registered player's input.
             if (PlayerStatus.TotalPlayers != 0 && 
-                focusGroup.InputPressed(GameInput.Key.Enter))
+                focusGroup.InputPressed(GameInput.Key.Start))
             {
                 GameData.ui.RetrieveScreen(UI.MenuScreen.Briefing).focusGroup.SpecifiedController = PlayerStatus.PrimaryPlayer.Input;
                 GameData.ui.ShowScreen(UI.MenuScreen.Briefing, GameData.GetLevelData(GameData.CurrentLevel));
             }
-            if(_backPrompt.Visible && GameInput.anyPlayerPressed(GameData.xKEY_ESCAPE))
+            if(_backPrompt.Visible && GameInput.anyPlayerPressed(GameInput.Key.Back))
             {
                 GameData.ui.ShowScreen(UI.MenuScreen.Start);
             }

@@ -56,7 +56,7 @@ namespace BrabeVik.ui
 
         
         public Start()
-            : base(UI.MenuScreen.Start, 6, "ui/menu_background")
+            : base(6, "ui/menu_background")
         {
             _disableBack = true;
 
@@ -89,7 +89,7 @@ namespace BrabeVik.ui
 
             btnStart.SFX_DOWN = btnOptions.SFX_DOWN = btnAwards_Buy.SFX_DOWN = btnQuit.SFX_DOWN = btnMore.SFX_DOWN = btnContinue.SFX_DOWN = "FX_Menu_buttonConfirm";
 
-            _fg.CurrentControlMode = FocusGroup.ControlMode.RADIAL_Y;
+            _fg.CurrentControlMode = FocusGroup.ControlMode.PRIMARY_ONLY;
 
             // add background
             NewDeco(0, 0, "ui/UI_PrimaryXML", "StartMenu_CenterRing").renderObject.layerOffset = 0.6f;

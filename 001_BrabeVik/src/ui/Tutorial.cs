@@ -43,14 +43,14 @@ namespace BrabeVik.ui
         private uint LastPage;
 
         public Tutorial()
-            : base(UI.MenuScreen.Tutorial)
+            : base((uint)UI.MenuScreen.Tutorial)
         {
             // Back is handled here as "previous page", so the screen's own back handling is turned
             // off.
             _disableBack = true;
             _useSnapshot = true;
 
-            focusGroup.CurrentControlMode = FocusGroup.ControlMode.PLAYER;
+            focusGroup.CurrentControlMode = FocusGroup.ControlMode.SPECIFIED;
 
             #region Backgrounds
 
@@ -112,7 +112,7 @@ namespace BrabeVik.ui
             RightArrow.Y = tutorialPopup.Y + tutorialPopup.renderObject.renderRect.Height - RightArrow.renderObject.renderRect.Height - 15;
             RightArrow.layer = 0.1f;
 
-            NextPrompt = new InputElement(GameInput.Key.Select_A, focusGroup, "Next", 0, 0);
+            NextPrompt = new InputElement(GameInput.Key.A, focusGroup, "Next", 0, 0);
             NextPrompt.Position = InputElement.LabelPosition.Left;
             // The label is placed left of its key, so its own width is subtracted to end 5 pixels
             // before the right arrow.
@@ -125,7 +125,7 @@ namespace BrabeVik.ui
             entities.Add(NextPrompt);
 
 
-            BackPrompt = new InputElement(GameInput.Key.Select_B, focusGroup, "Back", 0, 0);
+            BackPrompt = new InputElement(GameInput.Key.B, focusGroup, "Back", 0, 0);
             BackPrompt.X = LeftArrow.X + LeftArrow.renderObject.renderRect.Width + 5;
             BackPrompt.Y = LeftArrow.Y + LeftArrow.renderObject.renderRect.Height*0.5f - BackPrompt.halfHeight;
             BackPrompt.layer = 0.1f;
@@ -182,7 +182,7 @@ namespace BrabeVik.ui
         public override void update()
         {
             base.update();
-            if (focusGroup.InputPressed(GameInput.Key.LeftArrow) || focusGroup.InputPressed(GameInput.Key.Select_B))
+            if (focusGroup.InputPressed(GameInput.Key.Left) || focusGroup.InputPressed(GameInput.Key.B))
             {
                 // CurrentPage is unsigned, so this check keeps CurrentPage - 1 from wrapping to
                 // uint.MaxValue.
@@ -193,7 +193,7 @@ namespace BrabeVik.ui
                     return;
                 }
             }
-            if (focusGroup.InputPressed(GameInput.Key.RightArrow) || focusGroup.InputPressed(GameInput.Key.Select_A))
+            if (focusGroup.InputPressed(GameInput.Key.Right) || focusGroup.InputPressed(GameInput.Key.A))
             {
                 if (CurrentPage < LastPage)
                 {
@@ -203,14 +203,14 @@ namespace BrabeVik.ui
             }
             // Select_A reaches here only when no page advance happened, so on the last page it
             // begins the game instead of advancing.
-            if (focusGroup.InputPressed(GameInput.Key.Select_A) || focusGroup.InputPressed(GameInput.Key.Start))
+            if (focusGroup.InputPressed(GameInput.Key.A) || focusGroup.InputPressed(GameInput.Key.Start))
             {
                 if (CurrentPage == LastPage)
                 {
                     // The flag is cleared before the mode change and the save, so the save records
                     // that the tutorial has been passed.
                     GameData.SetData("NewGame", false);
-                    EngineCore.DoMode(EngineCore.EngineMode.eGame);
+                    EngineCore.DoMode(EngineCore.EngineMode.Game);
                     FileManager.Save();
                 }
             }

@@ -13,6 +13,18 @@ namespace DaldeRio.engineCore.achievements
 {
     public class Achievement
     {
+        /// <summary>
+        /// Ids, in the achievement_data table, of the awards the game triggers by name.
+        /// </summary>
+        public const uint NH_CLEAR_GAME = 0;
+        public const uint NH_CLEAR_GAME_PLUS = 1;
+        public const uint NH_FLAWLESS_GAME = 2;
+        public const uint NH_PLAY_2P = 4;
+        public const uint NH_PLAY_4P = 5;
+        public const uint NH_USE_3_BOMBS = 6;
+        public const uint NH_PLAY_NO_SHIELDS = 7;
+        public const uint NH_BONUS_KILLS = 8;
+
         public string Name { get { return _data.Name; } }
 
         public string Type { get { return _data.Type; } }

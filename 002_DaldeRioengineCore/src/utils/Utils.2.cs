@@ -28,7 +28,7 @@ namespace DaldeRio.engineCore.utils {
             }
         }
 
-        public static string GetStringValue(Enum value) {
+        public static string GetStringValue(this Enum value) {
             string output = null;
             Type type = value.GetType();
             // The attribute is read from the field that declares the enum member; a member without

@@ -108,7 +108,7 @@ namespace BrabeVik.objects.bosses {
         private float hitWhite;
 
         public Boss1() : base(GameData.ACTIVEAREA.Center.X, -400) {
-            ContentType = AssetLoader.ContentType.PERSERVED_WITH_GAME;
+            ContentType = AssetLoader.ContentType.Default;
             _ai = new BrabeVik.ai.EnemyAI(GameData.ColorRef[0], GameData.ColorRef, this, null);
 
             type = "BOSS";
@@ -128,25 +128,25 @@ namespace BrabeVik.objects.bosses {
             _ai.HitValue = initialHP * 100;
 
             Top = new RenderObject(this);
-            Top.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "top", AssetLoader.ContentType.PERSERVED_WITH_WORLD));
+            Top.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "top", AssetLoader.ContentType.Level));
             Top.X = -Top.renderRect.Width / 2;
             Top.Y = -140;
             // The layerOffset values rise by phase so that the parts stack in a fixed order under
             // BackToFront sorting.
             Phase1_Left = new RenderObject(this) { layerOffset = 0.00001f };
-            Phase1_Left.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase1L", AssetLoader.ContentType.PERSERVED_WITH_WORLD));
+            Phase1_Left.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase1L", AssetLoader.ContentType.Level));
             Phase1_Left.X = -Phase1_Left.renderRect.Width;
             Phase1_Right = new RenderObject(this) { layerOffset = 0.00001f };
-            Phase1_Right.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase1R", AssetLoader.ContentType.PERSERVED_WITH_WORLD));
+            Phase1_Right.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase1R", AssetLoader.ContentType.Level));
 
             Phase2_Left = new RenderObject(this) { layerOffset = 0.00002f };
-            Phase2_Left.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase2L", AssetLoader.ContentType.PERSERVED_WITH_WORLD));
+            Phase2_Left.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase2L", AssetLoader.ContentType.Level));
             Phase2_Left.X = -Phase2_Left.renderRect.Width;
             Phase2_Right = new RenderObject(this) { layerOffset = 0.00002f };
-            Phase2_Right.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase2R", AssetLoader.ContentType.PERSERVED_WITH_WORLD));
+            Phase2_Right.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase2R", AssetLoader.ContentType.Level));
 
             Phase3 = new RenderObject(this) { layerOffset = 0.00003f };
-            Phase3.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase3", AssetLoader.ContentType.PERSERVED_WITH_WORLD));
+            Phase3.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase3", AssetLoader.ContentType.Level));
             Phase3.X = -Phase3.renderRect.Width / 2;
 
             bombData = new SpawnData() {
@@ -258,8 +258,8 @@ namespace BrabeVik.objects.bosses {
                         Utils.flash.start(Color.White, 1);
                         Utils.quake.start(0.4f, 200);
                         SoundManager.playSound("FX_inGame_Boss1P2");
-                        Phase1_Left.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase1L_disabled", AssetLoader.ContentType.PERSERVED_WITH_WORLD));
-                        Phase1_Right.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase1R_disabled", AssetLoader.ContentType.PERSERVED_WITH_WORLD));
+                        Phase1_Left.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase1L_disabled", AssetLoader.ContentType.Level));
+                        Phase1_Right.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase1R_disabled", AssetLoader.ContentType.Level));
                     }
                     break;
                 case Phases.Two:
@@ -282,8 +282,8 @@ namespace BrabeVik.objects.bosses {
                         SoundManager.playSound("FX_inGame_Boss1P2");
                         Utils.flash.start(Color.White, 1);
                         Utils.quake.start(0.4f, 200);
-                        Phase2_Left.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase2L_disabled", AssetLoader.ContentType.PERSERVED_WITH_WORLD));
-                        Phase2_Right.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase2R_disabled", AssetLoader.ContentType.PERSERVED_WITH_WORLD));
+                        Phase2_Left.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase2L_disabled", AssetLoader.ContentType.Level));
+                        Phase2_Right.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss1/Boss1XML", "phase2R_disabled", AssetLoader.ContentType.Level));
                     }
                     break;
                 case Phases.Three:
@@ -365,8 +365,8 @@ namespace BrabeVik.objects.bosses {
                     // shown; phase One still starts afterwards.
                     if (bottom >= 240) {
                         if (!GameData.XBOX && GameData.DEMO) {
-                            if (EngineCore.Mode == EngineCore.EngineMode.DEVELOPMENT) {
-                                EngineCore.DoMode(EngineCore.EngineMode.DEMO);
+                            if (EngineCore.Mode == EngineCore.EngineMode.Game) {
+                                EngineCore.DoMode(EngineCore.EngineMode.Menu);
                             }
                             GameData.ui.ShowScreen(UI.MenuScreen.DemoOver);
                         }

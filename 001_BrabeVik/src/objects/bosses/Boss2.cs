@@ -71,7 +71,7 @@ namespace BrabeVik.objects.bosses
 
         public Boss2() : base(GameData.ACTIVEAREA.Center.X, -300)
         {
-            this.ContentType = AssetLoader.ContentType.Tomato;
+            this.ContentType = AssetLoader.ContentType.Level;
 
             // The AI starts with colour 0 and may use the whole palette.
             this._ai = new EnemyAI(GameData.ColorRef[0], GameData.ColorRef, this, null);

@@ -47,11 +47,11 @@ namespace BrabeVik.ui.elements {
 		private SensitivitySlider _slider;
 
 		public ControllerSetupElement(uint playerSlot, bool wait = false) : base() {
-			ContentType = AssetLoader.ContentType.independent;
+			ContentType = AssetLoader.ContentType.Default;
 
 			_wait = wait;
 
-			_focusGroup.CurrentControlMode = FocusGroup.ControlMode.controller;
+			_focusGroup.CurrentControlMode = FocusGroup.ControlMode.SPECIFIED;
 
 			if (!_wait) {
 				renderObject.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", "TowerBackground_Inactive", ContentType));
@@ -131,12 +131,12 @@ namespace BrabeVik.ui.elements {
 			//preference selection
 			if (_preference.Focus) {
 				//check prev
-				if (_focusGroup.InputPressed(GameInput.Key.left) || _focusGroup.InputPressed(GameInput.Key.d_left)) {
+				if (_focusGroup.InputPressed(GameInput.Key.Left) || _focusGroup.InputPressed(GameInput.Key.HatLeft)) {
 					_player.PrevFireMode();
 				}
 
 				//check next
-				if (_focusGroup.InputPressed(GameInput.Key.right) || _focusGroup.InputPressed(GameInput.Key.d_right)) {
+				if (_focusGroup.InputPressed(GameInput.Key.Right) || _focusGroup.InputPressed(GameInput.Key.HatRight)) {
 					_player.NextFireMode();
 				}
 			}

@@ -57,43 +57,43 @@ namespace BrabeVik.ui.elements
             // On Xbox only the controller graphic is ever shown, whatever the focus group's
             // control mode.
             if (GameData.XBOX)
-                _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][1], AssetLoader.ContentType.Game));
+                _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][1], AssetLoader.ContentType.Default));
             else
             {
                 switch (_ref.CurrentControlMode)
                 {
                     // Mixed mode shows both graphics side by side: keyboard first, then
                     // controller.
-                    case FocusGroup.ControlMode.Mixed:
-                        _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][0], AssetLoader.ContentType.Game));
-                        _altInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][1], AssetLoader.ContentType.Game));
+                    case FocusGroup.ControlMode.ANY:
+                        _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][0], AssetLoader.ContentType.Default));
+                        _altInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][1], AssetLoader.ContentType.Default));
                         break;
-                    case FocusGroup.ControlMode.Single:
+                    case FocusGroup.ControlMode.SPECIFIED:
                         // With no specified controller the prompt follows the primary input
                         // device.
                         if (_ref.SpecifiedController == null)
                         {
-                            if (GameInput.PrimaryInput.InputType.Equals(GameInput.InputType.Keyboard))
-                                _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][0], AssetLoader.ContentType.Game));
+                            if (GameInput.PrimaryInput.InputType.Equals(GameInput.InputType.KEYBOARD))
+                                _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][0], AssetLoader.ContentType.Default));
                             else
-                                _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][1], AssetLoader.ContentType.Game));
+                                _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][1], AssetLoader.ContentType.Default));
                         }
                         else
                         {
-                            if (_ref.SpecifiedController.InputType.Equals(GameInput.InputType.Keyboard))
-                                _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][0], AssetLoader.ContentType.Game));
+                            if (_ref.SpecifiedController.InputType.Equals(GameInput.InputType.KEYBOARD))
+                                _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][0], AssetLoader.ContentType.Default));
                             else
-                                _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][1], AssetLoader.ContentType.Game));
+                                _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][1], AssetLoader.ContentType.Default));
                         }
                         // Clearing the alternate sprite is what the layout below tests to decide
                         // between one and two icons.
                         _altInput.useSpriteSheet(null);
                         break;
-                    case FocusGroup.ControlMode.Default:
-                        if (GameInput.PrimaryInput.InputType.Equals(GameInput.InputType.Keyboard))
-                            _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][0], AssetLoader.ContentType.Game));
+                    case FocusGroup.ControlMode.PRIMARY_ONLY:
+                        if (GameInput.PrimaryInput.InputType.Equals(GameInput.InputType.KEYBOARD))
+                            _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][0], AssetLoader.ContentType.Default));
                         else
-                            _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][1], AssetLoader.ContentType.Game));
+                            _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][1], AssetLoader.ContentType.Default));
                         _altInput.useSpriteSheet(null);
                         break;
                 }
@@ -175,8 +175,9 @@ namespace BrabeVik.ui.elements
             Guide = new Dictionary<GameInput.Key, string[]>();
             Guide.Add(GameInput.Key.A, new string[] { "ZButton", "AButtonGraphic" });
             Guide.Add(GameInput.Key.B, new string[] { "XButton", "BButtonGraphic" });
-            Guide.Add(GameInput.Key.Pause, new string[] { "EnterButton", "StartButtonGraphic" });
+            Guide.Add(GameInput.Key.Start, new string[] { "EnterButton", "StartButtonGraphic" });
             Guide.Add(GameInput.Key.Back, new string[] { "BackspaceButtonFullGraphic", "BackButtonGraphic" });
+            Guide.Add(GameInput.Key.Y, new string[] { "VButton", "YButtonGraphic" });
         }
 
 

@@ -19,7 +19,7 @@ namespace BrabeVik.ui.elements {
 
         public ScoreElement()
             : base(0, 0) {
-            this.ContentType = AssetLoader.ContentType.ui;
+            this.ContentType = AssetLoader.ContentType.UI;
             this._left = new RenderObject(this);
             this._left.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", "ScoreElement_Left", this.ContentType));
 
