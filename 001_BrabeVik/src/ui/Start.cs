@@ -56,7 +56,7 @@ namespace BrabeVik.ui
 
         
         public Start()
-            : base(6, "ui/menu_background")
+            : base(1, 6, "ui/menu_background")
         {
             _disableBack = true;
 

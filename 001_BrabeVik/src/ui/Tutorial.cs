@@ -43,7 +43,7 @@ namespace BrabeVik.ui
         private uint LastPage;
 
         public Tutorial()
-            : base((uint)UI.MenuScreen.Tutorial)
+            : base(0)
         {
             // Back is handled here as "previous page", so the screen's own back handling is turned
             // off.
