@@ -213,7 +213,8 @@ namespace DaldeRio.engineCore.objects
         /// <summary>
         /// Moves by (x, y). Where the move would overlap an entity of the given types, the entity
         /// steps one pixel at a time and calls moveCollideX/moveCollideY with what it meets; a
-        /// true answer stops the move on that axis. sweep steps even when the end point is clear.
+        /// true answer stops the move on that axis, and one on the x axis the y part too, so a
+        /// contact is reported once per move. sweep steps even when the end point is clear.
         /// </summary>
         public void moveBy(float x, float y, List<string> solidTypes = null, bool sweep = false)
         {
@@ -223,9 +224,12 @@ namespace DaldeRio.engineCore.objects
                 Y += y;
                 return;
             }
+            _moveStopped = false;
             X = moveAxis(X, x, solidTypes, sweep, true);
-            Y = moveAxis(Y, y, solidTypes, sweep, false);
+            if (!_moveStopped) Y = moveAxis(Y, y, solidTypes, sweep, false);
         }
+
+        private bool _moveStopped;
 
         private float moveAxis(float from, float by, List<string> solidTypes, bool sweep, bool axisX)
         {
@@ -239,7 +243,7 @@ namespace DaldeRio.engineCore.objects
             {
                 float step = Math.Min(1, remaining) * sign;
                 Entity e = axisX ? collideTypes(solidTypes, from + step, Y) : collideTypes(solidTypes, X, from + step);
-                if (e != null && (axisX ? moveCollideX(e) : moveCollideY(e))) return from;
+                if (e != null && (axisX ? moveCollideX(e) : moveCollideY(e))) { _moveStopped = true; return from; }
                 from += step;
                 remaining -= 1;
             }
