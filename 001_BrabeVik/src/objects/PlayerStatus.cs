@@ -218,7 +218,7 @@ namespace BrabeVik.objects
                 if (Players[i] != null)
                 {
                     Players[i].Input.RumbleLeft = left;
-                    Players[i].Input.RumbleLeft = right;
+                    Players[i].Input.RumbleRight = right;
                 }
             }
         }
