@@ -71,6 +71,7 @@ namespace BrabeVik.objects
             // still play after this enemy has gone.
             world.add(trail);
             world.add(explosion);
+            trail.start();
 
             base.added();
         }
