@@ -68,6 +68,7 @@ namespace BrabeVik.Tests
         public static void Do(Action action, int frames = 1)
         {
             Start();
+            if (failure != null) throw new Exception("the game stopped", failure);
             request = action;
             framesLeft = Math.Max(frames, 1);
             go.Set();
@@ -103,7 +104,9 @@ namespace BrabeVik.Tests
             Start();
             if (DaldeRio.engineCore.input.GameInput.PrimaryInput == null)
             {
-                Until(() => Screen is ui.GameLogo);
+                // Start skips the company logo; the intro (no video) moves straight on to the title.
+                Press(Buttons.Start);
+                Until(() => Screen is ui.GameLogo, 60);
                 Frames(30);
                 Press(Buttons.A);
             }

@@ -30,7 +30,7 @@ namespace BrabeVik.ui
         #endregion
 
         #region Constructor
-        public Pause() : base((uint)UI.MenuScreen.Pause)
+        public Pause() : base(7)
         {
             focusGroup.CurrentControlMode = FocusGroup.ControlMode.SPECIFIED;
 

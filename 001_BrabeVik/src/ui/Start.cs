@@ -109,6 +109,17 @@ namespace BrabeVik.ui
         {
             base.onShow(args);
 
+            // Continue is only enabled when there is a saved game to go on with; set before the
+            // focus is chosen, since a disabled button can't take it.
+            if (GameData.NewGame)
+            {
+                btnContinue.Enabled = false;
+            }
+            else
+            {
+                btnContinue.Enabled = true;
+            }
+
             //
             // Cover edge cases...
             if (PlayerStatus.TotalSkillPoints != 0 || GameData.CurrentLevel != 0)
@@ -152,16 +163,6 @@ namespace BrabeVik.ui
 
             version.X = GameData.SAFEFRAME.Left + 10;
             version.Y = GameData.SAFEFRAME.Bottom - 10 - version.Height;
-            
-            // Continue is only enabled when there is a saved game to go on with.
-            if (GameData.NewGame)
-            {
-                btnContinue.Enabled = false;
-            }
-            else
-            {
-                btnContinue.Enabled = true;
-            }
 
         }
 
