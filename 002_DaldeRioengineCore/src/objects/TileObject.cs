@@ -76,7 +76,7 @@ namespace DaldeRio.engineCore.objects
             for (int i = 0, len = _spriteSheet.data.animation.Length; i < len; i++)
             {
                 animationI -= _spriteSheet.data.animation[i].frameHold;
-                if (animationI <= 0)
+                if (animationI < 0)
                 {
                     animationI = i;
                     break;
