@@ -1,7 +1,8 @@
 /*
  * Holds one shared, static map from scene entities to arrays of node names, filled by addTrigger
  * and emptied by clearDictionary. Adding an entity that is already present replaces its node list
- * rather than merging. callTrigger returns without effect for an entity that was never added.
+ * rather than merging. callTrigger triggers the TriggerableEntities of the entity's world that are
+ * named by its nodes; it returns without effect for an entity that was never added.
  */
 using System.Collections.Generic;
 using DaldeRio.engineCore.core;
@@ -54,6 +55,24 @@ namespace DaldeRio.engineCore.utils
             }
 
             string[] triggerNodes = _triggerDictionary[triggerObj];
+
+            // Each triggerable entity of the trigger's world whose name is one of its nodes is
+            // triggered, with the trigger as its parameter.
+            List<Entity> targets = new List<Entity>();
+            foreach (List<Entity> typed in triggerObj.world.entities.Values)
+            {
+                foreach (Entity e in typed)
+                {
+                    if (e is TriggerableEntity && System.Array.IndexOf(triggerNodes, e.name) >= 0)
+                    {
+                        targets.Add(e);
+                    }
+                }
+            }
+            foreach (TriggerableEntity t in targets)
+            {
+                t.triggered(triggerObj);
+            }
         }
     }
 }
