@@ -95,6 +95,7 @@ namespace DaldeRio.engineCore.utils
 
         public static void SetContent(ContentManager content)
         {
+            contentManager = content;
         }
 
     }
