@@ -74,12 +74,6 @@ namespace DaldeRio.engineCore.mask
             // fills translatedPoints and axes.
             createPoints(false);
             Rotation = angle;
-            // These overwrite the rotated bounds with unrotated ones that exclude X and Y; they
-            // stay this way until the next size, origin or rotation change.
-            RotLeft = 0;
-            RotTop = 0;
-            RotRight = width;
-            RotBottom = height;
 
             collideDelegate<Mask> testMask = collideMask;
             collideDelegate<Hitbox> testHitbox = collideHitbox;
