@@ -486,7 +486,7 @@ namespace DaldeRio.engineCore
                 // draw world(s)
                 foreach (World world in activeWorlds)
                 {
-                    GameData.SPRITEBATCH.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend, SamplerState.LinearClamp, null, null);
+                    GameData.SPRITEBATCH.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, SamplerState.LinearClamp, null, null);
                     world.render();
                     GameData.SPRITEBATCH.End();
                 }
@@ -497,7 +497,7 @@ namespace DaldeRio.engineCore
                 // draw notifications 
                 foreach (EngineNotification n in notifications)
                 {
-                    GameData.SPRITEBATCH.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend, SamplerState.LinearClamp, null, null);
+                    GameData.SPRITEBATCH.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, SamplerState.LinearClamp, null, null);
                     n.render();
                     GameData.SPRITEBATCH.End();
                 }
