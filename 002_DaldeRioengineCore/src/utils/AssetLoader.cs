@@ -34,9 +34,10 @@ namespace DaldeRio.engineCore.utils
         {
             Console.WriteLine("ASSETLOADER STARTUP");
             CM = content;
-            // UI and level managers share the main root and services but keep their own caches.
+            // UI, level and debug managers share the main root and services but keep their own caches.
             UICM = new ContentManager(CM.ServiceProvider, CM.RootDirectory);
             levelCM = new SharedContentManager(CM.ServiceProvider, CM.RootDirectory);
+            DEBUG = new ContentManager(CM.ServiceProvider, CM.RootDirectory);
         }
         static public void Initialize()
         {
@@ -55,9 +56,6 @@ namespace DaldeRio.engineCore.utils
             }
             test = null;
         }
-        /// <summary>
-        /// Debug content is only unloaded through DEBUG, which startUp does not set.
-        /// </summary>
         static public void Unload(ContentType contentType)
         {
             switch (contentType)

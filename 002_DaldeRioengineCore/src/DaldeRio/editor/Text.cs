@@ -58,6 +58,7 @@ namespace DaldeRio.editor
         public Text(float x, float y, string _text = "", string _font = "drawDebug") : base(x, y)
         {
             text = _text;
+            position = new Vector2(x, y);
             font = AssetLoader.Load<SpriteFont>(_font, AssetLoader.ContentType.Debug);
         }
 
