@@ -204,6 +204,13 @@ namespace BrabeVik
                 };
             }
 
+            // With GameData.EDITOR the level editor opens over the level, after it so the level is built first.
+            if (GameData.EDITOR)
+            {
+                System.Array.Resize(ref _gameWorlds, _gameWorlds.Length + 1);
+                _gameWorlds[_gameWorlds.Length - 1] = GameData.EDITORINSTANCE ?? (GameData.EDITORINSTANCE = new Game3Editor());
+            }
+
             // The base call runs after _gameWorlds is replaced so it activates the new layer list.
             base.DoGameMode();
         }

@@ -15,6 +15,9 @@ using BrabeVik.xml;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
+using System.Reflection;
+using System.Xml;
 using System.Xml.Serialization;
 using dataClasses.levelStructure;
 
@@ -298,12 +301,57 @@ namespace BrabeVik.editor {
             loadWave(currentWave - 1);
         }
 
+        /// <summary>
+        /// Commits the wave on screen and writes the level in the content XML of the game's level
+        /// files, named after the level file it came from (e.g. intro.xml), in the working directory.
+        /// </summary>
         public void SAVE() {
-            
+            updateWave();
+
+            using (XmlWriter w = XmlWriter.Create(Path.GetFileName(GameData.CurrentLevelPath) + ".xml", new XmlWriterSettings() { Indent = true }))
+            {
+                w.WriteStartElement("XnaContent");
+                w.WriteAttributeString("xmlns", "l", null, "dataClasses.levelStructure");
+                w.WriteStartElement("Asset");
+                w.WriteAttributeString("Type", "l:LevelData");
+                writeFields(w, data);
+                w.WriteEndDocument();
+            }
+        }
+
+        /// <summary>
+        /// Writes each public field as an element, in declaration order, in the form the content
+        /// importer reads: number arrays space-separated, object arrays as Item elements, colours
+        /// as AARRGGBB hex, other values as XML values.
+        /// </summary>
+        private void writeFields(XmlWriter w, object o) {
+            foreach (FieldInfo f in o.GetType().GetFields()) {
+                object v = f.GetValue(o);
+                w.WriteStartElement(f.Name);
+                if (v is Color)
+                    w.WriteString(string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", ((Color)v).A, ((Color)v).R, ((Color)v).G, ((Color)v).B));
+                else if (v is object[])
+                    foreach (object item in (object[])v) {
+                        w.WriteStartElement("Item");
+                        writeFields(w, item);
+                        w.WriteEndElement();
+                    }
+                else if (v is Array)
+                    w.WriteString(string.Join(" ", ((Array)v).Cast<object>()));
+                else if (v is string || v.GetType().IsPrimitive)
+                    w.WriteValue(v);
+                else
+                    writeFields(w, v);
+                w.WriteEndElement();
+            }
         }
 
         public override void render()
         {
+            // The editor's depths put 0 in front and 1 at the back, so it is drawn back to front.
+            GameData.SPRITEBATCH.End();
+            GameData.SPRITEBATCH.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, SamplerState.LinearClamp, null, null);
+
             // background;
             GameData.SPRITEBATCH.Draw(pixel, GameData.ACTIVEAREA, null, Color.DimGray, 0f, Vector2.Zero, SpriteEffects.None, 1f);
 
@@ -1263,30 +1311,11 @@ namespace BrabeVik.editor {
             waveEntities.Clear();
         }
 
+        /// <summary>
+        /// Writes the markers on screen into the current wave of the level data.
+        /// </summary>
         public void updateWave() {
-            WaveData wData = new WaveData();
-            List<SubWaveData> subWaveData = new List<SubWaveData>();
-            foreach (WaveEntity entity in waveEntities) {
-                // Converts screen y to wave time. y = 670, the players row, is time 0, and higher
-                // rows are later. For example, with a compression of 10, y = 570 gives 1000.
-                double time = WaveEntity.timeCompression * (670 - entity.Y);
-
-                // find sub entity
-                SubWaveData subData = null;
-                foreach(SubWaveData subWD in subWaveData) {
-                    if(subWD.SubWaveTime == time) {
-                        subData = subWD;
-                    }
-                }
-                if(subData == null) {
-                    subData = new SubWaveData() { 
-                        SubWaveTime = time,
-                        SpawnData = new SpawnData[] { }
-                    };
-                }
-
-                SpawnData spawn = new SpawnData();
-            }
+            commitData();
         }
 
         public void Preview() {
