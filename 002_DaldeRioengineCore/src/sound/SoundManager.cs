@@ -179,7 +179,7 @@ namespace DaldeRio.engineCore.sound
             // MAX_DISTANCE of 2048, so nothing plays and null is returned.
             if(isInSoundDistance(x, y) && audioAvailable)
             {
-                _sounds.Add(new PositionalSound(name, x, y, sfxBank));
+                _sounds.Add(new PositionalSound(name, x, y, sfxBank, true));
                 _sounds[_sounds.Count - 1].Play();
 
                 return _sounds[_sounds.Count - 1];
