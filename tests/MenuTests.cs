@@ -106,6 +106,10 @@ namespace BrabeVik.Tests
             GameHost.Stick(1, 0, 3);
             GameHost.Frames(3);
             Assert.Equal("Awards_Buy", Focused);
+            GameHost.Press(Buttons.A);
+            Assert.IsType<Start>(GameHost.Screen); // the trial's Buy: the marketplace sells nothing
+            Assert.True(GameData.DEMO);
+            GameHost.Frames(25);
             GameHost.Press(Buttons.LeftShoulder);
             GameHost.Press(Buttons.A);
             GameHost.Until(() => GameHost.Screen is Options, 60);
