@@ -1030,10 +1030,10 @@ namespace BrabeVik.objects.bosses
 			Engine.bossFlash.CurrentTechnique.Passes[0].Apply();
 
 			SpriteBatch spb = MainGame.BossSpriteBatch;
-			// FrontToBack sorting uses each part's layerOffset, so draw call order doesn't decide
+			// BackToFront sorting uses each part's layerOffset, so draw call order doesn't decide
 			// which part covers which. The bossFlash effect whitens every part by hitWhite.
 			spb.Begin(
-				SpriteSortMode.FrontToBack, BlendState.NonPremultiplied, SamplerState.LinearClamp, null, null,
+				SpriteSortMode.BackToFront, BlendState.NonPremultiplied, SamplerState.LinearClamp, null, null,
 				Engine.bossFlash
 			);
 
