@@ -555,7 +555,7 @@ namespace BrabeVik.objects.bosses {
             float points = base.ReceiveDamage(damage);
             // On the killing hit, PlayerStatus.BonusKills rises by 2 and the kill sound, screen
             // flash and quake play.
-            if (HP <= 0) {
+            if (HP <= 0 && points > 0) {
                 PlayerStatus.BonusKills += 2;
                 SoundManager.playSound("FX_inGame_impactKill_boss");
                 Utils.flash.start(Color.White, 1);

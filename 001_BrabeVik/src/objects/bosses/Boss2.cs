@@ -340,9 +340,9 @@ namespace BrabeVik.objects.bosses
             // Only the Bomber centre, or hits outside the fist phases, reduce HP.
             float r =  base.ReceiveDamage(damage);
 
-            if (this.HP <= 0)
+            if (this.HP <= 0 && r > 0)
             {
-                // Runs on every hit taken at 0 HP or below, not only on the first.
+                // Runs only on the killing hit; later hits on the beaten boss remove no HP.
                 PlayerStatus.BonusKills += 2;
 
                 SoundManager.playSound("FX_inGame_impactKill_boss");

@@ -380,7 +380,7 @@ namespace BrabeVik.objects.bosses
 
 					// On the killing blow, a full-screen AreaDamage with fromPlayer -1 is spawned,
 					// which hits everything on screen.
-					if(HP - damage <= 0 && world != null)
+					if(HP > 0 && HP - damage <= 0 && world != null)
 					{
 						PlayerStatus.BonusKills += 2;
 						SoundManager.playSound("FX_inGame_impactKill_boss");
