@@ -39,6 +39,7 @@ namespace BrabeVik.Tests
             GameHost.Do(() => EngineCore.DoMode(EngineCore.EngineMode.Menu), 8);
             GameHost.Do(() =>
             {
+                DaldeRio.engineCore.utils.Utils.random = new System.Random(1); // kills roll for escape pods
                 AchievementManager.Initialize();
                 GameData.NewGame = false;
                 GameData.NewGamePlus = false;
