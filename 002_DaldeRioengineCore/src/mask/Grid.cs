@@ -30,7 +30,7 @@ namespace DaldeRio.engineCore.mask
             this.y = y;
             _tiles = new bool[width / tileWidth, height / tileHeight];
 
-            collideDelegate<Hitbox> d = collideHitbox;
+            collideDelegate<Hitbox> d = collideHitboxArea;
             _check.Add(typeof(Hitbox), d);
         }
 
@@ -64,7 +64,7 @@ namespace DaldeRio.engineCore.mask
             }
         }
 
-        protected bool collideArea(float left, float top, float right, float bottom)
+        protected override bool collideArea(float left, float top, float right, float bottom)
         {
             foreach (Rectangle s in _solid)
             {
@@ -72,17 +72,6 @@ namespace DaldeRio.engineCore.mask
                     return true;
             }
             return false;
-        }
-
-        protected override bool collideMask(Mask other)
-        {
-            return collideArea(other.parent.X, other.parent.Y, other.parent.X + other.parent.Width, other.parent.Y + other.parent.Height);
-        }
-
-        protected virtual bool collideHitbox(Hitbox other)
-        {
-            float l = other.parent.X + other._x, t = other.parent.Y + other._y;
-            return collideArea(l, t, l + other._width, t + other._height);
         }
 
         protected override void update()

@@ -40,10 +40,25 @@ namespace DaldeRio.engineCore.mask
 
         protected virtual bool collideMask(Mask other)
         {
-            return parent.X + parent.Width > other.parent.X
-                && parent.Y + parent.Height > other.parent.Y
-                && parent.X < other.parent.X + other.parent.Width
-                && parent.Y < other.parent.Y + other.parent.Height;
+            return collideArea(other.parent.X, other.parent.Y, other.parent.X + other.parent.Width, other.parent.Y + other.parent.Height);
+        }
+
+        /// <summary>
+        /// Whether this mask covers any of the area (world coordinates); by default the parent's
+        /// bounds do.
+        /// </summary>
+        protected virtual bool collideArea(float left, float top, float right, float bottom)
+        {
+            return parent.X + parent.Width > left && parent.Y + parent.Height > top && parent.X < right && parent.Y < bottom;
+        }
+
+        /// <summary>
+        /// A hitbox's own box, tested through collideArea.
+        /// </summary>
+        protected bool collideHitboxArea(Hitbox other)
+        {
+            float l = other.parent.X + other._x, t = other.parent.Y + other._y;
+            return collideArea(l, t, l + other._width, t + other._height);
         }
 
         internal void assignTo(Entity e)

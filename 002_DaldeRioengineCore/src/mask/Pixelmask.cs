@@ -41,7 +41,7 @@ namespace DaldeRio.engineCore.mask
                 }
             }
 
-            collideDelegate<Hitbox> d1 = collideHitbox;
+            collideDelegate<Hitbox> d1 = collideHitboxArea;
             collideDelegate<Pixelmask> d2 = collidePixelmask;
             _check.Add(typeof(Hitbox), d1);
             _check.Add(typeof(Pixelmask), d2);
@@ -57,7 +57,7 @@ namespace DaldeRio.engineCore.mask
             return _data[ix + iy * width];
         }
 
-        protected bool collideArea(float left, float top, float right, float bottom)
+        protected override bool collideArea(float left, float top, float right, float bottom)
         {
             int l = (int)System.Math.Max(left, parent.X + x), t = (int)System.Math.Max(top, parent.Y + y);
             int r = (int)System.Math.Min(right, parent.X + x + width), b = (int)System.Math.Min(bottom, parent.Y + y + height);
@@ -65,17 +65,6 @@ namespace DaldeRio.engineCore.mask
                 for (int px = l; px < r; px++)
                     if (solidAt(px, py)) return true;
             return false;
-        }
-
-        protected override bool collideMask(Mask other)
-        {
-            return collideArea(other.parent.X, other.parent.Y, other.parent.X + other.parent.Width, other.parent.Y + other.parent.Height);
-        }
-
-        protected virtual bool collideHitbox(Hitbox other)
-        {
-            float l = other.parent.X + other._x, t = other.parent.Y + other._y;
-            return collideArea(l, t, l + other._width, t + other._height);
         }
 
         protected virtual bool collidePixelmask(Pixelmask other)
