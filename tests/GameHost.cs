@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -30,6 +31,11 @@ namespace BrabeVik.Tests
         /// <summary>The screen shown when the game first stood still.</summary>
         public static object FirstScreen { get; private set; }
 
+        /// <summary>The worlds the engine ran when the game first stood still.</summary>
+        public static object[] FirstWorlds { get; private set; }
+
+        public static DaldeRio.engineCore.EngineCore.EngineMode FirstMode { get; private set; }
+
         /// <summary>Starts the game (once) and runs it to its first idle point.</summary>
         public static void Start()
         {
@@ -41,6 +47,8 @@ namespace BrabeVik.Tests
                 thread.Start();
                 Wait();
                 FirstScreen = GameData.ui.currentScreen;
+                FirstWorlds = DaldeRio.engineCore.EngineCore.activeWorlds.ToArray();
+                FirstMode = DaldeRio.engineCore.EngineCore.Mode;
             }
         }
 

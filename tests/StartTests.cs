@@ -18,8 +18,8 @@ namespace BrabeVik.Tests
             Assert.NotNull(MainGame.BossSpriteBatch);
             Assert.NotSame(GameData.SPRITEBATCH, MainGame.BossSpriteBatch);
             Assert.IsType<CompanyLogo>(GameHost.FirstScreen);
-            Assert.Equal(EngineCore.EngineMode.Menu, EngineCore.Mode);
-            Assert.Contains(GameData.ui, GameHost.Get(() => EngineCore.activeWorlds));
+            Assert.Equal(EngineCore.EngineMode.Menu, GameHost.FirstMode);
+            Assert.Contains(GameData.ui, GameHost.FirstWorlds);
         }
 
         public class Target
