@@ -12,7 +12,7 @@ namespace BrabeVik.Tests
     /// <summary>
     /// The real MainGame, run once per test process on its own thread (under Xvfb), with four
     /// virtual SDL gamepads. The game loop stands still between calls: Frames(n) lets it run n
-    /// updates, Do(a) runs a on the game thread between two frames.
+    /// updates, each drawn, Do(a) runs a on the game thread between two frames.
     /// </summary>
     public static class GameHost
     {
@@ -149,6 +149,9 @@ namespace BrabeVik.Tests
 
             public override void Update(GameTime gameTime)
             {
+                // One update and one draw a tick, however long the test thread kept the game
+                // waiting: animations (and their callbacks) advance as the frames are drawn.
+                Game.ResetElapsedTime();
                 if (--framesLeft > 0) return;
                 idle.Set();
                 go.WaitOne();
