@@ -48,6 +48,7 @@ namespace BrabeVik.ai
 		private Data _data;
 		private Vector2 _start;
 		private Vector2 _dir;			// unit vector of Dir
+		private double _dirAngle;		// heading of Dir
 		private int _node;				// next node (positional), waves done (sine), legs done (harmonic)
 		private Vector2 _target;		// end of the current harmonic leg
 		private int _side;				// harmonic: +1 or -1 across Dir for the next sweep
@@ -58,8 +59,9 @@ namespace BrabeVik.ai
 		{
 			_data = data;
 			_start = new Vector2(startX, startY);
-			currentAngle = DirAngle(data == null ? 0 : data.Dir);
 			_dir = DirVector(data == null ? 0 : data.Dir);
+			_dirAngle = Math.Atan2(_dir.Y, _dir.X);
+			currentAngle = _dirAngle;
 
 			Data.NodeData nodes = data as Data.NodeData;
 			if (nodes != null && nodes.Nodes.Length > 0)
@@ -83,7 +85,7 @@ namespace BrabeVik.ai
 			Data.NodeData nodes = _data as Data.NodeData;
 			if (nodes == null)
 			{
-				currentAngle = DirAngle(_data == null ? 0 : _data.Dir);
+				currentAngle = _dirAngle;
 				return;
 			}
 
@@ -113,7 +115,7 @@ namespace BrabeVik.ai
 			{
 				Data.PathData data = (Data.PathData)_data;
 				if (_complete)
-					heading = DirAngle(data.Dir);
+					heading = _dirAngle;
 				else if (data.Type == (int)pathData.type.line)
 					heading = FollowLine(data, pos);
 				else if (data.Type == (int)pathData.type.harmonic)
@@ -171,7 +173,7 @@ namespace BrabeVik.ai
 			double along = Vector2.Dot(pos, _dir);
 
 			if (double.IsNaN(end))
-				return DirAngle(data.Dir);
+				return _dirAngle;
 
 			// end as a distance along Dir; EY times the y part of Dir (+1 or -1)
 			double endAlong = end * (_dir.Y != 0 ? _dir.Y : _dir.X);
@@ -185,11 +187,11 @@ namespace BrabeVik.ai
 				else
 				{
 					End();
-					return DirAngle(data.Dir);
+					return _dirAngle;
 				}
 			}
 
-			return _back ? AngleTo(_dir, Vector2.Zero) : DirAngle(data.Dir);
+			return _back ? AngleTo(_dir, Vector2.Zero) : _dirAngle;
 		}
 
 		/// <summary>
@@ -203,7 +205,7 @@ namespace BrabeVik.ai
 			double along = Vector2.Dot(pos - _start, _dir);
 
 			if (f <= 0)
-				return DirAngle(data.Dir);
+				return _dirAngle;
 
 			while (along >= (_node + 1) * f && !_complete)
 			{
@@ -212,7 +214,7 @@ namespace BrabeVik.ai
 				if (!data.Cycle && rt > 0 && _node >= rt)
 				{
 					End();
-					return DirAngle(data.Dir);
+					return _dirAngle;
 				}
 			}
 
@@ -265,24 +267,8 @@ namespace BrabeVik.ai
 		#region Helpers
 
 		/// <summary>
-		/// Heading and unit vector of a pathData.dir constant; none (0) and unknown values head
-		/// down.
+		/// Unit vector of a pathData.dir constant; none (0) and unknown values head down.
 		/// </summary>
-		private static double DirAngle(int dir)
-		{
-			switch (dir)
-			{
-				case (int)pathData.dir.up:
-					return -Math.PI / 2;
-				case (int)pathData.dir.left:
-					return Math.PI;
-				case (int)pathData.dir.right:
-					return 0;
-				default:
-					return Math.PI / 2;
-			}
-		}
-
 		private static Vector2 DirVector(int dir)
 		{
 			switch (dir)
