@@ -40,6 +40,8 @@ namespace BrabeVik.Tests
             GameHost.Do(() =>
             {
                 DaldeRio.engineCore.utils.Utils.random = new System.Random(1); // kills roll for escape pods
+                // No recycled enemies from earlier tests: one spawned without a path keeps its last velocity.
+                objects.Level.Instance.CLEARALL();
                 AchievementManager.Initialize();
                 GameData.NewGame = false;
                 GameData.NewGamePlus = false;
