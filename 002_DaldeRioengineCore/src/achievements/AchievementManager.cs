@@ -79,6 +79,7 @@ namespace DaldeRio.engineCore.achievements {
 			for (int i = 0; i < _totalAchievements; i++) {
 				_achievements[i].Reset();
 			}
+			_currentPoints = 0;
 			SaveAchievementProgress();
 		}
 		/// <summary>
@@ -117,6 +118,7 @@ namespace DaldeRio.engineCore.achievements {
 		/// Called when an achievement has been awarded to the player.
 		/// </summary>
 		protected static void AwardAchievement(uint id) {
+			_currentPoints += _achievements[id].PointValue;
 			GameData.engine.DoAchievementAward(id);
 		}
 		/// <summary>
@@ -146,9 +148,9 @@ namespace DaldeRio.engineCore.achievements {
 				return;
 			}
 			string[] parts = input.Split('#');
-			// Parts are matched to achievements by position, so the input needs at least as many
-			// parts as there are achievements.
-			for (int i = 0; i < _totalAchievements; i++) {
+			// Parts are matched to achievements by position; achievements past the last part (added
+			// after the save was written) keep their state.
+			for (int i = 0; i < _totalAchievements && i < parts.Length; i++) {
 				_achievements[i].StateFromString(parts[i]);
 			}
 			//Tally up the amount of points the player has achieved.
