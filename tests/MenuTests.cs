@@ -94,6 +94,11 @@ namespace BrabeVik.Tests
             Assert.Same(GameInput.PlayerGamePad1, GameInput.PrimaryInput);
             Assert.True(GameData.LoggedInGamer(GameInput.PrimaryIndex));
             Assert.False(DaldeRio.engineCore.file.FileManager.loading);
+
+            GameHost.Do(() => { GameData.ui.ShowScreen(UI.MenuScreen.CompanyLogo); GameData.ui.ShowScreen(UI.MenuScreen.CompanyLogo); });
+            Assert.Same(Screen, GameHost.Get(() => GameData.ui.RetrieveScreen(UI.MenuScreen.CompanyLogo)));
+            Assert.NotEmpty(Screen.deco);
+            GameHost.Do(() => GameData.ui.ShowScreen(UI.MenuScreen.Start));
         }
 
         [Fact]
@@ -291,6 +296,14 @@ namespace BrabeVik.Tests
             Show(UI.MenuScreen.More);
             GameHost.Press(Buttons.Back);
             Assert.IsType<Start>(GameHost.Screen);
+
+            Show(UI.MenuScreen.More);
+            Show(UI.MenuScreen.AwardDescription, 1u);
+            GameHost.Press(Buttons.Back);
+            Assert.IsType<More>(GameHost.Screen);
+            GameHost.Frames(25);
+            GameHost.Press(Buttons.Back);
+            Assert.IsType<More>(GameHost.Screen);
         }
 
         [Fact]

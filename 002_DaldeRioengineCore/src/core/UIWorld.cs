@@ -115,6 +115,8 @@ namespace DaldeRio.engineCore.core
                 if (_currentScreen.disposeOnClear)
                 {
                     DisposeScreen(_curScr);
+                    // Showing the same screen again takes a fresh instance of it.
+                    if (_nextScreen == _currentScreen) _nextScreen = RetrieveScreen(screen);
                 }
             }
                 
@@ -125,14 +127,16 @@ namespace DaldeRio.engineCore.core
             _nextScreen = null;
             _args = args;
 
-            // Back history holds one step: _prevScr becomes the screen being left, and a root
-            // screen clears it so back goes nowhere.
+            // Back history holds one step: _prevScr becomes the screen being left, while going
+            // back to it or to a root screen clears it so back goes nowhere.
             if (screen.Equals(_prevScr))
             {
                 _prevScr = null;
             }
-
-            _prevScr = _curScr;
+            else
+            {
+                _prevScr = _curScr;
+            }
             _curScr = screen;
 
             if (_currentScreen.root)
