@@ -324,6 +324,23 @@ namespace BrabeVik.Tests
             Assert.Equal(new[] { true, false, true, false, true, false }, hits);
         }
 
+        [Fact]
+        public void RenderTargetFillColoursEveryPixel()
+        {
+            GameHost.Start();
+            var px = new Color[16];
+            GameHost.Do(() =>
+            {
+                using (var rt = new RenderTarget2D(GameHost.Game.GraphicsDevice, 4, 4))
+                {
+                    var target = rt;
+                    Utils.RenderTargerFill(ref target, Color.Red);
+                    rt.GetData(px);
+                }
+            });
+            Assert.All(px, c => Assert.Equal(Color.Red, c));
+        }
+
         class Label : TextButton
         {
             public Label() : base("Go", "font/Menu_24pt", 0, 0) { }
@@ -360,10 +377,31 @@ namespace BrabeVik.Tests
             Assert.Equal(new object[] { Button.ButtonState.SELECTED, Color.Aqua, Button.ButtonState.UP, Color.White, Button.ButtonState.DISABLED, Color.Gray }, seen);
             Assert.Equal(66 / 128.0, slider.percent, 5);
 
+            var sparse = new FocusGroup(2, 2) { CurrentControlMode = FocusGroup.ControlMode.SPECIFIED, SpecifiedController = input };
+            button.Enabled = true;
+            sparse.AddElementToIndex(button, 0, 1);
+            sparse.CurrentFocus = button;
+            Assert.True(button.Focus);
+            sparse.CurrentFocus = null;
+            Assert.False(button.Focus);
+
             var box = new Checkbox(0, 0);
             Assert.Equal(Checkbox.ButtonState.Unchecked, box.currentState);
             box.currentState = Checkbox.ButtonState.Checked;
             Assert.Equal(Checkbox.ButtonState.Checked, box.currentState);
+        }
+
+        [Fact]
+        public void BoxedTextDrawsEveryLineThatFitsItsBoxAtAnyHeight()
+        {
+            GameHost.Start();
+            TextObject text = null;
+            GameHost.Do(() => text = new TextObject("WW\nWW", "font/Menu_10pt", 0, 24) { TextboxWidth = 60 });
+            GameHost.Do(() => text.TextboxHeight = text.LineHeight + 4);
+            var px = Drawn(text.Render);
+            int below = 24 + text.LineHeight;
+            Assert.Contains(px.Skip(24 * 64).Take(text.LineHeight * 64), c => c.A > 0);
+            Assert.Contains(px.Skip(below * 64), c => c.A > 0);
         }
 
         [Fact]

@@ -147,7 +147,7 @@ namespace DaldeRio.engineCore.ui
                 {
                     for(_y = 0; _y < _dim.Y; ++_y)
                     {
-                        if(_elementArray[_y,_x] == value && _elementArray[_y, _x].Visible && _elementArray[_y, _x].Enabled)
+                        if(_elementArray[_y,_x] != null && _elementArray[_y,_x] == value && _elementArray[_y, _x].Visible && _elementArray[_y, _x].Enabled)
                         {
                             _index.Y = (int)_y;
                             _index.X = (int)_x;

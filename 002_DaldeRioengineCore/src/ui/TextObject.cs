@@ -80,16 +80,16 @@ namespace DaldeRio.engineCore.ui
                     {
                         int j = i + 1;
 
-                        // Walks back from the overflow point to the nearest space; that space
-                        // becomes the break.
-                        while (--j > 0)
+                        // Walks back from the overflow point to the nearest space in the current
+                        // line; that space becomes the break.
+                        while (--j > lineStart)
                         {
                             if (_text[j] == ' ') break;
                         }
 
-                        // No space found before index 1: the word cannot be broken, so wrapping
-                        // stops and _lines keeps its previous value.
-                        if (j == 0) return;
+                        // No space in the current line: the word cannot be broken, so it stays
+                        // whole and the scan goes on to the next space.
+                        if (j == lineStart) continue;
 
                         // Inserting after the space and then removing the space replaces it with a
                         // newline without shifting index j.
@@ -116,6 +116,7 @@ namespace DaldeRio.engineCore.ui
                 }
                 _lines = lines.ToArray();
                 // Rebuilt on every wrap with the new Width and Height, which depend on _lines.
+                if (_debugTexture != null) _debugTexture.Dispose();
                 _debugTexture = Utils.ColorTexture.Create(GameData.GRAPHICSDEVICE, (int)Width, (int)Height, Color.GreenYellow);
             }
         }
@@ -270,9 +271,9 @@ namespace DaldeRio.engineCore.ui
                     renderPosition.X = _renderPosition.X + LineOffest(_lines[i]);
                     GameData.SPRITEBATCH.DrawString(_font, _lines[i], renderPosition, Color, 0, Vector2.Zero, 1, SpriteEffects.None, Layer);
                     renderPosition.Y += _font.LineSpacing;
-                    // Stops once the pen passes TextboxHeight or MaxLines lines are drawn; the
-                    // height test uses absolute screen Y, not Y relative to the box.
-                    if (renderPosition.Y > TextboxHeight || i + 1 == _maxLines) break;
+                    // Stops once the pen passes TextboxHeight below the top of the box or MaxLines
+                    // lines are drawn.
+                    if (renderPosition.Y - _renderPosition.Y > TextboxHeight || i + 1 == _maxLines) break;
                 }
             }
         }

@@ -99,6 +99,7 @@ namespace DaldeRio.engineCore.utils
             Color[] ColorData = new Color[PixelCount];
             for (int i = -1; ++i < PixelCount;)
                 ColorData[i] = color;
+            target.SetData(ColorData);
         }
 
         public static T NumToEnum<T>(uint number)
@@ -114,10 +115,9 @@ namespace DaldeRio.engineCore.utils
             int currentLine = 1;
             foreach (string wordIter in wordArray)
             {
-                // Greedy wrap. It measures the length of the whole size vector, not just its
-                // width. A word that does not fit commits the current line with a newline and
-                // starts a new one.
-                if (font.MeasureString(line + wordIter).Length() > maxWidth)
+                // Greedy wrap on the measured width. A word that does not fit commits the current
+                // line with a newline and starts a new one.
+                if (font.MeasureString(line + wordIter).X > maxWidth)
                 {
                     returnString = returnString + line + '\n';
                     line = string.Empty;
