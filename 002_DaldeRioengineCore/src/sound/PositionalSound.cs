@@ -102,6 +102,7 @@ namespace DaldeRio.engineCore.sound {
 			if (_cue.IsStopped) {
 				SoundManager.stopSound(this);
 				_cue.Dispose();
+				_cue = null;
 				_audioEmitter = null;
 				return;
 			}

@@ -135,6 +135,7 @@ namespace DaldeRio.engineCore.ui
                 if (_allowAdvance)
                 {
                     Advance();
+                    return;
                 }
             }
 

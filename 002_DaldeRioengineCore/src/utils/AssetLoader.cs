@@ -142,18 +142,18 @@ namespace DaldeRio.engineCore.utils
             {
                 string str = re[i];
 
-                // Extensions are cut at the first dot, so "a.b.xnb" becomes "a"; the result can be
-                // passed to Load.
-                if (str.Contains("."))
+                // Extensions are cut at the first dot after the directory, so "a.b.xnb" becomes
+                // "a"; the result can be passed to Load.
+                if (str.IndexOf(".", dir.Length) >= 0)
                 {
-                    str = str.Remove(str.IndexOf("."));
+                    str = str.Remove(str.IndexOf(".", dir.Length));
                 }
 
                 if (str.Contains(CM.RootDirectory))
                 {
-                    // Removes the root and the following separator, e.g. "Content/ui/menu" becomes
-                    // "ui/menu".
-                    str = str.Remove(0, CM.RootDirectory.Length+1);
+                    // Removes everything up to the root and the following separator, e.g.
+                    // "Content/ui/menu" becomes "ui/menu".
+                    str = str.Remove(0, str.IndexOf(CM.RootDirectory) + CM.RootDirectory.Length+1);
                 }
 
                 str = str.Replace("\\", "/");
@@ -220,10 +220,11 @@ namespace DaldeRio.engineCore.utils
                 return;
             }
 
-            Vector2 re = new Vector2(Convert.ToSingle(v[0]), Convert.ToSingle(v[1]));
+            // Parsed with the invariant culture, as in applyProperty.
+            Vector2 re = new Vector2(Convert.ToSingle(v[0], CultureInfo.InvariantCulture), Convert.ToSingle(v[1], CultureInfo.InvariantCulture));
 
             PropertyInfo propInfo = target.getClass.GetProperty(prop);
-            if (propInfo.PropertyType == typeof(Vector2))
+            if (propInfo != null && propInfo.PropertyType == typeof(Vector2))
             {
                 propInfo.SetValue(target, re, null);
             }
@@ -241,7 +242,7 @@ namespace DaldeRio.engineCore.utils
 
             PropertyInfo propInfo = target.getClass.GetProperty(prop);
 
-            if (propInfo.PropertyType == typeof(Point))
+            if (propInfo != null && propInfo.PropertyType == typeof(Point))
             {
                 propInfo.SetValue(target, re, null);
             }

@@ -29,12 +29,16 @@ namespace DaldeRio.engineCore.utils
         {
             int i = threads.Count;
             // Joins from the newest to the oldest. A thread that was never started or has already
-            // finished is skipped, because IsAlive is false for it.
+            // finished is skipped, because IsAlive is false for it; a finished one is dropped.
             while((--i) >= 0)
             {
                 if(threads[i].thread != null && threads[i].thread.IsAlive)
                 {
                     threads[i].thread.Join();
+                }
+                if(threads[i].thread != null && (threads[i].thread.ThreadState & ThreadState.Stopped) != 0)
+                {
+                    threads.RemoveAt(i);
                 }
             }
         }
