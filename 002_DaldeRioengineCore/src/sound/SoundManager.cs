@@ -1,7 +1,8 @@
 /*
  * Plays XACT sound effects, narration and background music through static state shared by the
  * whole game. Initialize loads the audio engine and the sfx and music banks; if any step fails,
- * audioAvailable goes false and later calls return early or yield null. Effects are kept in a
+ * audioAvailable goes false and later calls return early or yield null. The narration banks are
+ * loaded apart from them, so that without those only narrations stay silent. Effects are kept in a
  * list, and stopped ones are queued for removal in Update, which also moves the listener point
  * with the camera. Volume setters clamp to 0..1, apply the value to the XACT categories and store
  * it in the game data.
@@ -143,6 +144,15 @@ namespace DaldeRio.engineCore.sound
                 sfxBank = new SoundBank(_audioEngine, @"Content\xact\sfx.xsb");
                 musicWaveBank = new WaveBank(_audioEngine, @"Content\xact\music.xwb");
                 musicBank = new SoundBank(_audioEngine, @"Content\xact\music.xsb");
+                try
+                {
+                    narrWaveBank = new WaveBank(_audioEngine, @"Content\xact\narration.xwb");
+                    narrBank = new SoundBank(_audioEngine, @"Content\xact\narration.xsb");
+                }
+                catch
+                {
+                    narrBank = null;
+                }
 
                 // The sfx volume acts on the "Default" category and the music volume on the
                 // "Music" category.
