@@ -93,7 +93,7 @@ namespace DaldeRio.engineCore
 
         #region notifications
 
-        protected static EngineNotification[] notifications;
+        protected static EngineNotification[] notifications = new EngineNotification[0];
 
         #endregion
 
@@ -155,16 +155,6 @@ namespace DaldeRio.engineCore
 
             if (GameData.XBOX)
                 game.Components.Add(new Microsoft.Xna.Framework.GamerServices.GamerServicesComponent(game));
-
-
-
-            if (loadingPath != null)
-            {
-                loadingScreen = AssetLoader.Load<Texture2D>(loadingPath);
-
-                loadingRect = new Rectangle(0, 0, loadingScreen.Width, loadingScreen.Height);
-
-            }
         }
 
         public virtual void initialize()
@@ -219,6 +209,15 @@ namespace DaldeRio.engineCore
             scaledPass = new RenderTarget2D(GameData.GRAPHICSDEVICE, GameData.GRAPHICSMANAGER.PreferredBackBufferWidth, GameData.GRAPHICSMANAGER.PreferredBackBufferHeight);
 
             setupSnapshot();
+
+            // Read here, after a derived engine's constructor has had its chance to set the path.
+            if (loadingPath != null)
+            {
+                loadingScreen = AssetLoader.Load<Texture2D>(loadingPath);
+
+                loadingRect = new Rectangle(0, 0, loadingScreen.Width, loadingScreen.Height);
+
+            }
 
             SoundManager.Initialize();
 
