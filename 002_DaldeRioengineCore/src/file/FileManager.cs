@@ -126,7 +126,8 @@ namespace DaldeRio.engineCore.file
                             if (gamer.IsGuest)
                             {
                                 // A guest player ends the request here, with nothing saved or
-                                // loaded.
+                                // loaded, and frees the device for later requests.
+                                _saving = _loading = _accessFlag = false;
                                 return;
                             }
                         }
@@ -167,8 +168,8 @@ namespace DaldeRio.engineCore.file
             }
             else
             {
-                // With no usable device, a pending load is given up.
-                _loading = false;
+                // With no usable device, a pending save or load is given up.
+                _saving = _loading = _accessFlag = false;
             }
         }
 
@@ -215,14 +216,20 @@ namespace DaldeRio.engineCore.file
                 _container.DeleteFile(_filename);
             }
 
-            // Open the save file
-            _stream = _container.CreateFile(_filename);
+            try
+            {
+                // Open the save file
+                _stream = _container.CreateFile(_filename);
 
-            // Serialize the objects
-            _serializer.Serialize(_stream, GameData.Get());
-
-            _stream.Close();
-            _container.Dispose();
+                // Serialize the objects
+                _serializer.Serialize(_stream, GameData.Get());
+            }
+            finally
+            {
+                // Closed on failure too, before the caller asks for the device again.
+                if (_stream != null) _stream.Close();
+                _container.Dispose();
+            }
             
             _saving = false;
             _accessFlag = false;
