@@ -294,6 +294,48 @@ namespace BrabeVik.Tests
         }
 
         [Fact]
+        public void ClampInRectHoldsAVectorWithinThePaddedRect()
+        {
+            var v = new Vector2(-5, 95);
+            FP.clampInRect(ref v, 0, 0, 100, 100, 10);
+            Assert.Equal(new Vector2(10, 90), v);
+        }
+
+        [Fact]
+        public void AlarmsFireWhenDueAndTheirCallbacksMayReArmOrClearThem()
+        {
+            var alarms = FP.alarms;
+            FP.alarms = new List<Alarm>();
+            try
+            {
+                int ticks = 0, others = 0;
+                Alarm.callbackDelegate other = () => others++;
+                Alarm.callbackDelegate tick = null;
+                tick = () => { ticks++; FP.alarm(1, tick); };
+                GameData.totalTime = 0;
+                FP.alarm(1, tick);
+                GameData.totalTime = 999;
+                FP.update();
+                Assert.Equal(0, ticks);
+                GameData.totalTime = 1000;
+                FP.update();
+                GameData.totalTime = 2000;
+                FP.update();
+                Assert.Equal(2, ticks);
+                Assert.Single(FP.alarms);
+
+                FP.alarm(0.5, other);
+                FP.alarm(0.5, FP.clearAlarms);
+                GameData.totalTime = 3000;
+                FP.update();
+                Assert.Equal(2, ticks);
+                Assert.Equal(0, others);
+                Assert.Empty(FP.alarms);
+            }
+            finally { FP.alarms = alarms; }
+        }
+
+        [Fact]
         public void EasingShapesProgressAndFrameTweensCountFrames()
         {
             var w = new World();

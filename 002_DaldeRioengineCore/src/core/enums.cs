@@ -5,7 +5,7 @@
  * alarm() registers or re-arms an Alarm in the shared alarms list, and update(), which must be
  * called once per frame, fires every alarm whose target time has passed against
  * GameData.totalTime. Each Alarm computes its own target time when it is created and removes
- * itself from FP.alarms after invoking its callback.
+ * itself from FP.alarms before invoking its callback.
  */
 using dataClasses;
 using DaldeRio.engineCore.utils;
@@ -81,7 +81,7 @@ namespace DaldeRio.engineCore.core {
 		/// <param name="width">Width of the rectangle.</param>
 		/// <param name="height">Height of the rectangle.</param>
 		/// <param name="padding">Padding for the rectangle, 0 by default.</param>
-		public static void clampInRect(Vector2 e, float x, float y, float width, float height, float padding=0) {
+		public static void clampInRect(ref Vector2 e, float x, float y, float width, float height, float padding=0) {
 			e.X = MathHelper.Clamp(e.X, x + padding, x + width - padding);
 			e.Y = MathHelper.Clamp(e.Y, y + padding, y + height - padding);
 		}
@@ -406,11 +406,13 @@ namespace DaldeRio.engineCore.core {
 		// Update //
 		///////////
 		public static void update () {
-			// The loop runs backward because a fired Alarm removes itself from this list; removing
-			// index i shifts only later items, and a backward loop has already visited those.
-			for (int i = alarms.Count-1; i >= 0; i--){
-				if (alarms[i].targetTime <= GameData.totalTime) {
-					alarms[i].callBack();
+			// The loop runs backward over a copy, because a fired Alarm removes itself from this
+			// list and its callback may add, remove or clear alarms; one that an earlier callback
+			// removed is skipped, and one added is first checked on the next update.
+			Alarm[] current = alarms.ToArray();
+			for (int i = current.Length-1; i >= 0; i--){
+				if (alarms.Contains(current[i]) && current[i].targetTime <= GameData.totalTime) {
+					current[i].callBack();
 				}
 			}
 		}
@@ -430,10 +432,11 @@ namespace DaldeRio.engineCore.core {
         }
 
         public void callBack() {
-			// DynamicInvoke calls the delegate through reflection; the alarm then deletes itself
-			// from FP.alarms, so each Alarm fires at most once.
-			_callBackMethod.DynamicInvoke();
+			// The alarm deletes itself from FP.alarms before DynamicInvoke calls the delegate
+			// through reflection, so each Alarm fires at most once and a callback that re-arms
+			// itself through FP.alarm adds a new one.
             FP.removeAlarm(this);
+			_callBackMethod.DynamicInvoke();
         }
     }
 }
