@@ -301,6 +301,11 @@ namespace BrabeVik.Tests
             var cross = new Entity(0, 0, new RotatableBox(100, 10, 0, 0, -MathHelper.PiOver4));
             Assert.True(cross.collideWith(bar, 0, 70));
             Assert.False(cross.collideWith(bar, 200, 70));
+            var shifted = new Entity(0, 0, new RotatableBox(10, 10, 50, 0));
+            Assert.True(dot.collideWith(shifted, 52, 2));
+            var square = new Entity(0, 0, new RotatableBox(10, 10));
+            Assert.True(square.collideWith(shifted, 55, 5));
+            Assert.False(square.collideWith(shifted, 5, 5));
         }
 
         [Fact]

@@ -3,8 +3,9 @@
  * corners are kept relative to the origin. Whenever size, origin or rotation changes, the corners
  * are rotated into translatedPoints, and the axis-aligned bounds (RotLeft..RotBottom) and two edge
  * normals are rebuilt. Collision with a plain mask, a Hitbox or another RotatableBox uses the
- * separating axis test: both shapes' corners are offset by their parents' positions and projected
- * onto each shape's axes, and any axis with no overlap proves there is no contact.
+ * separating axis test: both shapes' corners are offset by their parents' positions (and a box's
+ * own X and Y) and projected onto each shape's axes, and any axis with no overlap proves there is
+ * no contact.
  */
 using System;
 using System.Linq;
@@ -15,9 +16,9 @@ namespace DaldeRio.engineCore.mask
     public class RotatableBox : Mask
     {
         /// <summary>
-        /// Added only to the bounds; the separating axis test uses the parent's position instead,
-        /// and changing X or Y leaves the bounds as they are until the next size, origin or
-        /// rotation change.
+        /// Offset from the parent's position, added to the bounds and to the corners in the
+        /// separating axis test; changing X or Y leaves the bounds as they are until the next
+        /// size, origin or rotation change.
         /// </summary>
         public int X;
         public int Y;
@@ -169,9 +170,9 @@ namespace DaldeRio.engineCore.mask
 
         protected virtual bool collideRotatableBox(RotatableBox other)
         {
-            // Each box supplies its own rotated corners and axes, giving the four axes needed for
-            // two rectangles.
-            return separatingAxisCollision(other, other.translatedPoints, other.axes);
+            // Each box supplies its own rotated corners, shifted by its offset, and axes, giving
+            // the four axes needed for two rectangles.
+            return separatingAxisCollision(other, other.translatedPoints.Select(p => new Vector2(p.X + other.X, p.Y + other.Y)).ToArray(), other.axes);
         }
 
         private bool separatingAxisCollision(Mask other, Vector2[] otherPoints, Vector2[] otherAxes=null)
@@ -188,8 +189,8 @@ namespace DaldeRio.engineCore.mask
             int i = translatedPoints.Length;
             while((--i)>=0)
             {
-                // Corners move to world space using only the parent's position.
-                pointsA[i] = new Vector2(translatedPoints[i].X + parent.X, translatedPoints[i].Y + parent.Y);
+                // Corners move to world space by the offset and the parent's position.
+                pointsA[i] = new Vector2(translatedPoints[i].X + X + parent.X, translatedPoints[i].Y + Y + parent.Y);
             }
             i = otherPoints.Length;
             while((--i)>=0)
