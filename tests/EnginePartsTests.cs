@@ -206,6 +206,28 @@ namespace BrabeVik.Tests
         }
 
         [Fact]
+        public void AnimationEndCallbackMayStartAHeldSheetFromItsFirstFrame()
+        {
+            GameHost.Start();
+            var e = new Entity(0, 0);
+            var held = Sheet("held", "tex/white", 0, 1, 8, 1);
+            held.data.animationEndAction = "hold";
+            GameHost.Do(() =>
+            {
+                e.renderObject.useSpriteSheet(Sheet("once", "tex/white", 0, 1));
+                e.renderObject.setCallback(() => e.renderObject.useSpriteSheet(held));
+                e.renderObject.setupRender();
+            });
+            Assert.Same(held, e.renderObject.spriteSheet);
+            Assert.Equal(0, e.renderObject.animationFrame);
+            Assert.False(e.renderObject.locked);
+            e.renderObject.setupRender();
+            e.renderObject.setupRender();
+            Assert.Equal(1, e.renderObject.animationFrame);
+            Assert.True(e.renderObject.locked);
+        }
+
+        [Fact]
         public void EmitterPlaysItsSoundWhileInTheWorldAndMovesIt()
         {
             GameHost.Start();

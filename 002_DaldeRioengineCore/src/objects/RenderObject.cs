@@ -166,7 +166,9 @@ namespace DaldeRio.engineCore.objects
                     {
                         callback = null;
                     }
-
+                    // A callback that set another sheet, reset or moved the frame has already
+                    // chosen what plays next, so the ended sheet's end action no longer applies.
+                    if (spriteSheet == null || animationFrame < spriteSheet.data.animation.Length) return;
 
                     switch (spriteSheet.data.animationEndAction)
                     {
