@@ -9,6 +9,7 @@ using DaldeRio.engineCore.core;
 using DaldeRio.engineCore.input;
 using DaldeRio.engineCore.mask;
 using DaldeRio.engineCore.objects;
+using DaldeRio.engineCore.particleSystem;
 using DaldeRio.engineCore.render;
 using DaldeRio.engineCore.sound;
 using DaldeRio.engineCore.ui;
@@ -225,6 +226,29 @@ namespace BrabeVik.Tests
             e.renderObject.setupRender();
             Assert.Equal(1, e.renderObject.animationFrame);
             Assert.True(e.renderObject.locked);
+        }
+
+        [Fact]
+        public void ParticleEmitterMovesIntoItsParticleWorldAndKeepsItsParticles()
+        {
+            GameHost.Start();
+            var placed = new World();
+            var particles = new World();
+            var emitter = new ParticleBoss { particleWorld = particles, spriteSheetPath = new[] { "test/particles/smokeXML" }, spriteSheetKey = new[] { "SMOKE_1" }, lifeMin = 10, lifeMax = 10, killOnAnimationEnd = true };
+            GameHost.Do(() =>
+            {
+                placed.add(emitter);
+                placed.updateLists();
+                particles.updateLists();
+                emitter.burst(1);
+                particles.updateLists();
+                particles.update();
+                particles.update();
+                particles.updateLists();
+            });
+            Assert.Same(particles, emitter.world);
+            Assert.Equal(0u, placed.count);
+            Assert.NotEmpty(particles.entities["PARTICLE"]);
         }
 
         [Fact]

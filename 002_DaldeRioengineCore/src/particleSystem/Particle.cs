@@ -98,8 +98,8 @@ namespace DaldeRio.engineCore.particleSystem
 		{
 			if (totalFrames == -1)
 			{
-				// The frame count is read on the first render and cached; -1 marks it as not yet
-				// read.
+				// ParticleBoss sets the frame count on each spawn; otherwise it is read on the first
+				// render and cached, -1 marking it as not yet read.
 				totalFrames = renderObject.getAnimationFrames();
 			}
 

@@ -209,6 +209,9 @@ namespace DaldeRio.engineCore.particleSystem
                 particle.renderObject.useSpriteSheet(SpriteSheet.getSpriteSheet(spriteSheetPath[r], spriteSheetKey[r]));
             }
             particle.renderObject.reset();
+            // Counted now for the sheet just set, so killOnAnimation does not compare with the
+            // unread count (-1) before the first render, or with a recycled particle's old one.
+            particle.totalFrames = particle.renderObject.getAnimationFrames();
             particle.renderObject.color = colorStart;
             // Origin is set after the sheet and reset so it uses the current frame's size.
             particle.renderObject.origin = new Vector2(particle.renderObject.renderRect.Width / 2, particle.renderObject.renderRect.Height / 2);
@@ -236,8 +239,8 @@ namespace DaldeRio.engineCore.particleSystem
 
         public void burst(int count)
         {
-            // Post-decrement runs the loop count + 1 times, e.g. burst(3) spawns 4.
-            while (count-- >= 0)
+            // Runs the loop count times, e.g. burst(3) spawns 3.
+            while (count-- > 0)
             {
                 spawn();
             }
@@ -290,10 +293,14 @@ namespace DaldeRio.engineCore.particleSystem
 
         public override void removed()
         {
-            // The emitter cannot spawn or update after removal.
-            particles = null;
-            spriteSheetPath = null;
-            spriteSheetKey = null;
+            // The emitter cannot spawn or update after removal, unless it is only leaving another
+            // world for particleWorld (see added).
+            if (particleWorld == null || world == particleWorld)
+            {
+                particles = null;
+                spriteSheetPath = null;
+                spriteSheetKey = null;
+            }
             base.removed();
         }
     }
