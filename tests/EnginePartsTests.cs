@@ -70,6 +70,10 @@ namespace BrabeVik.Tests
             Assert.True(set.hasGid(17));
             Assert.False(set.hasGid(18));
             Assert.Equal(new Rectangle(8, 4, 4, 4), set.getRect(set.fromGid(16)));
+            var spaced = new TileSet { firstGID = 1, tileWidth = 4, tileHeight = 4, margin = 1, spacing = 2 };
+            GameHost.Do(() => spaced.image = new Texture2D(GameHost.Game.GraphicsDevice, 16, 8));
+            Assert.False(spaced.hasGid(3));
+            Assert.Equal(new Rectangle(7, 1, 4, 4), spaced.getRect(1));
 
             var tile = new Tile();
             AnimatedTile.tileAnimationI = 1;

@@ -31,9 +31,9 @@ namespace DaldeRio.engineCore.render
             { 
                 _image = value;
                 if (_image == null) return;
-				// After setting the image, calculate the number of rows and columns and recalculate the total number of tiles
-				numCols = (int)Math.Floor((double)value.Width / tileWidth);
-				numRows = (int)Math.Floor((double)value.Height / tileHeight);
+				// After setting the image, calculate the number of rows and columns (past the margin, with spacing between tiles) and recalculate the total number of tiles
+				numCols = (int)Math.Floor((double)(value.Width - margin + spacing) / (tileWidth + spacing));
+				numRows = (int)Math.Floor((double)(value.Height - margin + spacing) / (tileHeight + spacing));
 				numTiles = numRows * numCols;
 			}
 		}
@@ -76,9 +76,9 @@ namespace DaldeRio.engineCore.render
 		/// <returns></returns>
 		public Rectangle getRect(int id)
 		{
-			// Row-major order: with 4 columns, id 6 is column 2, row 1; spacing and margin are not
-			// applied.
-			return new Rectangle((id % numCols) * tileWidth, (id / numCols) * tileHeight, tileWidth, tileHeight);
+			// Row-major order: with 4 columns, id 6 is column 2, row 1; tiles start after the margin
+			// and are spacing apart.
+			return new Rectangle(margin + (id % numCols) * (tileWidth + spacing), margin + (id / numCols) * (tileHeight + spacing), tileWidth, tileHeight);
 		}
 	}
 }
