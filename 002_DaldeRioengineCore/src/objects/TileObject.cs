@@ -119,19 +119,19 @@ namespace DaldeRio.engineCore.objects
 
         /// <summary>
         /// Changing the sheet picks up the current frame straight away; the same Path and Key keeps
-        /// the current state.
+        /// the current state. A null sheet, or one without data, leaves the tile without a texture.
         /// </summary>
         public void useSpriteSheet(SpriteSheet spriteSheet) {
-            if (_spriteSheet == null || _spriteSheet.Path != spriteSheet.Path || _spriteSheet.Key != spriteSheet.Key)
+            if (_spriteSheet == null || spriteSheet == null || _spriteSheet.Path != spriteSheet.Path || _spriteSheet.Key != spriteSheet.Key)
             {
                 animationI = 0;
                 animationHoldI = 0;
                 _spriteSheet = spriteSheet;
                 // Tile textures belong to the level content category, so unloading Level releases
                 // them.
-                _texture = utils.AssetLoader.Load<Texture2D>(_spriteSheet.data.graphicPath, utils.AssetLoader.ContentType.Level);
+                _texture = _spriteSheet != null && _spriteSheet.data != null ? utils.AssetLoader.Load<Texture2D>(_spriteSheet.data.graphicPath, utils.AssetLoader.ContentType.Level) : null;
                 
-                if (_spriteSheet != null)
+                if (_spriteSheet != null && _spriteSheet.data != null)
                 {
                     drawPrime();
                 }
