@@ -48,7 +48,7 @@ namespace DaldeRio.engineCore.objects
             // close together can pick the same entry.
             int index = rand.Next(holder.spriteSheets.Count);
 
-            return getSpriteSheet(spriteSheet, holder.spriteSheets.ElementAt(index).Key);
+            return getSpriteSheet(spriteSheet, holder.spriteSheets.ElementAt(index).Key, contentType);
         }
 
         public static SpriteSheet stillImage(string path, AssetLoader.ContentType contentType=AssetLoader.ContentType.Default)
