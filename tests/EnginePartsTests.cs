@@ -9,6 +9,7 @@ using DaldeRio.engineCore.core;
 using DaldeRio.engineCore.input;
 using DaldeRio.engineCore.mask;
 using DaldeRio.engineCore.objects;
+using DaldeRio.engineCore.particleSystem;
 using DaldeRio.engineCore.render;
 using DaldeRio.engineCore.sound;
 using DaldeRio.engineCore.ui;
@@ -69,6 +70,10 @@ namespace BrabeVik.Tests
             Assert.True(set.hasGid(17));
             Assert.False(set.hasGid(18));
             Assert.Equal(new Rectangle(8, 4, 4, 4), set.getRect(set.fromGid(16)));
+            var spaced = new TileSet { firstGID = 1, tileWidth = 4, tileHeight = 4, margin = 1, spacing = 2 };
+            GameHost.Do(() => spaced.image = new Texture2D(GameHost.Game.GraphicsDevice, 16, 8));
+            Assert.False(spaced.hasGid(3));
+            Assert.Equal(new Rectangle(7, 1, 4, 4), spaced.getRect(1));
 
             var tile = new Tile();
             AnimatedTile.tileAnimationI = 1;
@@ -206,6 +211,51 @@ namespace BrabeVik.Tests
         }
 
         [Fact]
+        public void AnimationEndCallbackMayStartAHeldSheetFromItsFirstFrame()
+        {
+            GameHost.Start();
+            var e = new Entity(0, 0);
+            var held = Sheet("held", "tex/white", 0, 1, 8, 1);
+            held.data.animationEndAction = "hold";
+            GameHost.Do(() =>
+            {
+                e.renderObject.useSpriteSheet(Sheet("once", "tex/white", 0, 1));
+                e.renderObject.setCallback(() => e.renderObject.useSpriteSheet(held));
+                e.renderObject.setupRender();
+            });
+            Assert.Same(held, e.renderObject.spriteSheet);
+            Assert.Equal(0, e.renderObject.animationFrame);
+            Assert.False(e.renderObject.locked);
+            e.renderObject.setupRender();
+            e.renderObject.setupRender();
+            Assert.Equal(1, e.renderObject.animationFrame);
+            Assert.True(e.renderObject.locked);
+        }
+
+        [Fact]
+        public void ParticleEmitterMovesIntoItsParticleWorldAndKeepsItsParticles()
+        {
+            GameHost.Start();
+            var placed = new World();
+            var particles = new World();
+            var emitter = new ParticleBoss { particleWorld = particles, spriteSheetPath = new[] { "test/particles/smokeXML" }, spriteSheetKey = new[] { "SMOKE_1" }, lifeMin = 10, lifeMax = 10, killOnAnimationEnd = true };
+            GameHost.Do(() =>
+            {
+                placed.add(emitter);
+                placed.updateLists();
+                particles.updateLists();
+                emitter.burst(1);
+                particles.updateLists();
+                particles.update();
+                particles.update();
+                particles.updateLists();
+            });
+            Assert.Same(particles, emitter.world);
+            Assert.Equal(0u, placed.count);
+            Assert.NotEmpty(particles.entities["PARTICLE"]);
+        }
+
+        [Fact]
         public void EmitterPlaysItsSoundWhileInTheWorldAndMovesIt()
         {
             GameHost.Start();
@@ -301,6 +351,11 @@ namespace BrabeVik.Tests
             var cross = new Entity(0, 0, new RotatableBox(100, 10, 0, 0, -MathHelper.PiOver4));
             Assert.True(cross.collideWith(bar, 0, 70));
             Assert.False(cross.collideWith(bar, 200, 70));
+            var shifted = new Entity(0, 0, new RotatableBox(10, 10, 50, 0));
+            Assert.True(dot.collideWith(shifted, 52, 2));
+            var square = new Entity(0, 0, new RotatableBox(10, 10));
+            Assert.True(square.collideWith(shifted, 55, 5));
+            Assert.False(square.collideWith(shifted, 5, 5));
         }
 
         [Fact]
