@@ -156,7 +156,13 @@ namespace BrabeVik.Tests
             var b = Boss<Boss2>();
             GameHost.Do(() => b.Y = 10);
             GameHost.Until(() => b.CurrentPhase == Boss2.Phases.LeftFistDown, 60);
-            Fight(b, 20, () => b.CurrentPhase == Boss2.Phases.RightFistDown);
+            // A fist let down to the player line costs one shield or heart, then the other fist comes.
+            int before = 0;
+            for (int i = 0; i < 900 && b.CurrentPhase == Boss2.Phases.LeftFistDown; i++)
+                GameHost.Do(() => { before = PlayerStatus.ShieldStatus + PlayerStatus.HP; foreach (var e in Minions()) Level.Instance.recycle(e); }, 1);
+            Assert.Equal(Boss2.Phases.LeftFistWait, b.CurrentPhase);
+            Assert.Equal(before - 1, PlayerStatus.ShieldStatus + PlayerStatus.HP);
+            Fight(b, 20, () => b.CurrentPhase == Boss2.Phases.LeftFistDown);
             Assert.Equal(350, b.HP);
             Fight(b, 20, () => b.CurrentPhase == Boss2.Phases.Bomber);
             GameHost.Until(() => Minions().OfType<BombEnemy>().Any(), 90);

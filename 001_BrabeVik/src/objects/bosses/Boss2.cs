@@ -650,7 +650,6 @@ namespace BrabeVik.objects.bosses
             }
             else if (fistHitArea.bottom >= GameData.playerHitY)
             {
-                PlayerStatus.ReceiveDamage(1);
                 this.destroyFist(true, Left);
 
                 this.Laser.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss2/bossBeamXML", "BOSS2_BEAM_FIRE"));
