@@ -40,7 +40,7 @@ namespace BrabeVik.Tests
             // Opened over the level as Engine.DoGameMode adds it with GameData.EDITOR, and drawn.
             var editor = GameHost.Get(() => new Game3Editor());
             GameHost.Do(() => EngineCore.newWorldOrder = EngineCore.activeWorlds.Append(editor).ToList(), 3);
-            string file = GameHost.Get(() =>
+            GameHost.Do(() =>
             {
                 editor.ADD_WAVE();
                 editor.ADD_WAVE();
@@ -53,6 +53,12 @@ namespace BrabeVik.Tests
                 editor.ADD_ENEMY();
                 editor.BONUS();
                 Game3Editor.currentEntity.time = 1500;
+                // A loadout other than the right-hand one (as LOADOUT sets it): the bonus enters from the left.
+                Game3Editor.currentEntity.data.LoadoutPool = new[] { 5 };
+                Game3Editor.currentEntity.data.PathPool = Game3Editor.getPathFromData(Game3Editor.currentEntity.data);
+            });
+            string file = GameHost.Get(() =>
+            {
                 editor.PREV_WAVE();
                 editor.NEXT_WAVE();
                 editor.SAVE();
@@ -76,6 +82,7 @@ namespace BrabeVik.Tests
             Assert.Equal((int)pathData.type.sine, sub.SpawnData[0].PathPool[0].Type);
             Assert.Equal((int)enemyData.typePool.bonus, sub.SpawnData[1].TypePool[0]);
             Assert.Equal(150, sub.SpawnData[1].MinY);
+            Assert.Equal(sub.SpawnData[1].PathPool[0].Nodes[0].X, sub.SpawnData[1].MinX);
         }
     }
 }

@@ -438,9 +438,9 @@ namespace BrabeVik.editor {
             }
             else if(we.data.TypePool[0] == (int)enemyData.typePool.bonus)
             {
-                // A bonus spawns on the left edge for loadout 0 and on the right edge otherwise,
-                // at y = 150. This matches the nodes built by getPathFromData.
-                we.data.MinX = we.data.MaxX = ((we.data.LoadoutPool[0] == 0) ? GameData.ACTIVEAREA.X : GameData.ACTIVEAREA.Right - 1);
+                // A bonus spawns on the right edge for loadout hyman and on the left edge
+                // otherwise, at y = 150. This matches the nodes built by getPathFromData.
+                we.data.MinX = we.data.MaxX = ((we.data.LoadoutPool[0] != (int)enemyData.loudoutPool.hyman) ? GameData.ACTIVEAREA.X : GameData.ACTIVEAREA.Right - 1);
                 we.data.MinY = we.data.MaxY = 150;
 
                 currentEntity.spawnX = we.data.MinX;
@@ -1170,7 +1170,7 @@ namespace BrabeVik.editor {
                 // Keeps a bonus locked to the edge set by its loadout every frame, overriding any
                 // horizontal drag. This reads LoadoutPool[0] and throws if it is empty.
                 if (currentEntity.data.TypePool[0] == (int)enemyData.typePool.bonus) {
-                    currentEntity.spawnX = currentEntity.data.LoadoutPool[0] == 0 ? GameData.ACTIVEAREA.Left : GameData.ACTIVEAREA.Right - 1;
+                    currentEntity.spawnX = currentEntity.data.LoadoutPool[0] != (int)enemyData.loudoutPool.hyman ? GameData.ACTIVEAREA.Left : GameData.ACTIVEAREA.Right - 1;
                 }
             }
             else
