@@ -56,7 +56,7 @@ namespace BrabeVik.ui.elements {
                 this._right.X = this.Width + this._left.renderRect.Right - this.X;
                 // The fill is scaled so its drawn width equals the bar width, e.g. a 375-pixel bar
                 // over a 25-pixel slice gives scale 15.
-                this._fill.scale.X = this.Width / this._fill.renderRect.Width;
+                this._fill.scale.X = (float)this.Width / this._fill.renderRect.Width;
             }
         }
 
