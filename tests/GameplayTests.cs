@@ -269,6 +269,27 @@ namespace BrabeVik.Tests
             GameHost.Press(Buttons.B);
             Assert.IsType<Start>(GameHost.Screen);
             Assert.Equal((6, points + 7), (GameData.CurrentLevel, PlayerStatus.SkillPoints));
+
+            // Pads 2 and 3 alone (slot 0 empty): once tallied, the crown is on the top scorer's row and each bar's fill meets its right cap.
+            GameHost.Do(() =>
+            {
+                PlayerStatus.ClearPlayers();
+                PlayerStatus.RegisterPlayer(Pads[1]);
+                PlayerStatus.RegisterPlayer(Pads[2]);
+                PlayerStatus.Score[1] = 500;
+                PlayerStatus.Score[2] = 300;
+                GameData.ui.ShowScreen(UI.MenuScreen.LevelSummary, data);
+            }, 110);
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var crown = (DaldeRio.engineCore.objects.DecoEntity)typeof(LevelSummary).GetField("Crown", flags).GetValue(GameHost.Screen);
+            var bars = (ui.elements.ScoreElement[])typeof(LevelSummary).GetField("_playerBar", flags).GetValue(GameHost.Screen);
+            Assert.True(crown.Visible);
+            Assert.Equal(bars[1].Y, crown.Y);
+            foreach (var bar in bars.Skip(1).Take(2))
+            {
+                var fill = (DaldeRio.engineCore.objects.RenderObject)typeof(ui.elements.ScoreElement).GetField("_fill", flags).GetValue(bar);
+                Assert.Equal(bar.Width, fill.scale.X * fill.renderRect.Width, 2);
+            }
         }
 
         [Fact]

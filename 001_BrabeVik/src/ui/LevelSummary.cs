@@ -397,11 +397,10 @@ namespace BrabeVik.ui
                 _earnedSkillPoints += 1;
             }
 
-            Crown.Y = _playerBar[0].Y; // adjust the Captain Crown image to starting Y position.
-
             // Seeds the leader with the first occupied slot. First() throws if no player slot is
             // filled.
             PlayerActor maxScorer = (from x in PlayerStatus.Players where x != null select x).First();
+            Crown.Y = _playerBar[maxScorer.PlayerIndex()].Y; // adjust the Captain Crown image to starting Y position.
 
             for (int i = 0; i < 4; i++)
             {
