@@ -284,9 +284,8 @@ namespace BrabeVik.ui
                 }
 
                 // Each bar's width is that player's share of the stage total. For example, 300 of
-                // 1200 points fills 25%. With a stage total of 0 the percentage is not a finite
-                // number.
-                _playerBar[i].SetWidthByPercent((double)_playerCurrentScore[i] / _earnedPoints);
+                // 1200 points fills 25%. With a stage total of 0 every bar stays empty.
+                _playerBar[i].SetWidthByPercent(_earnedPoints == 0 ? 0 : (double)_playerCurrentScore[i] / _earnedPoints);
                 // The score label follows the growing bar's right edge.
                 _playerScore[i].X = _playerBar[i].X + _playerBar[i].Width + 170;
                 _playerScore[i].Text = Math.Floor(_playerCurrentScore[i]).ToString();
