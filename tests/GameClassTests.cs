@@ -75,6 +75,20 @@ namespace BrabeVik.Tests
             path.Update(e, 5);
             Assert.Equal(0.1, path.currentAngle, 3);
         }
+
+        [Fact]
+        public void SlavedElementLeavesItsPathToTheMaster()
+        {
+            var master = new EnemyMasterAI(GameData.ColorRef[0], GameData.ColorRef, new EntityBase(300, 200));
+            var e = new EntityBase(95, 95);
+            e.setHitbox(10, 10);
+            var element = new EnemyElementAI(master, GameData.ColorRef[0], GameData.ColorRef, e) { Path = new Path(100, 100, new Path.Data.NodeData(Nodes(false, 100, 100, 300, 100))), Velocity = 5, Slave = true };
+            for (int i = 0; i < 10; i++) { element.Update(); e.update(); }
+            Assert.Equal((95f, 95f), (e.X, e.Y));
+            element.Slave = false;
+            for (int i = 0; i < 10; i++) { element.Update(); e.update(); }
+            Assert.True(e.X > 120);
+        }
     }
 
     public class HitAreaTests

@@ -14,13 +14,13 @@ namespace BrabeVik.ai
         protected float _offsetX, _offsetY;
         protected bool _slave;
 
-        public float OffsetX { get; protected set; }
-        public float OffsetY { get; protected set; }
+        public float OffsetX { get { return _offsetX; } protected set { _offsetX = value; } }
+        public float OffsetY { get { return _offsetY; } protected set { _offsetY = value; } }
         /// <summary>
-        /// The master checks this property, but Update and UpdateSlave use the separate fields
-        /// _slave, _offsetX and _offsetY, which nothing here assigns.
+        /// The master checks this property; Update and UpdateSlave read its field _slave, and the
+        /// offsets' fields _offsetX and _offsetY.
         /// </summary>
-        public bool Slave { get; set; }
+        public bool Slave { get { return _slave; } set { _slave = value; } }
 
 
         public EnemyElementAI(EnemyMasterAI master, Color colorState, Color[] colorRange, EntityBase entity = null) : base(colorState, colorRange, entity, null)
