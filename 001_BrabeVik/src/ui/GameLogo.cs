@@ -175,7 +175,10 @@ namespace BrabeVik.ui {
 
                 //Checks to see if gamer is still signed in
                 if (GameData.XBOX && !GameData.LoggedInGamer(primaryPlayer.playerIndex)) {
+                    // The claim is dropped in full, so CheckInput takes the next press again.
                     this.primaryPlayer = null;
+                    GameInput.PrimaryInput = null;
+                    primarySelected = false;
 
                 } else {
 
