@@ -489,8 +489,8 @@ namespace BrabeVik.objects.bosses
 				case Phases.Phase3:
 					skullFistHitArea = new HitArea(this, 112, 115, SkullOver.X - (SkullOver.renderRect.Width / 2 - 60), SkullOver.Y)
 					{
-						type = GetTargetEnemyTypeFromColor(GameData.ColorRef[0]),
-						color = GameData.ColorRef[0]
+						type = GetTargetEnemyTypeFromColor(GameData.ColorRef[skullFistColor]),
+						color = GameData.ColorRef[skullFistColor]
 					};
 					var hfpa1 = skullFistHitArea;
 					world.add(hfpa1);
