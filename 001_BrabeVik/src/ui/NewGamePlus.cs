@@ -40,7 +40,7 @@ namespace BrabeVik.ui
             desc = NewTextObject("You have unlocked New Game Plus!\nSelect Continue to try a new challenge!", "font/Menu_20pt");
             desc.Color = new Color(64, 41, 21);
             desc.TextboxWidth = 500;
-            desc.Align = TextObject.Alignment.Right;
+            desc.Align = TextObject.Alignment.Center;
             desc.X = GameData.UIFRAME.Center.X - desc.HalfWidth;
             desc.Y = congrats.Y + congrats.Height + 15;
 
