@@ -97,7 +97,8 @@ namespace BrabeVik.objects
 		{
 			base.update();
 
-			// Runs after base.update, which may have recycled the bomb and cleared _ai.
+			// Runs after base.update. A recycle there is applied at the next updateLists, which
+			// clears _ai, so _ai is still set here.
 			BombIndicator.color = this._ai.ColorState;
 		}
 
