@@ -79,6 +79,7 @@ namespace BrabeVik.Tests
         [Fact]
         public void SlavedElementLeavesItsPathToTheMaster()
         {
+            GameHost.Start(); // GameData (colours, loadouts) is first read once the game has loaded its content
             var master = new EnemyMasterAI(GameData.ColorRef[0], GameData.ColorRef, new EntityBase(300, 200));
             var e = new EntityBase(95, 95);
             e.setHitbox(10, 10);
