@@ -172,20 +172,20 @@ namespace DaldeRio.engineCore
             int screenWidth = GameData.GRAPHICSMANAGER.GraphicsDevice.DisplayMode.Width;
             int screenHeight = GameData.GRAPHICSMANAGER.GraphicsDevice.DisplayMode.Height;
 
-            float scaleX = (float)screenWidth / 1280f;
-            float scaleY = (float)screenHeight / 720f;
+            float scaleX = (float)screenWidth / GameData.bufferWidth;
+            float scaleY = (float)screenHeight / GameData.bufferHeight;
 
             screenScale = Math.Min(scaleX, scaleY);
 
             if (scaleX > scaleY)
             {
-                screenOffset.X = (GameData.GRAPHICSMANAGER.GraphicsDevice.DisplayMode.Width - (int)(1280f * screenScale)) / 2;
+                screenOffset.X = (GameData.GRAPHICSMANAGER.GraphicsDevice.DisplayMode.Width - (int)(GameData.bufferWidth * screenScale)) / 2;
                 screenOffset.Y = 0;
             }
             else
             {
                 screenOffset.X = 0;
-                screenOffset.Y = (GameData.GRAPHICSMANAGER.GraphicsDevice.DisplayMode.Height - (int)(720f * screenScale)) / 2;
+                screenOffset.Y = (GameData.GRAPHICSMANAGER.GraphicsDevice.DisplayMode.Height - (int)(GameData.bufferHeight * screenScale)) / 2;
             }
 
             if (GameData.GRAPHICSMANAGER.GraphicsDevice.DisplayMode.TitleSafeArea.Width != GameData.GRAPHICSMANAGER.GraphicsDevice.DisplayMode.Width
@@ -196,7 +196,7 @@ namespace DaldeRio.engineCore
             }
             else
             {
-                GameData.SAFEFRAME = new Rectangle(0, 0, 1280, 720);
+                GameData.SAFEFRAME = new Rectangle(0, 0, GameData.bufferWidth, GameData.bufferHeight);
             }
             GameData.UIFRAME = new Rectangle(64, 36, 1151, 647);
 
@@ -205,7 +205,7 @@ namespace DaldeRio.engineCore
 
         public virtual void loadContent()
         {
-            unscaledPass = new RenderTarget2D(GameData.GRAPHICSDEVICE, 1280, 720);
+            unscaledPass = new RenderTarget2D(GameData.GRAPHICSDEVICE, GameData.bufferWidth, GameData.bufferHeight);
             scaledPass = new RenderTarget2D(GameData.GRAPHICSDEVICE, GameData.GRAPHICSMANAGER.PreferredBackBufferWidth, GameData.GRAPHICSMANAGER.PreferredBackBufferHeight);
 
             setupSnapshot();

@@ -16,7 +16,7 @@ namespace DaldeRio.engineCore.effects
         protected Color subtract = new Color();
         protected Color color = new Color(0, 0, 0, 0);
         protected Vector2 _point = new Vector2();
-        protected Rectangle rect = new Rectangle(0, 0, 1280, 720);
+        protected Rectangle rect = new Rectangle(0, 0, GameData.bufferWidth, GameData.bufferHeight);
 
         protected RenderTarget2D _flashPixel;
         protected RenderTarget2D flashPixel

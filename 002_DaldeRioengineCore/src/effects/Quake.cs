@@ -46,8 +46,8 @@ namespace DaldeRio.engineCore.effects
                 // Offsets fall within plus or minus half of intensity times 1280 (X) or 720 (Y).
                 // For example, start(0.5) gives intensity 0.045, so X stays within about ±28.8 and
                 // Y within ±16.2.
-                FP.screen.X = (int)((FP.random.NextDouble() * (intensity * 1280) * 2 - (intensity * 1280)) / 2);
-                FP.screen.Y = (int)((FP.random.NextDouble() * (intensity * 720) * 2 - (intensity * 720)) / 2);
+                FP.screen.X = (int)((FP.random.NextDouble() * (intensity * GameData.bufferWidth) * 2 - (intensity * GameData.bufferWidth)) / 2);
+                FP.screen.Y = (int)((FP.random.NextDouble() * (intensity * GameData.bufferHeight) * 2 - (intensity * GameData.bufferHeight)) / 2);
                 
             }
         }
