@@ -427,7 +427,7 @@ namespace DaldeRio.engineCore
 
             foreach(World w in activeWorlds)
             {
-                (w as World).preUpdate();
+                w.preUpdate();
             }
 
             foreach(World w in activeWorlds)

@@ -87,8 +87,8 @@ namespace DaldeRio.engineCore{
 
             // Integer truncation; a buffer size that does not divide evenly loses its remainder
             // pixels.
-            int targetWidth = (int)((float)GameData.bufferWidth / lightReduction);
-            int targetHeight = (int)((float)GameData.bufferHeight / lightReduction);
+            int targetWidth = (int)(GameData.bufferWidth / lightReduction);
+            int targetHeight = (int)(GameData.bufferHeight / lightReduction);
 
             lightCircle = AssetLoader.Load<Texture2D>("fx/lightCast_circle", AssetLoader.ContentType.Default);
             lightSquare_hard = AssetLoader.Load<Texture2D>("fx/lightCast_square_Harsh", AssetLoader.ContentType.Default);

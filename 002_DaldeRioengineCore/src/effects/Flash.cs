@@ -63,10 +63,10 @@ namespace DaldeRio.engineCore.effects
         /// </summary>
         public void stop()
         {
-            color.R = (byte)0;
-            color.G = (byte)0;
-            color.B = (byte)0;
-            color.A = (byte)0;
+            color.R = 0;
+            color.G = 0;
+            color.B = 0;
+            color.A = 0;
         }
 
         public void update()

@@ -104,8 +104,8 @@ namespace DaldeRio.engineCore.objects
                 point.Y += yOffset;
             }
             
-            vector.X = (float)point.X;
-            vector.Y = (float)point.Y;
+            vector.X = point.X;
+            vector.Y = point.Y;
 
             if (SB != null)
             {

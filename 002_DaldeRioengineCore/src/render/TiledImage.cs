@@ -150,10 +150,10 @@ namespace DaldeRio.engineCore.render
 
             // Determines the number of tiles we have to print
             // in both directions.
-            int numTilesX = (int)Math.Ceiling((double)_width / (double)_texture.Width);
+            int numTilesX = (int)Math.Ceiling((double)_width / _texture.Width);
             // Ceiling gives one extra tile for the leftover strip, e.g. a 300-wide region with a
             // 128-wide texture needs 3 columns, the last clipped to 44 pixels.
-            int numTilesY = (int)Math.Ceiling((double)_height / (double)_texture.Height);
+            int numTilesY = (int)Math.Ceiling((double)_height / _texture.Height);
 
             // Determines the bounds of the region where we want to draw the
             // background.
