@@ -232,14 +232,14 @@ namespace DaldeRio.engineCore
 
             snapshot.ContentLost += new EventHandler<EventArgs>(snapshot_ContentLost);
 
-            Color[] coll = new Color[snapshot.Width * snapshot.Height];
-            snapshot.GetData(coll);
+            Color[] pixels = new Color[snapshot.Width * snapshot.Height];
+            snapshot.GetData(pixels);
 
-            int i = coll.Length;
+            int i = pixels.Length;
             while (--i >= 0)
-                coll[i] = new Color(0, 0, 0, 255);
+                pixels[i] = new Color(0, 0, 0, 255);
 
-            snapshot.SetData(coll);
+            snapshot.SetData(pixels);
             
         }
 
@@ -355,8 +355,8 @@ namespace DaldeRio.engineCore
         {
             AchievementManager.Initialize();
 
-            SoundManager.bgmVol = (float)GameData.GetData("MusicVolume");
-            SoundManager.sfxVol = (float)GameData.GetData("SoundVolume");
+            SoundManager.bgmVol = (float)GameData.GetData(GameData.MUSIC_VOLUME);
+            SoundManager.sfxVol = (float)GameData.GetData(GameData.SOUND_VOLUME);
         }
 
         public virtual void ResetGame() { }
@@ -373,7 +373,7 @@ namespace DaldeRio.engineCore
             if (GameData.GRAPHICSMANAGER.SynchronizeWithVerticalRetrace)
             {
                 interFrameTime = gameTime.ElapsedGameTime.TotalMilliseconds;
-                updateB();
+                updateFrame();
             }
             else
             {
@@ -381,7 +381,7 @@ namespace DaldeRio.engineCore
 
                 if (interFrameTime >= GameData.targetElapsedTime)
                 {
-                    updateB();
+                    updateFrame();
                     interFrameTime %= GameData.targetElapsedTime;
                 }
                 else
@@ -392,7 +392,7 @@ namespace DaldeRio.engineCore
             }
         }
 
-        public virtual void updateB()
+        public virtual void updateFrame()
         {
             Stopwatch timer = Stopwatch.StartNew();
 
