@@ -45,8 +45,8 @@ namespace DaldeRio.engineCore.core
         private object _args;
 
         private List<LightData> lights = new List<LightData>();
-        int _e;
-        int j;
+        int index;
+        int length;
 
         protected Enum _rootScr, _pauseScr;
         private Enum _prevScr;
@@ -242,52 +242,52 @@ namespace DaldeRio.engineCore.core
             }
             add(bg);
             
-            _e = 0;
-            j = _currentScreen.deco.Count;
-            while (_e < j)
+            index = 0;
+            length = _currentScreen.deco.Count;
+            while (index < length)
             {
-                add(_currentScreen.deco[_e]);
-                _e++;
+                add(_currentScreen.deco[index]);
+                index++;
             }
 
-            _e = 0;
-            j = _currentScreen.buttons.Count;
-            while (_e < j)
+            index = 0;
+            length = _currentScreen.buttons.Count;
+            while (index < length)
             {
-                add(_currentScreen.buttons[_e]);
-                _e++;
+                add(_currentScreen.buttons[index]);
+                index++;
             }
 
-            _e = 0;
-            j = _currentScreen.lights.Count;
-            while (_e < j)
+            index = 0;
+            length = _currentScreen.lights.Count;
+            while (index < length)
             {
-                lights.Add(_currentScreen.lights[_e]);
-                _e++;
+                lights.Add(_currentScreen.lights[index]);
+                index++;
             }
 
-            _e = 0;
-            j = _currentScreen.sliders.Count;
-            while (_e < j)
+            index = 0;
+            length = _currentScreen.sliders.Count;
+            while (index < length)
             {
-                add(_currentScreen.sliders[_e]);
-                _e++;
+                add(_currentScreen.sliders[index]);
+                index++;
             }
 
-            _e = 0;
-            j = _currentScreen.entities.Count;
-            while (_e < j)
+            index = 0;
+            length = _currentScreen.entities.Count;
+            while (index < length)
             {
-                add(_currentScreen.entities[_e]);
-                _e++;
+                add(_currentScreen.entities[index]);
+                index++;
             }
 
-            _e = 0;
-            j = _currentScreen.textObjects.Count;
-            while (_e < j)
+            index = 0;
+            length = _currentScreen.textObjects.Count;
+            while (index < length)
             {
-                add(_currentScreen.textObjects[_e]);
-                _e++;
+                add(_currentScreen.textObjects[index]);
+                index++;
             }
             
             if (_currentScreen.useBG) {
