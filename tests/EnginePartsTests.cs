@@ -79,7 +79,7 @@ namespace BrabeVik.Tests
             AnimatedTile.tileAnimationI = 1;
             GameHost.Do(() => tile.useSpriteSheet(Sheet("anim", "tex/white", 0, 1, 8, 1)));
             Assert.Equal(8, tile.Frame.X);
-            var cell = new TileObject { renderList = tile };
+            var cell = new TileObject { tile = tile };
             var px = Drawn(() => cell.render(new Vector2(20, 30)));
             Assert.Equal(Color.White, px[30 * 64 + 20]);
             Assert.Equal(Color.Transparent, px[30 * 64 + 28]);
@@ -106,9 +106,9 @@ namespace BrabeVik.Tests
             var tiles = new TileObject[3, 1];
             GameHost.Do(() =>
             {
-                for (int x = 0; x < 3; x++) tiles[x, 0] = new TileObject { renderList = new AnimatedTile() };
-                tiles[1, 0].renderList.useSpriteSheet(Sheet("misc/collisionTemp|1", "tex/white", 0, 1));
-                tiles[2, 0].renderList.useSpriteSheet(Sheet("misc/collisionTemp|2", "tex/white", 0, 1));
+                for (int x = 0; x < 3; x++) tiles[x, 0] = new TileObject { tile = new AnimatedTile() };
+                tiles[1, 0].tile.useSpriteSheet(Sheet("misc/collisionTemp|1", "tex/white", 0, 1));
+                tiles[2, 0].tile.useSpriteSheet(Sheet("misc/collisionTemp|2", "tex/white", 0, 1));
             });
             var layer = new CollisionLayer(tiles);
             var mover = new Probe(0, 40, "P");

@@ -33,11 +33,11 @@ namespace DaldeRio.engineCore.objects
                 {
                     p.X = x * (int)GameData.tileWidth;
                     p.Y = y * (int)GameData.tileHeight;
-                    if (tileInfo[x,y].renderList.spriteSheet != null)
+                    if (tileInfo[x,y].tile.spriteSheet != null)
                     {
                         // Only tiles whose sprite sheet key is misc/collisionTemp|2 become solid.
                         // Other keys, and tiles with no sprite sheet, stay empty.
-                        switch (tileInfo[x,y].renderList.spriteSheet.Key)
+                        switch (tileInfo[x,y].tile.spriteSheet.Key)
                         {
                             case "misc/collisionTemp|2":
                                 grid.setTile(x,y,true);

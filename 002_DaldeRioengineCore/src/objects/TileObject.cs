@@ -19,7 +19,7 @@ namespace DaldeRio.engineCore.objects
         public byte collisionType;
         protected AnimatedTile _tile;
 
-        public AnimatedTile renderList
+        public AnimatedTile tile
         {
             get { return _tile; }
             set { _tile = value; }
