@@ -295,8 +295,7 @@ namespace DaldeRio.engineCore.core {
 			if (l < right) quicksort(a, l, right, ascending);
 		}
 		private static PropertyInfo getProperty<T>(T target, string prop) {
-			var info = target.GetType().GetProperty(prop);
-			return info;
+			return target.GetType().GetProperty(prop);
 		}
 		public static void sortBy(List<Entity> list, string property, bool ascending = true) {
 			quicksortBy(list, 0, list.Count - 1, ascending, property);
@@ -426,9 +425,9 @@ namespace DaldeRio.engineCore.core {
 
         public callbackDelegate callBackMethod { get { return _callBackMethod; } }
 
-        public Alarm(double elapsed, callbackDelegate callBack) {
+        public Alarm(double delay, callbackDelegate callBack) {
             _callBackMethod = callBack;
-            this.targetTime = GameData.totalTime+elapsed*1000;
+            this.targetTime = GameData.totalTime+delay*1000;
         }
 
         public void callBack() {
