@@ -249,18 +249,18 @@ namespace DaldeRio.engineCore.mask
             return new Vector2(-edge.Y, edge.X);
         }
      
-        private Projection getProjection(Vector2 axis, Vector2[] otherPoints)
+        private Projection getProjection(Vector2 axis, Vector2[] corners)
         {
             // A projection is the minimum and maximum dot product of all points with the axis.
             // Example: points (0,0) and (3,4) on axis (1,0) give 0..3.
-            float min = Vector2.Dot(axis, otherPoints[0]);
+            float min = Vector2.Dot(axis, corners[0]);
             float max = min;
             int i;
             float dotProduct;
 
-            for(i = 1; i <otherPoints.Length; ++i)
+            for(i = 1; i <corners.Length; ++i)
             {
-                dotProduct = Vector2.Dot(axis, otherPoints[i]);
+                dotProduct = Vector2.Dot(axis, corners[i]);
                 if(dotProduct < min)
                 {
                     min = dotProduct;
@@ -271,9 +271,7 @@ namespace DaldeRio.engineCore.mask
                 }
             }
 
-            Projection pr = new Projection(min, max);
-
-            return pr;
+            return new Projection(min, max);
         }
 
     }
