@@ -168,9 +168,9 @@ namespace DaldeRio.engineCore.objects
             }
             else
             {
-                Mask a = _mask ?? new Hitbox((int)Width, (int)Height, hitboxX, hitboxY) { parent = this };
-                Mask b = e._mask ?? new Hitbox((int)e.Width, (int)e.Height, e.hitboxX, e.hitboxY) { parent = e };
-                hit = a.collide(b);
+                Mask ownMask = _mask ?? new Hitbox((int)Width, (int)Height, hitboxX, hitboxY) { parent = this };
+                Mask otherMask = e._mask ?? new Hitbox((int)e.Width, (int)e.Height, e.hitboxX, e.hitboxY) { parent = e };
+                hit = ownMask.collide(otherMask);
             }
             _x = oldX;
             _y = oldY;
