@@ -39,16 +39,16 @@ namespace DaldeRio.engineCore.objects
             return spriteSheet;
         }
 
-        public static SpriteSheet randomSpriteSheet(string spriteSheet, AssetLoader.ContentType contentType=AssetLoader.ContentType.Default)
+        public static SpriteSheet randomSpriteSheet(string path, AssetLoader.ContentType contentType=AssetLoader.ContentType.Default)
         {
-            SpriteSheetHolder holder = AssetLoader.Load<SpriteSheetHolder>(spriteSheet, contentType);
+            SpriteSheetHolder holder = AssetLoader.Load<SpriteSheetHolder>(path, contentType);
 
             Random rand = new Random();
             // A new Random is created on every call and is seeded from the clock, so calls made
             // close together can pick the same entry.
             int index = rand.Next(holder.spriteSheets.Count);
 
-            return getSpriteSheet(spriteSheet, holder.spriteSheets.ElementAt(index).Key, contentType);
+            return getSpriteSheet(path, holder.spriteSheets.ElementAt(index).Key, contentType);
         }
 
         public static SpriteSheet stillImage(string path, AssetLoader.ContentType contentType=AssetLoader.ContentType.Default)
