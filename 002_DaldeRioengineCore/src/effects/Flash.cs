@@ -16,7 +16,7 @@ namespace DaldeRio.engineCore.effects
         protected Color subtract = new Color();
         protected Color color = new Color(0, 0, 0, 0);
         protected Vector2 _point = new Vector2();
-        protected Rectangle rect = new Rectangle(0, 0, 1280, 720);
+        protected Rectangle rect = new Rectangle(0, 0, GameData.bufferWidth, GameData.bufferHeight);
 
         protected RenderTarget2D _flashPixel;
         protected RenderTarget2D flashPixel
@@ -63,10 +63,10 @@ namespace DaldeRio.engineCore.effects
         /// </summary>
         public void stop()
         {
-            color.R = (byte)0;
-            color.G = (byte)0;
-            color.B = (byte)0;
-            color.A = (byte)0;
+            color.R = 0;
+            color.G = 0;
+            color.B = 0;
+            color.A = 0;
         }
 
         public void update()
