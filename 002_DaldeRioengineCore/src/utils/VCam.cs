@@ -24,7 +24,7 @@ namespace DaldeRio.engineCore.utils
         public VCam(float xVal = 0,float yVal = 0)
             : base(xVal, yVal)
         {
-            setHitbox(1280, 720);
+            setHitbox(GameData.bufferWidth, GameData.bufferHeight);
             Visible = false;
             FP.setCamera(xVal, yVal);
         }
@@ -39,7 +39,7 @@ namespace DaldeRio.engineCore.utils
         {
             // Offsets by half of the 1280 by 720 view so the point lands at screen center:
             // 1000,500 puts the camera at 360,140.
-            FP.setCamera(xVal - 640f, yVal - 360f);
+            FP.setCamera(xVal - GameData.halfBufferWidth, yVal - GameData.halfBufferHeight);
             X = FP.camera.X;
             Y = FP.camera.Y;
         }
@@ -82,8 +82,8 @@ namespace DaldeRio.engineCore.utils
             {
                 // Each update closes a quarter of the gap to the centered position: with the
                 // camera at 0 and target centerX 1640, the camera goes to 250, then 437.5.
-                FP.camera.X += ((camTarget.centerX - 640f) - FP.camera.X) * .25f;
-                FP.camera.Y += ((camTarget.centerY - 360f) - FP.camera.Y) * .25f;
+                FP.camera.X += ((camTarget.centerX - GameData.halfBufferWidth) - FP.camera.X) * .25f;
+                FP.camera.Y += ((camTarget.centerY - GameData.halfBufferHeight) - FP.camera.Y) * .25f;
             }
             else
             {
@@ -99,13 +99,13 @@ namespace DaldeRio.engineCore.utils
             {
                 FP.camera.Y = 0;
             }
-            if (FP.camera.Y > (float)(GameData.worldHeight - 720u))
+            if (FP.camera.Y > (float)(GameData.worldHeight - GameData.bufferHeight))
             {
-                FP.camera.Y = (float)(GameData.worldHeight - 720u);
+                FP.camera.Y = (float)(GameData.worldHeight - GameData.bufferHeight);
             }
-            if (FP.camera.X > (float)(GameData.worldWidth - 1280u))
+            if (FP.camera.X > (float)(GameData.worldWidth - GameData.bufferWidth))
             {
-                FP.camera.X = (float)(GameData.worldWidth - 1280u);
+                FP.camera.X = (float)(GameData.worldWidth - GameData.bufferWidth);
             }
             X = FP.camera.X;
             Y = FP.camera.Y;
@@ -124,13 +124,13 @@ namespace DaldeRio.engineCore.utils
             }
             // Gives how far the camera is from centering the target, positive when the target lies
             // right of or below center.
-            distance.X = (float)Math.Floor(camTarget.centerX) - 640f - FP.camera.X;
-            distance.Y = (float)Math.Floor(camTarget.centerY) - 360f - FP.camera.Y;
+            distance.X = (float)Math.Floor(camTarget.centerX) - GameData.halfBufferWidth - FP.camera.X;
+            distance.Y = (float)Math.Floor(camTarget.centerY) - GameData.halfBufferHeight - FP.camera.Y;
             return distance;
         }
         public static Rectangle getCameraBuffer()
         {
-            return new Rectangle((int)FP.camera.X, (int)FP.camera.Y, 1280, 720);
+            return new Rectangle((int)FP.camera.X, (int)FP.camera.Y, GameData.bufferWidth, GameData.bufferHeight);
         }
     }
 }
