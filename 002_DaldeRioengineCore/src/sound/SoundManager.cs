@@ -423,10 +423,10 @@ namespace DaldeRio.engineCore.sound
                 return;
 
             //Sets the listeners position to the middle of the point
-            listenerPoint.X = DaldeRio.engineCore.core.FP.camera.X + 640;
+            listenerPoint.X = DaldeRio.engineCore.core.FP.camera.X + GameData.halfBufferWidth;
             // With the camera at (0, 0) the listener sits at (640, 360), the point playSound and
             // distKillSound measure distances from.
-            listenerPoint.Y = DaldeRio.engineCore.core.FP.camera.Y + 360;
+            listenerPoint.Y = DaldeRio.engineCore.core.FP.camera.Y + GameData.halfBufferHeight;
 
             //Update the engine
             _audioEngine.Update();

@@ -193,7 +193,7 @@ namespace DaldeRio.engineCore.ui
             get
             {
                 // Centres on a 1280 by 720 screen; a 200-wide text gives 640 - 100 = 540.
-                return 1280 * 0.5f - (Width * 0.5f);
+                return GameData.bufferWidth * 0.5f - (Width * 0.5f);
             }
         }
 
@@ -201,7 +201,7 @@ namespace DaldeRio.engineCore.ui
         {
             get
             {
-                return 720 * 0.5f - (Height * 0.5f);
+                return GameData.bufferHeight * 0.5f - (Height * 0.5f);
             }
         }
         #region Contructor

@@ -36,7 +36,7 @@ namespace DaldeRio.engineCore.utils
         {
             // Maps an X position relative to the camera into the range -1 to 1. An offset of 0
             // gives -1, 640 gives 0, and 1280 gives 1.
-            return (centerX - FP.camera.X) / 1280 * 2 - 1;
+            return (centerX - FP.camera.X) / GameData.bufferWidth * 2 - 1;
         }
 
         public static void pause()
