@@ -71,9 +71,9 @@ namespace DaldeRio.engineCore.sound {
 			}
 		}
 		public void SetVolume(float vol=0) {
-			float conVal = SoundManager.getConvert(vol);
+			float decibels = SoundManager.getConvert(vol);
             if (_cue != null && _cue.IsPlaying) {
-                _cue.SetVariable("Volume", conVal);
+                _cue.SetVariable("Volume", decibels);
             }
 		}
 		public string Name() {
@@ -110,12 +110,12 @@ namespace DaldeRio.engineCore.sound {
 			// Pan grows linearly with distance, 2048 units giving 1, and turns negative for
 			// sources left of the listener: at X 1024 with the listener at X 2048 on the same
 			// line, the pan is -0.5 and SetVolume receives 0.5.
-			float tempPan = (float)Vector2.Distance(_coord,SoundManager.listenerPoint) / 2048;
+			float pan = Vector2.Distance(_coord,SoundManager.listenerPoint) / SoundManager.MAX_DISTANCE;
 			if (_coord.X < SoundManager.listenerPoint.X) {
-				tempPan = -Math.Abs(tempPan);
+				pan = -Math.Abs(pan);
 			}
-			SetPan(tempPan);
-			SetVolume(Math.Abs(tempPan));
+			SetPan(pan);
+			SetVolume(Math.Abs(pan));
 		}
 	}
 }

@@ -317,7 +317,7 @@ namespace DaldeRio.engineCore.sound
         {
             distVec.X = X;
             distVec.Y = Y;
-            distCalc = (float)Vector2.Distance(distVec, listenerPoint);
+            distCalc = Vector2.Distance(distVec, listenerPoint);
 
             // The test is strictly less than, so a sound exactly 2048 away counts as out of range.
             return (distCalc < MAX_DISTANCE);
