@@ -413,7 +413,7 @@ namespace DaldeRio.engineCore.input
         {
            
             // LEFT STICK CENTER-WEIGHTED DATA FROM (0,0) TO (1,1) DIAGONALLY
-            player.LeftStick_Angle = Math.Atan2(gamepad.ThumbSticks.Left.Y, (double)gamepad.ThumbSticks.Left.X);
+            player.LeftStick_Angle = Math.Atan2(gamepad.ThumbSticks.Left.Y, gamepad.ThumbSticks.Left.X);
             // The stick's length is shifted down by dataDeadZone, so the usable range begins at 0
             // just past the dead zone instead of jumping to 0.08. For example, a length of 0.5
             // gives 0.42, and a length of 0.05 gives 0.
@@ -422,7 +422,7 @@ namespace DaldeRio.engineCore.input
             else player.LeftStick_Distance -= dataDeadZone;
 
             // RIGHT STICK CENTER-WEIGHTED DATA FROM (0,0) TO (1,1) DIAGONALLY
-            player.RightStick_Angle = Math.Atan2(gamepad.ThumbSticks.Right.Y, (double)gamepad.ThumbSticks.Right.X);
+            player.RightStick_Angle = Math.Atan2(gamepad.ThumbSticks.Right.Y, gamepad.ThumbSticks.Right.X);
             player.RightStick_Distance = gamepad.ThumbSticks.Right.Length();
             if (player.RightStick_Distance < dataDeadZone) player.RightStick_Distance = 0;
             else player.RightStick_Distance -= dataDeadZone;

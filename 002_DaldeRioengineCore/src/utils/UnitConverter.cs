@@ -18,8 +18,8 @@ namespace DaldeRio.engineCore.utils {
 			// Gives the top-left pixel of the tile, so it undoes pixelToTilePoint only up to the
 			// offset within a tile.
 			return new Point {
-				X = ( int )input.X * (int)GameData.tileWidth,
-				Y = ( int )input.Y * (int)GameData.tileHeight
+				X = input.X * (int)GameData.tileWidth,
+				Y = input.Y * (int)GameData.tileHeight
 			};
 		}
 	}
