@@ -31,7 +31,7 @@ namespace DaldeRio.engineCore.utils
 			if (textureA != _lastTexture)
 			{
 				_lastTexture = textureA;
-				data = data = new Color[textureA.Width * textureA.Height];
+				data = new Color[textureA.Width * textureA.Height];
 				textureA.GetData<Color>(data);
 			}
 
@@ -100,17 +100,17 @@ namespace DaldeRio.engineCore.utils
 			{
 				for (int yO = 0; yO < intersection.Height; yO += fidelity)
 				{
-					int offsetA = xO + intersection.X - (int)pointA.X;
-					int offsetB = yO + intersection.Y - (int)pointA.Y;
+					int pixelX = xO + intersection.X - (int)pointA.X;
+					int pixelY = yO + intersection.Y - (int)pointA.Y;
 
-					Color pixelA = dataA[offsetA + offsetB * textureA.Width];
+					Color pixelA = dataA[pixelX + pixelY * textureA.Width];
 
 					if (pixelA.A >= thresholdA)
 					{
-						offsetA = xO + intersection.X - (int)pointB.X;
-						offsetB = yO + intersection.Y - (int)pointB.Y;
+						pixelX = xO + intersection.X - (int)pointB.X;
+						pixelY = yO + intersection.Y - (int)pointB.Y;
 
-						Color pixelB = dataB[offsetA + offsetB * textureB.Width];
+						Color pixelB = dataB[pixelX + pixelY * textureB.Width];
 						if (pixelB.A >= thresholdB)
 						{
 							return true;
