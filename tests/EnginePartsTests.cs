@@ -399,7 +399,7 @@ namespace BrabeVik.Tests
         class Label : TextButton
         {
             public Label() : base("Go", "font/Menu_24pt", 0, 0) { }
-            public Color Shown => _object.Color;
+            public Color Shown => _label.Color;
         }
 
         [Fact]

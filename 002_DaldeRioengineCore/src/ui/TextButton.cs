@@ -10,7 +10,7 @@ namespace DaldeRio.engineCore.ui
 	public class TextButton : Button
     {
         protected string _text;
-        protected TextObject _object;
+        protected TextObject _label;
 
         /// <summary>
         /// Indexed by ButtonState, so the order must stay UP, SELECTED, DOWN, DISABLED.
@@ -39,9 +39,9 @@ namespace DaldeRio.engineCore.ui
 
         public string Font
         {
-            get { return _object.Font; }
+            get { return _label.Font; }
             // The hitbox is resized from the text's measured size whenever the font changes.
-            set { _object.Font = value; setHitbox((int)_object.Width, (int)_object.Height, 0, 0); }
+            set { _label.Font = value; setHitbox((int)_label.Width, (int)_label.Height, 0, 0); }
         }
 
         public TextButton(string text, string font, float x, float y)
@@ -49,20 +49,20 @@ namespace DaldeRio.engineCore.ui
         {
             ContentType = AssetLoader.ContentType.UI;
 
-            _object = new TextObject(text, font, this, 0, 0);
+            _label = new TextObject(text, font, this, 0, 0);
         }
 
         public override void update()
         {
             base.update();
             // Colour is picked after base.update() so it matches the state set this frame.
-            _object.Color = _stateColor[(int)currentState];
+            _label.Color = _stateColor[(int)currentState];
         }
 
         public override void render()
         {
             base.render();
-            _object.Render();
+            _label.Render();
         }
     }
 }
