@@ -269,7 +269,7 @@ namespace DaldeRio.engineCore.ui
         /// </summary>
         uint _x;
         uint _y;
-        uint _c;
+        uint _attempts;
 
         /// <summary>
         /// Updates this Focus group
@@ -308,35 +308,35 @@ namespace DaldeRio.engineCore.ui
                     }
                 }
             }
-            _c = 0;
+            _attempts = 0;
 
             // Navigation runs at least once and repeats while the index sits on an unusable cell,
             // with at most one try per grid cell. The pressed state doesn't change within a tick,
             // so each retry moves one more cell the same way and jumps over gaps.
             do
             {
-                if (_c >= _elementArray.Length)
+                if (_attempts >= _elementArray.Length)
                 {
                     break;
                 }
-                ++_c;
+                ++_attempts;
                 
                 CheckKey();
             }
             while (!CheckElement(_index.Y, _index.X));
 
-            _c = 0;
+            _attempts = 0;
             // If the index is still on an unusable cell (for example no key was pressed and the
             // current element became hidden), it steps forward along the orientation and wraps at
             // the edge. It searches only the current row for HORIZ or the current column for VERT,
             // up to the attempt limit.
             while(!CheckElement(_index.Y, _index.X))
             {
-                if(_c >= _elementArray.Length)
+                if(_attempts >= _elementArray.Length)
                 {
                     break;
                 }
-                ++_c;
+                ++_attempts;
                 if(GroupOrientation.Equals(FocusOrientation.HORIZ))
                 {
                     IncrementIndex_X(1);
