@@ -105,14 +105,14 @@ namespace DaldeRio.engineCore.ui
                 List<string> lines = new List<string>();
 
                 var last = 0;
-                var i2 = 0;
+                var lineEnd = 0;
 
                 while (last < _text.Length)
                 {
-                    i2 = Array.IndexOf<char>(_text.ToCharArray(), '\n', last);
-                    if (i2 == -1) i2 = _text.Length;
-                    lines.Add(_text.Substring(last, i2 - last));
-                    last = i2 + 1;
+                    lineEnd = Array.IndexOf<char>(_text.ToCharArray(), '\n', last);
+                    if (lineEnd == -1) lineEnd = _text.Length;
+                    lines.Add(_text.Substring(last, lineEnd - last));
+                    last = lineEnd + 1;
                 }
                 _lines = lines.ToArray();
                 // Rebuilt on every wrap with the new Width and Height, which depend on _lines.
