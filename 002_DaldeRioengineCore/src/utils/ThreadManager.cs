@@ -15,14 +15,14 @@ namespace DaldeRio.engineCore.utils
 
         public static Thread newThread(ThreadStart start, bool waitForThread = true)
         {
-            ManagedThread temp = new ManagedThread(start, waitForThread);
+            ManagedThread managedThread = new ManagedThread(start, waitForThread);
 
             if(waitForThread)
             {
-                threads.Add(temp);
+                threads.Add(managedThread);
             }
 
-            return temp.thread;
+            return managedThread.thread;
         }
 
         public static void waitForThreads()
