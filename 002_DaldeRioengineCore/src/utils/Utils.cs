@@ -148,8 +148,7 @@ namespace DaldeRio.engineCore.utils
                 {
                     // Returns the words that fit, each with a trailing space, followed by "...".
                     // If every word fits, the original text is returned unchanged.
-                    string truncate = line + "...";/*can only truncate one line*/
-                    return truncate;
+                    return line + "...";/*can only truncate one line*/
                 }
                 line = line + wordIter + ' ';
             }
@@ -216,10 +215,10 @@ namespace DaldeRio.engineCore.utils
         }
         public static int findArrayIndex<T>(T[] array, int startIndex, Predicate<T> match)
         {
-            int num = array.Length;
+            int length = array.Length;
             // A linear search from startIndex. It returns the first matching index, or -1 if
             // nothing matches.
-            for (int i = startIndex; i < num; i++)
+            for (int i = startIndex; i < length; i++)
             {
                 if (match(array[i]))
                 {
