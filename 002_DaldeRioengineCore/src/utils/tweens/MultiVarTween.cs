@@ -93,10 +93,10 @@ namespace DaldeRio.engineCore.utils.tweens
                 {
                     // Names that don't resolve to a public, readable and writable float property
                     // are skipped without error, and their target values are dropped with them.
-                    float var = (float)incomingInfo.GetValue(o, null);
-                    _start.Add(var);
+                    float startValue = (float)incomingInfo.GetValue(o, null);
+                    _start.Add(startValue);
                     // E.g. X at 100 tweened to 400 gives a range of 300.
-                    _range.Add(to[i] - var);
+                    _range.Add(to[i] - startValue);
                     _target = duration;
 
 
