@@ -49,12 +49,12 @@ namespace DaldeRio.engineCore.utils
         /// </summary>
         static public void Preload(SpriteSheet[] assetList)
         {
-            Entity test = new Entity();
+            Entity loader = new Entity();
             foreach(SpriteSheet spr in assetList)
             {
-                test.renderObject.useSpriteSheet(spr);
+                loader.renderObject.useSpriteSheet(spr);
             }
-            test = null;
+            loader = null;
         }
         static public void Unload(ContentType contentType)
         {
@@ -86,28 +86,28 @@ namespace DaldeRio.engineCore.utils
         /// </summary>
         static public T Load<T>(string input, ContentType contentType = ContentType.Default)
         {
-            T safe;
+            T asset;
 
             try
             {
                 switch (contentType)
                 {
                     case ContentType.Level:
-                        safe = levelCM.Load<T>(input);
+                        asset = levelCM.Load<T>(input);
                         break;
 
 
                     case ContentType.UI:
-                        safe = UICM.Load<T>(input);
+                        asset = UICM.Load<T>(input);
                         break;
 
 
                     case ContentType.Debug:
-                        safe = DEBUG.Load<T>(input);
+                        asset = DEBUG.Load<T>(input);
                         break;
 
                     default:
-                        safe = CM.Load<T>(input);
+                        asset = CM.Load<T>(input);
                         break;
                 }
             }
@@ -119,7 +119,7 @@ namespace DaldeRio.engineCore.utils
                 return default(T);
             }
 
-            return safe;
+            return asset;
         }
 
         public static string[] GetContentDirFiles(string dir)
@@ -136,11 +136,11 @@ namespace DaldeRio.engineCore.utils
                 return new string[] { };
             }
 
-            string[] re = Directory.GetFiles(dir);
+            string[] files = Directory.GetFiles(dir);
 
-            for (int i = 0, len = re.Length; i < len; i++)
+            for (int i = 0, len = files.Length; i < len; i++)
             {
-                string str = re[i];
+                string str = files[i];
 
                 // Extensions are cut at the first dot after the directory, so "a.b.xnb" becomes
                 // "a"; the result can be passed to Load.
@@ -158,10 +158,10 @@ namespace DaldeRio.engineCore.utils
 
                 str = str.Replace("\\", "/");
 
-                re[i] = str;
+                files[i] = str;
             }
 
-            return re;
+            return files;
         }
 
         private static void applyProperty(Entity target, string type, string prop, string value)
