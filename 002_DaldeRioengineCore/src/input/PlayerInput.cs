@@ -119,7 +119,7 @@ namespace DaldeRio.engineCore.input {
 		private PlayerInput owner;
 		private List<GameInput.Key> _log = new List<GameInput.Key>();
 		private bool _logKeys;
-		private float _count;
+		private float _elapsed;
 		private uint _frameElapse = 60;
 		public List<GameInput.Key> Log { get { return _log; } }
 		public uint LogDuration { get { return _frameElapse; } set { _frameElapse = value; } }
@@ -129,18 +129,18 @@ namespace DaldeRio.engineCore.input {
 		}
 		public void update () {
 			if (!_logKeys) {
-				_count = 0;
+				_elapsed = 0;
 				return;
 			}
 			// The window is LogDuration times GameData.targetElapsedTime of accumulated elapsed
 			// time. Once it is reached, the log is cleared and logging switches itself off, so
 			// LogKeys must be set again before a new sequence is recorded.
-			if (_count<_frameElapse*GameData.targetElapsedTime) { log(); } else {
+			if (_elapsed<_frameElapse*GameData.targetElapsedTime) { log(); } else {
 				clearLog();
 			}
 		}
 		private void log() {
-			_count += Convert.ToSingle(GameData.elapsedTime);
+			_elapsed += Convert.ToSingle(GameData.elapsedTime);
 			// Keys pressed in the same frame are appended in this fixed order, A before B and so
 			// on, and checkLog's positional match depends on that order.
 			if (owner.A.pressed) { _log.Add(GameInput.Key.A); }
@@ -165,7 +165,7 @@ namespace DaldeRio.engineCore.input {
 			if (owner.Start.pressed) { _log.Add(GameInput.Key.Start); }
 		}
 		public void clearLog() {
-			_count = 0;
+			_elapsed = 0;
 			_log.RemoveRange(0,_log.Count);
 			_logKeys = false;
 		}
@@ -185,13 +185,13 @@ namespace DaldeRio.engineCore.input {
 		}
 		public override string ToString() {
 			// Yields the player index followed by the logged keys, separated by commas.
-			string r = owner.playerIndex + ": ";
-			if(_log.Count==0){return r;}
-			r += _log[0];
+			string text = owner.playerIndex + ": ";
+			if(_log.Count==0){return text;}
+			text += _log[0];
 			for (int i = 1; i < _log.Count; i++) {
-				r += ", "+_log[i];
+				text += ", "+_log[i];
 			}
-			return r;
+			return text;
 		}
 	}
 }
