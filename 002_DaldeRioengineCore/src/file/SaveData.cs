@@ -28,12 +28,12 @@ namespace DaldeRio.engineCore.file
         {
             string values = "";
             System.Reflection.FieldInfo[] fields = GetType().GetFields();
-            foreach (System.Reflection.FieldInfo prop in fields)
+            foreach (System.Reflection.FieldInfo field in fields)
             {
                 // Each field becomes "Name: value" followed by " | ", e.g. "NewGame: True |
                 // MusicVolume: 1 | "; the three characters cut afterwards remove the final
                 // separator.
-                values += prop.Name + ": " + prop.GetValue(this) + " | ";
+                values += field.Name + ": " + field.GetValue(this) + " | ";
             }
             values = values.Substring(0, values.Length - 3);
             return values;
