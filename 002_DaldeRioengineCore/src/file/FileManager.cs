@@ -29,7 +29,7 @@ namespace DaldeRio.engineCore.file
         static XmlSerializer _serializer;
 
         private static bool _initialized = false;
-		static Object _obj;
+		static Object _selectorState;
         static bool _deviceRequested;
         static bool _saving;
         static bool _loading;
@@ -142,10 +142,10 @@ namespace DaldeRio.engineCore.file
                 else
                 {
                     // Otherwise run the async to get the new device!
-                    _obj = "Retrieving Device";
+                    _selectorState = "Retrieving Device";
 					// The selector runs asynchronously and calls GetDeviceComplete with the chosen
 					// device.
-					StorageDevice.BeginShowSelector(playerIndex, GetDeviceComplete, _obj);
+					StorageDevice.BeginShowSelector(playerIndex, GetDeviceComplete, _selectorState);
                 }
             }
             catch (Exception)
