@@ -317,7 +317,7 @@ namespace DaldeRio.engineCore.sound
         {
             distVec.X = X;
             distVec.Y = Y;
-            distCalc = (float)Vector2.Distance(distVec, listenerPoint);
+            distCalc = Vector2.Distance(distVec, listenerPoint);
 
             // The test is strictly less than, so a sound exactly 2048 away counts as out of range.
             return (distCalc < MAX_DISTANCE);
@@ -423,10 +423,10 @@ namespace DaldeRio.engineCore.sound
                 return;
 
             //Sets the listeners position to the middle of the point
-            listenerPoint.X = DaldeRio.engineCore.core.FP.camera.X + 640;
+            listenerPoint.X = DaldeRio.engineCore.core.FP.camera.X + GameData.halfBufferWidth;
             // With the camera at (0, 0) the listener sits at (640, 360), the point playSound and
             // distKillSound measure distances from.
-            listenerPoint.Y = DaldeRio.engineCore.core.FP.camera.Y + 360;
+            listenerPoint.Y = DaldeRio.engineCore.core.FP.camera.Y + GameData.halfBufferHeight;
 
             //Update the engine
             _audioEngine.Update();
