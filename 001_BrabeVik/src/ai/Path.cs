@@ -41,10 +41,6 @@ namespace BrabeVik.ai
 		/// </summary>
 		public float angleThreshold = (float)Math.PI;
 
-		// play area the harmonic sweeps within, as elsewhere in the game
-		private const float ScreenWidth = 1280f;
-		private const float ScreenHeight = 720f;
-
 		private Data _data;
 		private Vector2 _start;
 		private Vector2 _dir;			// unit vector of Dir
@@ -321,7 +317,7 @@ namespace BrabeVik.ai
 
 		private float AcrossSize()
 		{
-			return _dir.Y != 0 ? ScreenWidth : ScreenHeight;
+			return _dir.Y != 0 ? GameData.bufferWidth : GameData.bufferHeight;
 		}
 
 		private static double Clamp(double value, double min, double max)
