@@ -26,7 +26,7 @@ namespace BrabeVik.objects
 			spawnY = (int)Utils.random.Next(data.MinY, data.MaxY);
 
 			//Special cases
-			if (data.TypePool[0] == 6 || data.TypePool[0] == 2)
+			if (data.TypePool[0] == (int)EnemyType.Carrier || data.TypePool[0] == (int)EnemyType.Bomber)
 			{ //Comes from the sides
 				spawnX = Utils.random.NextDouble() < 0.5 ? -150 : 1280 + 150;
 				spawnY = 120;

@@ -94,7 +94,7 @@ namespace BrabeVik.objects
 						MaxY = 0,
 						MaxX = 0,
 						MinX = 0,
-						TypePool = new int[] { 9 },
+						TypePool = new int[] { (int)EnemyType.EscapePod },
 						PathPool = new PathData[] { }
 					});
 				return _escapeSpawnParameter;
@@ -165,7 +165,7 @@ namespace BrabeVik.objects
 			spawnY = (int)Utils.random.Next(data.MinY, data.MaxY);
 
 			//Special cases
-			if (data.TypePool[0] == 6 || data.TypePool[0] == 2)
+			if (data.TypePool[0] == (int)EnemyType.Carrier || data.TypePool[0] == (int)EnemyType.Bomber)
 			{ //Comes from the sides
 				// Type checks use TypePool[0], not the picked type, so a mixed pool places every
 				// pick at the sides once its first entry matches. Side spawns sit 150 px off a
@@ -203,7 +203,7 @@ namespace BrabeVik.objects
 			// bonus ships keep their pool tier.
 			if (GameData.NewGamePlus && enemyType != EnemyType.EscapePod && enemyType != EnemyType.Bonus)
 			{
-				enemyTier = 2;
+				enemyTier = MaxTier;
 			}
 
 			color = GameData.ColorRef[data.ColorPool[Utils.random.Next(data.ColorPool.Length)]];
@@ -622,7 +622,7 @@ namespace BrabeVik.objects
 					//default
 					spawnData = new SpawnData
 					{
-						TypePool = new int[] { 5 },
+						TypePool = new int[] { (int)EnemyType.SpaceInvader },
 						LevelPool = new uint[] { 0 },
 						LoadoutPool = new int[] { 0 },
 						ColorPool = new int[] { 0 },
@@ -643,22 +643,22 @@ namespace BrabeVik.objects
 					{
 						case 0:
 						default:
-							spawnData.TypePool = new int[] { 1 };
+							spawnData.TypePool = new int[] { (int)EnemyType.Sine };
 							spawnData.ColorPool = new int[] { 0, 1 };
 							spawnData.LevelPool = new uint[] { e._enemyLevel };
 							break;
 						case 1:
-							spawnData.TypePool = new int[] { 5 };
+							spawnData.TypePool = new int[] { (int)EnemyType.SpaceInvader };
 							spawnData.ColorPool = new int[] { 1, 2, 3 };
 							spawnData.LevelPool = new uint[] { e._enemyLevel };
 							break;
 						case 2:
-							spawnData.TypePool = new int[] { 8 };
+							spawnData.TypePool = new int[] { (int)EnemyType.Splitter };
 							spawnData.ColorPool = new int[] { 0, 1, 2, 3 };
 							spawnData.LevelPool = new uint[] { e._enemyLevel };
 							break;
 						case 3:
-							spawnData.TypePool = new int[] { 3 };
+							spawnData.TypePool = new int[] { (int)EnemyType.Kamikaze };
 							spawnData.ColorPool = new int[] { 0, 1, 2, 3 };
 							spawnData.LevelPool = new uint[] { e._enemyLevel };
 							break;
@@ -683,7 +683,7 @@ namespace BrabeVik.objects
 					spawnPoints = new Point[] { new Point(22, 35 + 28), new Point((int)e.Width - 22, 35 + 28) };
 					SpawnData bombSpawn = new SpawnData
 					{
-						TypePool = new int[] { 7 },
+						TypePool = new int[] { (int)EnemyType.Bomb },
 						LevelPool = new uint[] { e._enemyLevel },
 						LoadoutPool = new int[] { 0 },
 						ColorPool = new int[] { e._enemyLoadout < 4 ? (int)e._enemyLoadout : 3 },
@@ -741,7 +741,7 @@ namespace BrabeVik.objects
 
 				foreach (PathData pathJson in data.PathPool)
 				{
-					if (pathJson.Type == 0)
+					if (pathJson.Type == (int)xml.pathData.type.positional)
 						p = new Path.Data.NodeData(pathJson);
 					else
 						p = new Path.Data.PathData(pathJson);

@@ -322,7 +322,7 @@ namespace BrabeVik.objects
                     foreach (SpawnData spawn in subwave.SpawnData)
                     {
                         // A bonus stage is marked by enemy type 11 in any TypePool.
-                        if (spawn.TypePool.Contains(11))
+                        if (spawn.TypePool.Contains((int)Enemy.EnemyType.Bonus))
                             return true;
                     }
                 }
