@@ -61,7 +61,7 @@ namespace BrabeVik.effects
 
         public void AddTentacle(TentacleData data)
         {
-            AddTentacle((int)data.Type, data.X, data.Y, data.Rotation, data.Scale);
+            AddTentacle(data.Type, data.X, data.Y, data.Rotation, data.Scale);
         }
 
         /// <summary>

@@ -90,7 +90,7 @@ namespace BrabeVik.objects
             if (FINAL_BACK)
             {
                 // Pre-runs 20 s of updates so the smoke is already spread when the stage appears.
-                virtualRun((double)(1000 * 20));
+                virtualRun(1000 * 20);
             }
 
             base.begin();

@@ -22,8 +22,8 @@ namespace BrabeVik.objects
 		{
 			int spawnX, spawnY;
 			uint enemyTier = data.LevelPool[Utils.random.Next(data.LevelPool.Length)];
-			spawnX = (int)Utils.random.Next(data.MinX, data.MaxX);
-			spawnY = (int)Utils.random.Next(data.MinY, data.MaxY);
+			spawnX = Utils.random.Next(data.MinX, data.MaxX);
+			spawnY = Utils.random.Next(data.MinY, data.MaxY);
 
 			//Special cases
 			if (data.TypePool[0] == (int)EnemyType.Carrier || data.TypePool[0] == (int)EnemyType.Bomber)
@@ -52,14 +52,14 @@ namespace BrabeVik.objects
 			GraphicData graphicData = GameData.GetGraphicData(loadoutInfo.GraphicConfiguration);
 
 			//Fix to use spawn point instead of top left
-			spawnX -= (int)(graphicData.Width / 2);
-			spawnY -= (int)(graphicData.Height / 2);
+			spawnX -= graphicData.Width / 2;
+			spawnY -= graphicData.Height / 2;
 
 			if (data.PathPool.Length > 0)
 			{
-				path = new Path((int)spawnX + graphicData.Width / 2, (int)spawnY + graphicData.Height / 2,
+				path = new Path(spawnX + graphicData.Width / 2, spawnY + graphicData.Height / 2,
 					data.PathPool[Utils.random.Next(data.PathPool.Length)]);
-				path.setAngleToNode((int)spawnX + graphicData.Width / 2, (int)spawnY + graphicData.Height / 2, 1);
+				path.setAngleToNode(spawnX + graphicData.Width / 2, spawnY + graphicData.Height / 2, 1);
 			}
 			else
 				path = null;

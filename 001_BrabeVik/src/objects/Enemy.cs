@@ -161,8 +161,8 @@ namespace BrabeVik.objects
 			int spawnX, spawnY;
 			EnemyType enemyType = (EnemyType)data.TypePool[Utils.random.Next(data.TypePool.Length)];
 			uint enemyTier = data.LevelPool[Utils.random.Next(data.LevelPool.Length)];
-			spawnX = (int)Utils.random.Next(data.MinX, data.MaxX);
-			spawnY = (int)Utils.random.Next(data.MinY, data.MaxY);
+			spawnX = Utils.random.Next(data.MinX, data.MaxX);
+			spawnY = Utils.random.Next(data.MinY, data.MaxY);
 
 			//Special cases
 			if (data.TypePool[0] == (int)EnemyType.Carrier || data.TypePool[0] == (int)EnemyType.Bomber)
@@ -223,17 +223,17 @@ namespace BrabeVik.objects
 			GraphicData graphicData = GameData.GetGraphicData(loadoutInfo.GraphicConfiguration);
 
 			//Fix to use spawn point instead of top left
-			spawnX -= (int)(graphicData.Width / 2);
+			spawnX -= graphicData.Width / 2;
 			// Spawn values name the centre; the entity stores its top-left. A 64x48 graphic
 			// spawned at (640, 120) gets position (608, 96).
-			spawnY -= (int)(graphicData.Height / 2);
+			spawnY -= graphicData.Height / 2;
 
 			if (data.PathPool.Length > 0)
 			{
 				// The path starts from the centre again, so it and the visible centre agree.
-				path = new Path((int)spawnX + graphicData.Width / 2, (int)spawnY + graphicData.Height / 2,
+				path = new Path(spawnX + graphicData.Width / 2, spawnY + graphicData.Height / 2,
 					data.PathPool[Utils.random.Next(data.PathPool.Length)]);
-				path.setAngleToNode((int)spawnX + graphicData.Width / 2, (int)spawnY + graphicData.Height / 2, 1);
+				path.setAngleToNode(spawnX + graphicData.Width / 2, spawnY + graphicData.Height / 2, 1);
 			}
 			else
 				path = null;
@@ -284,7 +284,7 @@ namespace BrabeVik.objects
 				AI.Path.angleThreshold = loadoutData.AngleChange;
 
 			// Score per hit follows scaled health: 6 HP gives 600.
-			_ai.HitValue = ((int)initialHP) * 100;
+			_ai.HitValue = initialHP * 100;
 
 			//NewGame+ speed boost
 			if (GameData.NewGamePlus)
@@ -470,7 +470,7 @@ namespace BrabeVik.objects
 				
 			}
 
-			return (float)(previousHP - (HP < 0 ? 0 : HP)) / (float)this.initialHP;
+			return (float)(previousHP - (HP < 0 ? 0 : HP)) / this.initialHP;
 		}
 
 		private void spawnEscapePod()

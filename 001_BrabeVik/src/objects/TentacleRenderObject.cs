@@ -25,8 +25,8 @@ namespace BrabeVik.objects
             {
                 // Flooring instead of truncating keeps negative screen positions from rounding
                 // toward zero, which would be off by one pixel.
-                point.X = (int)Math.Floor((double)(X + _parent.X - ((Entity)GameData.virtualCam).X)); // take the whole part, no decimals
-                point.Y = (int)Math.Floor((double)(Y + _parent.Y - ((Entity)GameData.virtualCam).Y)); // take the whole part, no decimals
+                point.X = (int)Math.Floor(X + _parent.X - ((Entity)GameData.virtualCam).X); // take the whole part, no decimals
+                point.Y = (int)Math.Floor(Y + _parent.Y - ((Entity)GameData.virtualCam).Y); // take the whole part, no decimals
             }
             else
             {
