@@ -84,7 +84,7 @@ namespace BrabeVik.ai
                 spawnParameters.MinY = spawnParameters.MaxY = (int)AI.Entity.Y + SpawnPoints[currentPoint].Y;
                 
                 // If spawning outside the given area, quit update.
-                if (spawnParameters.MinX < 100 || spawnParameters.MinX > 1180 || spawnParameters.MinY < 0 || spawnParameters.MinY > 720)
+                if (spawnParameters.MinX < 100 || spawnParameters.MinX > 1180 || spawnParameters.MinY < 0 || spawnParameters.MinY > GameData.bufferHeight)
                     return;
 
                 // count down amount of spawns.

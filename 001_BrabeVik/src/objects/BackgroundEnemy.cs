@@ -59,7 +59,7 @@ namespace BrabeVik.objects
 
             // The 0.004 chance is rolled once per update, which gives an average life of about 250
             // updates.
-            if (Y >= 720 || FP.random.NextDouble() < 0.004)
+            if (Y >= GameData.bufferHeight || FP.random.NextDouble() < 0.004)
             {
                 world.remove(this);
             }

@@ -129,7 +129,7 @@ namespace BrabeVik.objects
                 // random X.
                 if (UseEnemies && FP.random.NextDouble() < 0.01 && !FINAL_BACK)
                 {
-                    add(new BackgroundEnemy(spawnColor, SpawnScale, FP.random.Next(-80, 1280), -90f));
+                    add(new BackgroundEnemy(spawnColor, SpawnScale, FP.random.Next(-80, GameData.bufferWidth), -90f));
                 }
             }
         }

@@ -28,7 +28,7 @@ namespace BrabeVik.objects
 			//Special cases
 			if (data.TypePool[0] == (int)EnemyType.Carrier || data.TypePool[0] == (int)EnemyType.Bomber)
 			{ //Comes from the sides
-				spawnX = Utils.random.NextDouble() < 0.5 ? -150 : 1280 + 150;
+				spawnX = Utils.random.NextDouble() < 0.5 ? -150 : GameData.bufferWidth + 150;
 				spawnY = 120;
 			}
 

@@ -170,7 +170,7 @@ namespace BrabeVik.objects
 				// Type checks use TypePool[0], not the picked type, so a mixed pool places every
 				// pick at the sides once its first entry matches. Side spawns sit 150 px off a
 				// 1280 px wide screen.
-				spawnX = Utils.random.NextDouble() < 0.5 ? -150 : 1280 + 150;
+				spawnX = Utils.random.NextDouble() < 0.5 ? -150 : GameData.bufferWidth + 150;
 				spawnY = 120;
 			}
 

@@ -161,7 +161,7 @@ namespace BrabeVik.objects
                 _damage.fromPlayer = -1;
                 _damage.damage = 100;
                 // The hitbox covers the full 1280 by 720 screen from the origin.
-                _damage.setHitbox(1280,720,0,0);
+                _damage.setHitbox(GameData.bufferWidth,GameData.bufferHeight,0,0);
                 _damage.X = 0;
                 _damage.Y = 0;
                 Utils.flash.start(Color.White, 1f);

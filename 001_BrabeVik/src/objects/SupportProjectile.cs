@@ -34,7 +34,7 @@ namespace BrabeVik.objects
         /// <summary>
         /// The projectile is recycled once its position leaves the 1280x720 screen.
         /// </summary>
-        Rectangle activeArea = new Rectangle(0, 0, 1280, 720);
+        Rectangle activeArea = new Rectangle(0, 0, GameData.bufferWidth, GameData.bufferHeight);
 
         public SupportProjectile()
             : base(0, 0, 0)
