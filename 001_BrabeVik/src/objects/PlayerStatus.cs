@@ -24,7 +24,7 @@ namespace BrabeVik.objects
                 totalSkillPoints = value;
                 // Each assignment is persisted at once, so += in ReceiveSkillPoints writes the
                 // store as well.
-                DaldeRio.engineCore.GameData.SetData("SkillPoints", totalSkillPoints);
+                DaldeRio.engineCore.GameData.SetData(GameData.SKILL_POINTS, totalSkillPoints);
             }
         }
 
@@ -38,7 +38,7 @@ namespace BrabeVik.objects
             set
             {
                 skillPoints = value;
-                DaldeRio.engineCore.GameData.SetData("AvailableSkillPoints", skillPoints);
+                DaldeRio.engineCore.GameData.SetData(GameData.AVAILABLE_SKILL_POINTS, skillPoints);
             }
         }
 
@@ -56,7 +56,7 @@ namespace BrabeVik.objects
             set
             {
                 totalScore = value;
-                DaldeRio.engineCore.GameData.SetData("TotalScore", totalScore);
+                DaldeRio.engineCore.GameData.SetData(GameData.TOTAL_SCORE, totalScore);
             }
         }
 
@@ -134,11 +134,11 @@ namespace BrabeVik.objects
         {
             // Each cast assumes GetData returns a boxed value of exactly that type; a mismatch
             // throws InvalidCastException.
-            totalSkillPoints = (int)DaldeRio.engineCore.GameData.GetData("SkillPoints");
-            skillPoints = (int)DaldeRio.engineCore.GameData.GetData("AvailableSkillPoints");
-            totalScore = (UInt32)DaldeRio.engineCore.GameData.GetData("TotalScore");
+            totalSkillPoints = (int)DaldeRio.engineCore.GameData.GetData(GameData.SKILL_POINTS);
+            skillPoints = (int)DaldeRio.engineCore.GameData.GetData(GameData.AVAILABLE_SKILL_POINTS);
+            totalScore = (UInt32)DaldeRio.engineCore.GameData.GetData(GameData.TOTAL_SCORE);
 
-            SetUpgradeStatus((string)DaldeRio.engineCore.GameData.GetData("UpgradeStatus"));
+            SetUpgradeStatus((string)DaldeRio.engineCore.GameData.GetData(GameData.UPGRADE_STATUS));
         }
 
         public static void ReceiveSkillPoints(int points)
@@ -435,7 +435,7 @@ namespace BrabeVik.objects
         {
             // Persists the levels first, then recounts how many upgrades sit at their top level
             // for FullyUpgraded.
-            DaldeRio.engineCore.GameData.SetData("UpgradeStatus", GetUpgradeStatus());
+            DaldeRio.engineCore.GameData.SetData(GameData.UPGRADE_STATUS, GetUpgradeStatus());
             upgradesMaxed = 0;
 
             System.Reflection.FieldInfo info;
