@@ -113,8 +113,7 @@ namespace BrabeVik.objects
 
         public static void Reset()
         {
-            // Set to the literal 3, which matches MaxHP.
-            HP = 3;
+            HP = (int)MaxHP;
             ShieldStatus = ShieldCapacity;
             Score[0] = Score[1] = Score[2] = Score[3] = 0;
             BonusKills = 0;
