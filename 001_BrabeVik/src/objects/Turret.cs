@@ -115,8 +115,7 @@ namespace BrabeVik.objects
 
             double targetAngle = Math.Atan2(player.Y - Y, player.X - X);
 
-            double turnRate = this.turnRate;
-            double projVeloX = PlayerStatus.bulletVelocity;
+            double bulletVelocity = PlayerStatus.bulletVelocity;
 
             // number of buttons being pressed
             int numFire = 0;
@@ -127,7 +126,7 @@ namespace BrabeVik.objects
             // local reload affect
             float ra = reloadAffect;
 
-            int x = 0, i = 0;
+            int bullet = 0, i = 0;
 
             currentAngle = Utils.adjustAngleToTargetByAmount(currentAngle, targetAngle, turnRate);
 
@@ -212,14 +211,12 @@ namespace BrabeVik.objects
             // all four can fire at once.
             if (numFire > 0 && (numFire * energyDrain) <= energyCurrent)
             {
-                double cAngle = Math.Cos(currentAngle);
-                double sAngle = Math.Sin(currentAngle);
                 double fireOffset = 0.0;
 
                 for (i = 0; i < fireColor.Length; i++)
                 {
-                    // x is reset so no spread value is left over from the previous colour.
-                    x = 0;
+                    // bullet is reset so no spread value is left over from the previous colour.
+                    bullet = 0;
 
                     if (fireColor[i])
                     {
@@ -227,11 +224,11 @@ namespace BrabeVik.objects
                         // it fires.
                         fireRate[i] = PlayerStatus.fireRate;
 
-                        for (x = 0; x < numBullets; x++)
+                        for (bullet = 0; bullet < numBullets; bullet++)
                         {
-                            // Extra bullets fan out in pairs, one on each side. For x = 0, 1, 2,
+                            // Extra bullets fan out in pairs, one on each side. For bullet = 0, 1, 2,
                             // 3, 4 the offsets are 0, +0.3, -0.3, +0.6, -0.6 radians.
-                            fireOffset = 0.3 * Math.Ceiling(x / 2.0);
+                            fireOffset = 0.3 * Math.Ceiling(bullet / 2.0);
                             float cX = Convert.ToSingle(barrelLength * Math.Cos(currentAngle - DOffset[i]));
                             float cY = Convert.ToSingle(barrelLength * Math.Sin(currentAngle - DOffset[i]));
 
@@ -239,8 +236,8 @@ namespace BrabeVik.objects
                             p.X = this.X + cX;
                             p.Y = this.Y + cY;
                             p.setInformation(player.PlayerIndex(), player.X, player.Y, GameData.ColorRef[i]);
-                            p.currentAngle = currentAngle + ((x % 2) == 1 ? fireOffset : -fireOffset);
-                            p.velocityHypotenuse = projVeloX;
+                            p.currentAngle = currentAngle + ((bullet % 2) == 1 ? fireOffset : -fireOffset);
+                            p.velocityHypotenuse = bulletVelocity;
                             p = null;
 
                             AnimObject muzzleFlash = world.create(typeof(AnimObject), true) as AnimObject;
@@ -266,32 +263,32 @@ namespace BrabeVik.objects
             }
 
             // update indicators
-            float temp;
+            float fill;
 
             // Fill fraction: 0 just after firing, 1 when ready. A timer below zero would go past
             // 1, and a zero fireRate gives infinity, so both are clamped to 1. A zero-over-zero
             // NaN is not caught here.
-            temp = Convert.ToSingle((PlayerStatus.fireRate - fireRate[0]) / PlayerStatus.fireRate);
-            if (float.IsInfinity(temp) || temp > 1) temp = 1;
+            fill = Convert.ToSingle((PlayerStatus.fireRate - fireRate[0]) / PlayerStatus.fireRate);
+            if (float.IsInfinity(fill) || fill > 1) fill = 1;
             // The bar is moved down as it shrinks so that it empties from the top and keeps its
             // bottom edge in place.
-            energyColorR.Y = energyBarY + energyColorR.renderRect.Height * (1 - temp);
-            energyColorR.scale.Y = temp;
+            energyColorR.Y = energyBarY + energyColorR.renderRect.Height * (1 - fill);
+            energyColorR.scale.Y = fill;
 
-            temp = Convert.ToSingle((PlayerStatus.fireRate - fireRate[1]) / PlayerStatus.fireRate);
-            if (float.IsInfinity(temp) || temp > 1) temp = 1;
-            energyColorB.Y = energyBarY + energyColorB.renderRect.Height * (1 - temp);
-            energyColorB.scale.Y = temp;
+            fill = Convert.ToSingle((PlayerStatus.fireRate - fireRate[1]) / PlayerStatus.fireRate);
+            if (float.IsInfinity(fill) || fill > 1) fill = 1;
+            energyColorB.Y = energyBarY + energyColorB.renderRect.Height * (1 - fill);
+            energyColorB.scale.Y = fill;
 
-            temp = Convert.ToSingle((PlayerStatus.fireRate - fireRate[2]) / PlayerStatus.fireRate);
-            if (float.IsInfinity(temp) || temp > 1) temp = 1;
-            energyColorG.Y = energyBarY + energyColorG.renderRect.Height * (1 - temp);
-            energyColorG.scale.Y = temp;
+            fill = Convert.ToSingle((PlayerStatus.fireRate - fireRate[2]) / PlayerStatus.fireRate);
+            if (float.IsInfinity(fill) || fill > 1) fill = 1;
+            energyColorG.Y = energyBarY + energyColorG.renderRect.Height * (1 - fill);
+            energyColorG.scale.Y = fill;
 
-            temp = Convert.ToSingle((PlayerStatus.fireRate - fireRate[3]) / PlayerStatus.fireRate);
-            if (float.IsInfinity(temp) || temp > 1) temp = 1;
-            energyColorY.Y = energyBarY + energyColorY.renderRect.Height * (1 - temp);
-            energyColorY.scale.Y = temp;
+            fill = Convert.ToSingle((PlayerStatus.fireRate - fireRate[3]) / PlayerStatus.fireRate);
+            if (float.IsInfinity(fill) || fill > 1) fill = 1;
+            energyColorY.Y = energyBarY + energyColorY.renderRect.Height * (1 - fill);
+            energyColorY.scale.Y = fill;
         }
 
         public override void render()
