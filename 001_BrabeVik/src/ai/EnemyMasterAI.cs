@@ -44,9 +44,9 @@ namespace BrabeVik.ai
 
             // _elements is never assigned here, so derived classes must fill it before Update
             // runs.
-            foreach(EnemyElementAI i in _elements)
+            foreach(EnemyElementAI element in _elements)
             {
-                if (i.Slave) i.UpdateSlave();
+                if (element.Slave) element.UpdateSlave();
             }
         }
     }

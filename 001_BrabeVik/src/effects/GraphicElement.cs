@@ -133,8 +133,8 @@ namespace BrabeVik.effects
             _primaryElement.render();
             _colorElement.render();
 
-            foreach (RenderObject t in _tentacles)
-                t.render();
+            foreach (RenderObject tentacle in _tentacles)
+                tentacle.render();
         }
     }
 }

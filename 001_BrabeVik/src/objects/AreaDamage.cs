@@ -44,24 +44,24 @@ namespace BrabeVik.objects
             if (!attack) return;
             List<Entity> entList = new List<Entity>();
             collideTypesInto(collideWithList, X, Y, entList);
-            foreach (Entity i in entList)
+            foreach (Entity entity in entList)
             {
-                if (i is Enemy)
+                if (entity is Enemy)
                 {
                     // Score is the damage actually dealt times the hit value. A fromPlayer of -1
                     // shares the score across players.
-                    if ((i as Enemy).color == color || color == Color.White)
+                    if ((entity as Enemy).color == color || color == Color.White)
                     {
-                        float dmg = (i as Enemy).ReceiveDamage(damage);
-                        PlayerStatus.ReceiveScore(fromPlayer, (int)Math.Round(dmg * (i as Enemy).HitValue));
+                        float dmg = (entity as Enemy).ReceiveDamage(damage);
+                        PlayerStatus.ReceiveScore(fromPlayer, (int)Math.Round(dmg * (entity as Enemy).HitValue));
                         continue;
                     }
                 }
-                if (i is HitArea)
+                if (entity is HitArea)
                 {
-                    if ((i as HitArea).color == color || color == Color.White)
+                    if ((entity as HitArea).color == color || color == Color.White)
                     {
-                        Enemy parent = (i as HitArea).EnemyReference;
+                        Enemy parent = (entity as HitArea).EnemyReference;
                         // Skips parts whose owning enemy has already left the world.
                         if (parent.world == null) continue;
                         float dmg = parent.ReceiveDamage(damage);

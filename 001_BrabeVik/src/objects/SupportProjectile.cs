@@ -207,10 +207,10 @@ namespace BrabeVik.objects
             {
                 return;
             }
-            float d = enemy.ReceiveDamage(damage);
+            float damageDone = enemy.ReceiveDamage(damage);
             // Score is the damage dealt times the enemy's hit value, rounded; 2.5 damage at value
             // 10 gives 25.
-            int stolenScore = (int)Math.Round(d * enemy.HitValue);
+            int stolenScore = (int)Math.Round(damageDone * enemy.HitValue);
             PlayerStatus.ReceiveScore(-1, stolenScore);
 
             AnimObject anim = world.create(typeof(AnimObject), true) as AnimObject;
