@@ -739,12 +739,12 @@ namespace BrabeVik.objects
 				List<Path.Data> pathList = new List<Path.Data>();
 				Path.Data p;
 
-				foreach (PathData pathJson in data.PathPool)
+				foreach (PathData pathFromXml in data.PathPool)
 				{
-					if (pathJson.Type == (int)xml.pathData.type.positional)
-						p = new Path.Data.NodeData(pathJson);
+					if (pathFromXml.Type == (int)xml.pathData.type.positional)
+						p = new Path.Data.NodeData(pathFromXml);
 					else
-						p = new Path.Data.PathData(pathJson);
+						p = new Path.Data.PathData(pathFromXml);
 
 					pathList.Add(p);
 				}

@@ -210,23 +210,23 @@ namespace BrabeVik.objects
         {
             foreach (WaveData waveFromXml in currentLevel.Waves)
             {
-                Wave currentWave = new Wave(this, waveFromXml.WaveTime);
+                Wave wave = new Wave(this, waveFromXml.WaveTime);
                 foreach (SubWaveData subWaveFromXml in waveFromXml.SubWaveData)
                 {
 					SubWave tempSub = new SubWave(subWaveFromXml.SubWaveTime, new Enemy.SpawnParameters[subWaveFromXml.SpawnData.Length]);
 					// Extract Spawn Data from the File.
-					List<Enemy.SpawnParameters> T = new List<Enemy.SpawnParameters>();
+					List<Enemy.SpawnParameters> spawnList = new List<Enemy.SpawnParameters>();
 					
                     foreach (SpawnData data in subWaveFromXml.SpawnData)
                     {
-						T.Add(new Enemy.SpawnParameters(data));
+						spawnList.Add(new Enemy.SpawnParameters(data));
                     }
                     
-					tempSub.spawns = T.ToArray();
+					tempSub.spawns = spawnList.ToArray();
 					
-                    currentWave.addSubWave(tempSub);
+                    wave.addSubWave(tempSub);
                 }
-                waves.Add(currentWave);
+                waves.Add(wave);
             }
         }
 		#endregion
