@@ -213,7 +213,7 @@ namespace BrabeVik.objects
                 Wave wave = new Wave(this, waveFromXml.WaveTime);
                 foreach (SubWaveData subWaveFromXml in waveFromXml.SubWaveData)
                 {
-					SubWave tempSub = new SubWave(subWaveFromXml.SubWaveTime, new Enemy.SpawnParameters[subWaveFromXml.SpawnData.Length]);
+					SubWave subWave = new SubWave(subWaveFromXml.SubWaveTime, new Enemy.SpawnParameters[subWaveFromXml.SpawnData.Length]);
 					// Extract Spawn Data from the File.
 					List<Enemy.SpawnParameters> spawnList = new List<Enemy.SpawnParameters>();
 					
@@ -222,9 +222,9 @@ namespace BrabeVik.objects
 						spawnList.Add(new Enemy.SpawnParameters(data));
                     }
                     
-					tempSub.spawns = spawnList.ToArray();
+					subWave.spawns = spawnList.ToArray();
 					
-                    wave.addSubWave(tempSub);
+                    wave.addSubWave(subWave);
                 }
                 waves.Add(wave);
             }
