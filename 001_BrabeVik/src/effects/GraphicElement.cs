@@ -61,7 +61,7 @@ namespace BrabeVik.effects
 
         public void AddTentacle(TentacleData data)
         {
-            AddTentacle((int)data.Type, data.X, data.Y, data.Rotation, data.Scale);
+            AddTentacle(data.Type, data.X, data.Y, data.Rotation, data.Scale);
         }
 
         /// <summary>
@@ -133,8 +133,8 @@ namespace BrabeVik.effects
             _primaryElement.render();
             _colorElement.render();
 
-            foreach (RenderObject t in _tentacles)
-                t.render();
+            foreach (RenderObject tentacle in _tentacles)
+                tentacle.render();
         }
     }
 }

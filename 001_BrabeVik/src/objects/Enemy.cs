@@ -94,7 +94,7 @@ namespace BrabeVik.objects
 						MaxY = 0,
 						MaxX = 0,
 						MinX = 0,
-						TypePool = new int[] { 9 },
+						TypePool = new int[] { (int)EnemyType.EscapePod },
 						PathPool = new PathData[] { }
 					});
 				return _escapeSpawnParameter;
@@ -161,16 +161,16 @@ namespace BrabeVik.objects
 			int spawnX, spawnY;
 			EnemyType enemyType = (EnemyType)data.TypePool[Utils.random.Next(data.TypePool.Length)];
 			uint enemyTier = data.LevelPool[Utils.random.Next(data.LevelPool.Length)];
-			spawnX = (int)Utils.random.Next(data.MinX, data.MaxX);
-			spawnY = (int)Utils.random.Next(data.MinY, data.MaxY);
+			spawnX = Utils.random.Next(data.MinX, data.MaxX);
+			spawnY = Utils.random.Next(data.MinY, data.MaxY);
 
 			//Special cases
-			if (data.TypePool[0] == 6 || data.TypePool[0] == 2)
+			if (data.TypePool[0] == (int)EnemyType.Carrier || data.TypePool[0] == (int)EnemyType.Bomber)
 			{ //Comes from the sides
 				// Type checks use TypePool[0], not the picked type, so a mixed pool places every
 				// pick at the sides once its first entry matches. Side spawns sit 150 px off a
 				// 1280 px wide screen.
-				spawnX = Utils.random.NextDouble() < 0.5 ? -150 : 1280 + 150;
+				spawnX = Utils.random.NextDouble() < 0.5 ? -150 : GameData.bufferWidth + 150;
 				spawnY = 120;
 			}
 
@@ -203,7 +203,7 @@ namespace BrabeVik.objects
 			// bonus ships keep their pool tier.
 			if (GameData.NewGamePlus && enemyType != EnemyType.EscapePod && enemyType != EnemyType.Bonus)
 			{
-				enemyTier = 2;
+				enemyTier = MaxTier;
 			}
 
 			color = GameData.ColorRef[data.ColorPool[Utils.random.Next(data.ColorPool.Length)]];
@@ -223,17 +223,17 @@ namespace BrabeVik.objects
 			GraphicData graphicData = GameData.GetGraphicData(loadoutInfo.GraphicConfiguration);
 
 			//Fix to use spawn point instead of top left
-			spawnX -= (int)(graphicData.Width / 2);
+			spawnX -= graphicData.Width / 2;
 			// Spawn values name the centre; the entity stores its top-left. A 64x48 graphic
 			// spawned at (640, 120) gets position (608, 96).
-			spawnY -= (int)(graphicData.Height / 2);
+			spawnY -= graphicData.Height / 2;
 
 			if (data.PathPool.Length > 0)
 			{
 				// The path starts from the centre again, so it and the visible centre agree.
-				path = new Path((int)spawnX + graphicData.Width / 2, (int)spawnY + graphicData.Height / 2,
+				path = new Path(spawnX + graphicData.Width / 2, spawnY + graphicData.Height / 2,
 					data.PathPool[Utils.random.Next(data.PathPool.Length)]);
-				path.setAngleToNode((int)spawnX + graphicData.Width / 2, (int)spawnY + graphicData.Height / 2, 1);
+				path.setAngleToNode(spawnX + graphicData.Width / 2, spawnY + graphicData.Height / 2, 1);
 			}
 			else
 				path = null;
@@ -284,7 +284,7 @@ namespace BrabeVik.objects
 				AI.Path.angleThreshold = loadoutData.AngleChange;
 
 			// Score per hit follows scaled health: 6 HP gives 600.
-			_ai.HitValue = ((int)initialHP) * 100;
+			_ai.HitValue = initialHP * 100;
 
 			//NewGame+ speed boost
 			if (GameData.NewGamePlus)
@@ -470,7 +470,7 @@ namespace BrabeVik.objects
 				
 			}
 
-			return (float)(previousHP - (HP < 0 ? 0 : HP)) / (float)this.initialHP;
+			return (float)(previousHP - (HP < 0 ? 0 : HP)) / this.initialHP;
 		}
 
 		private void spawnEscapePod()
@@ -622,7 +622,7 @@ namespace BrabeVik.objects
 					//default
 					spawnData = new SpawnData
 					{
-						TypePool = new int[] { 5 },
+						TypePool = new int[] { (int)EnemyType.SpaceInvader },
 						LevelPool = new uint[] { 0 },
 						LoadoutPool = new int[] { 0 },
 						ColorPool = new int[] { 0 },
@@ -643,22 +643,22 @@ namespace BrabeVik.objects
 					{
 						case 0:
 						default:
-							spawnData.TypePool = new int[] { 1 };
+							spawnData.TypePool = new int[] { (int)EnemyType.Sine };
 							spawnData.ColorPool = new int[] { 0, 1 };
 							spawnData.LevelPool = new uint[] { e._enemyLevel };
 							break;
 						case 1:
-							spawnData.TypePool = new int[] { 5 };
+							spawnData.TypePool = new int[] { (int)EnemyType.SpaceInvader };
 							spawnData.ColorPool = new int[] { 1, 2, 3 };
 							spawnData.LevelPool = new uint[] { e._enemyLevel };
 							break;
 						case 2:
-							spawnData.TypePool = new int[] { 8 };
+							spawnData.TypePool = new int[] { (int)EnemyType.Splitter };
 							spawnData.ColorPool = new int[] { 0, 1, 2, 3 };
 							spawnData.LevelPool = new uint[] { e._enemyLevel };
 							break;
 						case 3:
-							spawnData.TypePool = new int[] { 3 };
+							spawnData.TypePool = new int[] { (int)EnemyType.Kamikaze };
 							spawnData.ColorPool = new int[] { 0, 1, 2, 3 };
 							spawnData.LevelPool = new uint[] { e._enemyLevel };
 							break;
@@ -683,7 +683,7 @@ namespace BrabeVik.objects
 					spawnPoints = new Point[] { new Point(22, 35 + 28), new Point((int)e.Width - 22, 35 + 28) };
 					SpawnData bombSpawn = new SpawnData
 					{
-						TypePool = new int[] { 7 },
+						TypePool = new int[] { (int)EnemyType.Bomb },
 						LevelPool = new uint[] { e._enemyLevel },
 						LoadoutPool = new int[] { 0 },
 						ColorPool = new int[] { e._enemyLoadout < 4 ? (int)e._enemyLoadout : 3 },
@@ -739,12 +739,12 @@ namespace BrabeVik.objects
 				List<Path.Data> pathList = new List<Path.Data>();
 				Path.Data p;
 
-				foreach (PathData pathJson in data.PathPool)
+				foreach (PathData pathFromXml in data.PathPool)
 				{
-					if (pathJson.Type == 0)
-						p = new Path.Data.NodeData(pathJson);
+					if (pathFromXml.Type == (int)xml.pathData.type.positional)
+						p = new Path.Data.NodeData(pathFromXml);
 					else
-						p = new Path.Data.PathData(pathJson);
+						p = new Path.Data.PathData(pathFromXml);
 
 					pathList.Add(p);
 				}

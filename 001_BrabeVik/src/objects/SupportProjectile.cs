@@ -34,7 +34,7 @@ namespace BrabeVik.objects
         /// <summary>
         /// The projectile is recycled once its position leaves the 1280x720 screen.
         /// </summary>
-        Rectangle activeArea = new Rectangle(0, 0, 1280, 720);
+        Rectangle activeArea = new Rectangle(0, 0, GameData.bufferWidth, GameData.bufferHeight);
 
         public SupportProjectile()
             : base(0, 0, 0)
@@ -207,10 +207,10 @@ namespace BrabeVik.objects
             {
                 return;
             }
-            float d = enemy.ReceiveDamage(damage);
+            float damageDone = enemy.ReceiveDamage(damage);
             // Score is the damage dealt times the enemy's hit value, rounded; 2.5 damage at value
             // 10 gives 25.
-            int stolenScore = (int)Math.Round(d * enemy.HitValue);
+            int stolenScore = (int)Math.Round(damageDone * enemy.HitValue);
             PlayerStatus.ReceiveScore(-1, stolenScore);
 
             AnimObject anim = world.create(typeof(AnimObject), true) as AnimObject;
