@@ -136,8 +136,8 @@ namespace BrabeVik
             // The active area extends 100 pixels past each edge of the 1280x720 screen, giving
             // 1480x920 from (-100,-100), so objects just off screen stay active.
             GameData.ACTIVEAREA.Y = -100;
-            GameData.ACTIVEAREA.Width = 1280 + 200;
-            GameData.ACTIVEAREA.Height = 720 + 200;
+            GameData.ACTIVEAREA.Width = GameData.bufferWidth + 200;
+            GameData.ACTIVEAREA.Height = GameData.bufferHeight + 200;
 
             GameData.levelList = AssetLoader.Load<LevelStorage[]>("levels/levels", AssetLoader.ContentType.Default);
             bossFlash = AssetLoader.Load<Effect>("FlashBoss", AssetLoader.ContentType.Default);

@@ -33,8 +33,8 @@ namespace BrabeVik.ui
 
             logo = NewDeco(0, 0, "ui/companyLogo");
             // Centres the logo on a 1280x720 screen.
-            logo.X = (1280 - logo.renderObject.renderRect.Width) / 2;
-            logo.Y = (720 - logo.renderObject.renderRect.Height) / 2;
+            logo.X = (GameData.bufferWidth - logo.renderObject.renderRect.Width) / 2;
+            logo.Y = (GameData.bufferHeight - logo.renderObject.renderRect.Height) / 2;
             logo.renderObject.color = Color.Transparent;
             deco.Add(logo);
         }

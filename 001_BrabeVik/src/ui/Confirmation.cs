@@ -52,7 +52,7 @@ namespace BrabeVik.ui
             {
                 _confirmationTitle.Text = (string)GetAnonymousProperty(args, "title");
                 // Centers the title on x 640, half of a 1280 wide frame.
-                _confirmationTitle.X = 640 - _confirmationTitle.HalfWidth;
+                _confirmationTitle.X = GameData.halfBufferWidth - _confirmationTitle.HalfWidth;
 
             }
             catch (System.Exception)

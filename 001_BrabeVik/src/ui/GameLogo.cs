@@ -31,14 +31,14 @@ namespace BrabeVik.ui {
             focusGroup.CurrentControlMode = FocusGroup.ControlMode.ANY;
 
             logo = this.NewDeco(0,0,"ui/gameLogo", null);
-            logo.X = (1280-logo.renderObject.renderRect.Width)/2;
-            logo.Y = (720 - logo.renderObject.renderRect.Height) / 2;
+            logo.X = (GameData.bufferWidth-logo.renderObject.renderRect.Width)/2;
+            logo.Y = (GameData.bufferHeight - logo.renderObject.renderRect.Height) / 2;
             logo.renderObject.color = Color.Transparent;
             logo.renderObject.layerOffset = .2f;
 
             title = this.NewDeco(0,0,"ui/gameLogo_text", null);
-            title.X = (1280 - title.renderObject.renderRect.Width) / 2;
-            title.Y = -197 + (720 - title.renderObject.renderRect.Height) / 2;
+            title.X = (GameData.bufferWidth - title.renderObject.renderRect.Width) / 2;
+            title.Y = -197 + (GameData.bufferHeight - title.renderObject.renderRect.Height) / 2;
             title.renderObject.color = Color.Transparent;
 
             actionLeft = NewTextObject("Press", "font/Menu_20pt", 0, 0);
