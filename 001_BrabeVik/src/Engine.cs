@@ -139,7 +139,7 @@ namespace BrabeVik
             GameData.ACTIVEAREA.Width = GameData.bufferWidth + 200;
             GameData.ACTIVEAREA.Height = GameData.bufferHeight + 200;
 
-            GameData.levelList = AssetLoader.Load<LevelStorage[]>("levels/levels", AssetLoader.ContentType.Default);
+            GameData.levelList = AssetLoader.Load<LevelStorage[]>(GameData.levelListSource, AssetLoader.ContentType.Default);
             bossFlash = AssetLoader.Load<Effect>("FlashBoss", AssetLoader.ContentType.Default);
             // The parameter handle is cached so bosses can set the flash amount without a
             // dictionary lookup each hit.

@@ -33,7 +33,7 @@ namespace BrabeVik {
         /// Loaded once, when the type is first used, and shared by every loadout and graphic
         /// lookup.
         /// </summary>
-        private static LoadoutData loadoutData = AssetLoader.Load<LoadoutData>("enemies/LoadoutData");
+        private static LoadoutData loadoutData = AssetLoader.Load<LoadoutData>(loadoutSource);
 
         public const string levelListSource = "levels/levels";
         public const string loadoutSource = "enemies/LoadoutData";
