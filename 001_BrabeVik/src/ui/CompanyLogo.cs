@@ -50,28 +50,28 @@ namespace BrabeVik.ui
 
         public override void update()
         {
-            Color temp;
+            Color logoColor;
 
             if (time <= 0)
             {
-                temp = Color.Transparent;
+                logoColor = Color.Transparent;
             }
             else if (time <= fadeInTime)
             {
                 // Fades in over the first 1000 ms after the delay.
-                temp = Color.Lerp(Color.Transparent, Color.White, (float)(time / fadeInTime));
+                logoColor = Color.Lerp(Color.Transparent, Color.White, (float)(time / fadeInTime));
             }
             else if (time >= totalTime - fadeOutTime)
             {
                 // Fades out over the last 1000 ms; at time 4500 the alpha is 0.5.
-                temp = Color.Lerp(Color.Transparent, Color.White, (float)((totalTime - time) / fadeOutTime));
+                logoColor = Color.Lerp(Color.Transparent, Color.White, (float)((totalTime - time) / fadeOutTime));
             }
             else
             {
-                temp = Color.White;
+                logoColor = Color.White;
             }
 
-            logo.renderObject.color = temp;
+            logo.renderObject.color = logoColor;
 
             // Moves on when the 5000 ms run ends or a player presses R1, L1 or Pause.
             if (time >= totalTime || GameInput.anyPlayerPressed(GameInput.Key.RightBumper) || GameInput.anyPlayerPressed(GameInput.Key.LeftBumper) || GameInput.anyPlayerPressed(GameInput.Key.Start))
