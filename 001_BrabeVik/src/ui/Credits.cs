@@ -56,28 +56,28 @@ namespace BrabeVik.ui {
 
 			data = AssetLoader.Load<CreditsData>("credits_data", AssetLoader.ContentType.Default);
 
-			List<TextObject> temp = new List<TextObject>();
+			List<TextObject> lines = new List<TextObject>();
 
 			TextObject header;
 			TextObject body;
 
-			foreach(Section s in data.Sections) {
-				foreach(InfoElement i in s.InfoElements) {
-					header = NewTextObject(i.Header, "font/Menu_20pt");
+			foreach(Section section in data.Sections) {
+				foreach(InfoElement info in section.InfoElements) {
+					header = NewTextObject(info.Header, "font/Menu_20pt");
 					header.TextboxWidth = 600;
 					header.Align = TextObject.Alignment.Center;
 					header.X = GameData.UIFRAME.Center.X - header.HalfWidth;
-					temp.Add(header);
+					lines.Add(header);
 
-					body = NewTextObject(i.Body, "font/Menu_14pt");
+					body = NewTextObject(info.Body, "font/Menu_14pt");
 					body.TextboxWidth = 600;
 					body.Align = TextObject.Alignment.Center;
 					body.X = GameData.UIFRAME.Center.X - body.HalfWidth;
-					temp.Add(body);
+					lines.Add(body);
 				}
 			}
 
-			creditsText = temp.ToArray();
+			creditsText = lines.ToArray();
 
 			// This needs at least one credit entry. Empty data would throw here.
 			lastElement = creditsText[creditsText.Length - 1];
