@@ -45,24 +45,24 @@ namespace BrabeVik.ui
 
             // Ten awards at five per row gives 2 rows; the loop builds two rows of five each. Each
             // pair of rows forms one page, and each page is offset by a full SAFEFRAME width.
-            uint page = (uint)Math.Ceiling((float)_awards.Length / 5);
+            uint rows = (uint)Math.Ceiling((float)_awards.Length / 5);
             for (uint a = 0; a < _awards.Length; )
             {
-                for (int i = 0; i < page; i++)
+                for (int i = 0; i < rows; i++)
                 {
                     // Pages are two rows tall, so row pairs share a page index: rows 0 and 1 are
                     // page 0.
-                    int select = i / 2;
+                    int page = i / 2;
                     for (int j = 0; j < 5; j++)
                     {
                         _awards[a] = new ui.elements.AwardElement(a);
-                        _awards[a].X = select * GameData.SAFEFRAME.Width + targetX + j * 225;
+                        _awards[a].X = page * GameData.SAFEFRAME.Width + targetX + j * 225;
                         _awards[a].Y = (i % 2 == 0 ? GameData.UIFRAME.Top + 125 : GameData.UIFRAME.Top + 350);
                         _awards[a].name = "Award";
                         int row = i % 2;
                         // Column index across all pages, so that moving right past column 4 lands
                         // on the next page's tiles.
-                        uint index = (uint)select * 5 + (uint)j;
+                        uint index = (uint)page * 5 + (uint)j;
                         focusGroup.AddElementToIndex(_awards[a], (uint)row, index);
                         buttons.Add(_awards[a]);
                         a++;
