@@ -121,12 +121,12 @@ namespace BrabeVik.ui
         /// </summary>
         private void CheckInput(PlayerInput input)
         {
-            PlayerActor check = PlayerStatus.GetPlayerByInput(input);
-            if (check != null)
+            PlayerActor player = PlayerStatus.GetPlayerByInput(input);
+            if (player != null)
             {
                 if (input.B.pressed)
                 {
-                    PlayerStatus.RemovePlayer(check);
+                    PlayerStatus.RemovePlayer(player);
                     return;
                 }
             }
