@@ -272,8 +272,8 @@ namespace BrabeVik.ui {
 			if (!GameData.NewGamePlus) {
 				if (GameData.CurrentLevel < 2) {
 					this.pointsSlab.Visible = this.skillPoints.Visible = false;
-					foreach (UpgradeElement i in this.upgradeElements) {
-						i.Visible = i.Enabled = false;
+					foreach (UpgradeElement element in this.upgradeElements) {
+						element.Visible = element.Enabled = false;
 					}
 				}
 				if (GameData.CurrentLevel == 0) {
@@ -291,9 +291,9 @@ namespace BrabeVik.ui {
 					this.targetElement = 0;
 				}
 			} else {
-				foreach (UpgradeElement i in this.upgradeElements) {
+				foreach (UpgradeElement element in this.upgradeElements) {
 					{
-						i.Visible = i.Enabled = true;
+						element.Visible = element.Enabled = true;
 					}					
 				}
 				this.focusGroup.CurrentFocus = this.upgradeElements[0];
