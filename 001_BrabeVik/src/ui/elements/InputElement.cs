@@ -24,7 +24,7 @@ namespace BrabeVik.ui.elements
         private TextObject _label;
         private RenderObject _primeInput, _altInput;
         private GameInput.Key _key;
-        private FocusGroup _ref;
+        private FocusGroup _focusGroup;
 
         /// <summary>
         /// The label text sits in its own TextObject placed in absolute coordinates, so update()
@@ -42,7 +42,7 @@ namespace BrabeVik.ui.elements
             ContentType = AssetLoader.ContentType.UI;
 
             _key = key;
-            _ref = inputReference;
+            _focusGroup = inputReference;
             _primeInput = new RenderObject(this);
             _altInput = new RenderObject(this);
             _label = new TextObject(label, "font/Menu_20pt", x, y);
@@ -60,7 +60,7 @@ namespace BrabeVik.ui.elements
                 _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][1], AssetLoader.ContentType.Default));
             else
             {
-                switch (_ref.CurrentControlMode)
+                switch (_focusGroup.CurrentControlMode)
                 {
                     // Mixed mode shows both graphics side by side: keyboard first, then
                     // controller.
@@ -71,7 +71,7 @@ namespace BrabeVik.ui.elements
                     case FocusGroup.ControlMode.SPECIFIED:
                         // With no specified controller the prompt follows the primary input
                         // device.
-                        if (_ref.SpecifiedController == null)
+                        if (_focusGroup.SpecifiedController == null)
                         {
                             if (GameInput.PrimaryInput.InputType.Equals(GameInput.InputType.KEYBOARD))
                                 _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][0], AssetLoader.ContentType.Default));
@@ -80,7 +80,7 @@ namespace BrabeVik.ui.elements
                         }
                         else
                         {
-                            if (_ref.SpecifiedController.InputType.Equals(GameInput.InputType.KEYBOARD))
+                            if (_focusGroup.SpecifiedController.InputType.Equals(GameInput.InputType.KEYBOARD))
                                 _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][0], AssetLoader.ContentType.Default));
                             else
                                 _primeInput.useSpriteSheet(SpriteSheet.getSpriteSheet("ui/UI_PrimaryXML", Guide[_key][1], AssetLoader.ContentType.Default));
