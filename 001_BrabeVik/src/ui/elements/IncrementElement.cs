@@ -65,11 +65,11 @@ namespace BrabeVik.ui.elements
 
         #region Constructor
 
-        public IncrementElement(float xVal, float yVal, int num = -1) : base(xVal, yVal, Rectangle.Empty)
+        public IncrementElement(float xVal, float yVal, int maxValue = -1) : base(xVal, yVal, Rectangle.Empty)
         {
-            if (num != -1)
+            if (maxValue != -1)
             {
-                MaxValue = (uint) num;
+                MaxValue = (uint) maxValue;
             }
         }
 
