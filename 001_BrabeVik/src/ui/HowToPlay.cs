@@ -172,22 +172,22 @@ namespace BrabeVik.ui
             // Every other page's objects are hidden first and the chosen page's objects are shown
             // afterwards. Prompts shared between pages stay visible because the show pass runs
             // last.
-            for (int x = 0; x < Pages.Length; x++)
+            for (int otherPage = 0; otherPage < Pages.Length; otherPage++)
             {
-                if (x != page)
+                if (otherPage != page)
                 {
-                    for (int i = 0; i < Pages[x].Length; i++)
+                    for (int i = 0; i < Pages[otherPage].Length; i++)
                     {
                         // Visible is looked up by reflection as either a field or a property,
                         // because the pages mix DecoEntity and InputElement objects. Objects that
                         // have neither are skipped.
-                        if (Pages[x][i].GetType().GetField("Visible") != null)
+                        if (Pages[otherPage][i].GetType().GetField("Visible") != null)
                         {
-                            Pages[x][i].GetType().GetField("Visible").SetValue(Pages[x][i], false);
+                            Pages[otherPage][i].GetType().GetField("Visible").SetValue(Pages[otherPage][i], false);
                         }
-                        else if (Pages[x][i].GetType().GetProperty("Visible") != null)
+                        else if (Pages[otherPage][i].GetType().GetProperty("Visible") != null)
                         {
-                            Pages[x][i].GetType().GetProperty("Visible").SetValue(Pages[x][i], false, null);
+                            Pages[otherPage][i].GetType().GetProperty("Visible").SetValue(Pages[otherPage][i], false, null);
                         }
                     }
                 }
