@@ -24,7 +24,7 @@ namespace BrabeVik.ui {
 			byte alpha = t.Color.A;
 
 			// The visible band runs from 100px below the frame top to the frame bottom.
-			if (t.Y > (float)DaldeRio.engineCore.GameData.UIFRAME.Bottom || t.Y < (float)DaldeRio.engineCore.GameData.UIFRAME.Top + alpha_padding) {
+			if (t.Y > DaldeRio.engineCore.GameData.UIFRAME.Bottom || t.Y < (float)DaldeRio.engineCore.GameData.UIFRAME.Top + alpha_padding) {
 				//fade out up to bottom and top padding
 				if (alpha > 0) {
 					alpha = (byte)FP.clamp((alpha - 10), 0, 255);

@@ -12,7 +12,7 @@ namespace BrabeVik.ui
         {
             // Centred on a 640 width. The Xbox build shows controller art and other builds show
             // the PC variant.
-            NewDeco((int)(640 / 2 - 1), 120, "ui/UI_TutorialXML", (GameData.XBOX) ? "HowToPlay_4" : "HowToPlay_4_PC");
+            NewDeco(640 / 2 - 1, 120, "ui/UI_TutorialXML", (GameData.XBOX) ? "HowToPlay_4" : "HowToPlay_4_PC");
         }
 
         protected override void NEXTPAGE()

@@ -410,7 +410,7 @@ namespace BrabeVik.ui
                     _playerMaxScore[i] = PlayerStatus.Score[i];
                     // A step of one hundredth of the final score, so bars of any size finish
                     // together.
-                    _playerIncrementScore[i] = (float)(_playerMaxScore[i]) / 100;
+                    _playerIncrementScore[i] = _playerMaxScore[i] / 100;
                     _earnedPoints += PlayerStatus.Score[i];
 
                     // The comparison is strict, so on a tie the lower slot keeps the crown.

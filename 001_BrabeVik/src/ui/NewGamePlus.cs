@@ -47,7 +47,7 @@ namespace BrabeVik.ui
             aContinue = new InputElement(GameInput.Key.Start, focusGroup, "Continue", 0, 0);
             aContinue.X = GameData.UIFRAME.Center.X - aContinue.halfWidth;
             // Continue sits 25 pixels above the popup's bottom edge.
-            aContinue.Y = bg.Y + bg.renderObject.renderRect.Height - (float)aContinue.Height - 25;
+            aContinue.Y = bg.Y + bg.renderObject.renderRect.Height - aContinue.Height - 25;
             entities.Add(aContinue);
 
             // Only player one's input controls the popup.

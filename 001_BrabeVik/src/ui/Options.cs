@@ -165,7 +165,7 @@ namespace BrabeVik.ui
             if (args != null)
             {
                 //Pass in previous MenuScreen to know where to send the player back
-                _backPath = (Enum)(UI.MenuScreen)args;
+                _backPath = (UI.MenuScreen)args;
             }
 
             // Volumes run from 0 to 1 and the steppers count in tenths: 0.7 becomes 7. The cast

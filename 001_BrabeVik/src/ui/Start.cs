@@ -93,12 +93,12 @@ namespace BrabeVik.ui
 
             // add background
             NewDeco(0, 0, "ui/UI_PrimaryXML", "StartMenu_CenterRing").renderObject.layerOffset = 0.6f;
-            leavesA = (DecoEntity)NewDeco(GameData.SAFEFRAME.Center.X + 250, -100, "ui/uiSpriteSheet", "StartMenu_MoveLeaves");
+            leavesA = NewDeco(GameData.SAFEFRAME.Center.X + 250, -100, "ui/uiSpriteSheet", "StartMenu_MoveLeaves");
             // Leaves pivot 100 pixels down from their top edge, centred horizontally, so the sway
             // looks hung from above.
             leavesA.renderObject.origin = new Vector2(leavesA.renderObject.renderRect.Width / 2, 100);
             leavesA.renderObject.layerOffset = 0.44f;
-            leavesB = (DecoEntity)NewDeco(GameData.SAFEFRAME.Center.X - 150, -100, "ui/uiSpriteSheet", "StartMenu_MoveLeaves");
+            leavesB = NewDeco(GameData.SAFEFRAME.Center.X - 150, -100, "ui/uiSpriteSheet", "StartMenu_MoveLeaves");
             leavesB.renderObject.origin = new Vector2(leavesB.renderObject.renderRect.Width / 2, 100);
             leavesB.renderObject.layerOffset = 0.43f;
 
