@@ -339,8 +339,7 @@ namespace BrabeVik.ui
             }
 
             // now, args is a LevelData
-            LevelData levelData = args as LevelData;
-            _lastLevel = levelData;
+            _lastLevel = args as LevelData;
 
             // clear out the level summary box to use.
             _menuTitle.Text = "";
