@@ -221,7 +221,7 @@ namespace BrabeVik.ui {
         public override void onClear() {
             base.onClear();
 
-            // Disposes the IN_GAME content loaded for this screen, matching _disposeOnClear.
+            // Disposes the Level content loaded for this screen, matching _disposeOnClear.
             AssetLoader.Unload(this.ContentType);
         }
 

@@ -201,7 +201,7 @@ namespace BrabeVik.ui
                     return;
                 }
             }
-            // Select_A reaches here only when no page advance happened, so on the last page it
+            // A reaches here only when no page advance happened, so on the last page it
             // begins the game instead of advancing.
             if (focusGroup.InputPressed(GameInput.Key.A) || focusGroup.InputPressed(GameInput.Key.Start))
             {
