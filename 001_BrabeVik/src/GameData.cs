@@ -11,11 +11,11 @@ using BrabeVik.ui.elements;
 
 namespace BrabeVik {
     public class GameData : DaldeRio.engineCore.GameData {
+        public static int difficultyModifier = 1;
         /// <summary>
         /// Index order of ColorType matches ColorRef and each FireMode array. Color1 is red, bound
         /// to RightBumper, B and N1.
         /// </summary>
-        public static int difficultyModifier = 1;
         public enum ColorType {
             [StringEnum.StringValue("RED")] Color1,
             [StringEnum.StringValue("BLUE")] Color2,
