@@ -11,11 +11,11 @@ using BrabeVik.ui.elements;
 
 namespace BrabeVik {
     public class GameData : DaldeRio.engineCore.GameData {
+        public static int difficultyModifier = 1;
         /// <summary>
         /// Index order of ColorType matches ColorRef and each FireMode array. Color1 is red, bound
         /// to RightBumper, B and N1.
         /// </summary>
-        public static int difficultyModifier = 1;
         public enum ColorType {
             [StringEnum.StringValue("RED")] Color1,
             [StringEnum.StringValue("BLUE")] Color2,
@@ -33,7 +33,7 @@ namespace BrabeVik {
         /// Loaded once, when the type is first used, and shared by every loadout and graphic
         /// lookup.
         /// </summary>
-        private static LoadoutData loadoutData = AssetLoader.Load<LoadoutData>("enemies/LoadoutData");
+        private static LoadoutData loadoutData = AssetLoader.Load<LoadoutData>(loadoutSource);
 
         public const string levelListSource = "levels/levels";
         public const string loadoutSource = "enemies/LoadoutData";
