@@ -36,7 +36,7 @@ namespace DaldeRio.engineCore.achievements {
 		/// </summary>
 		public static void SaveAchievementProgress () {
 			//Stores the string value: StateToString into the GameData key "AchievementProgress" for later storage on disk
-			GameData.SetData("AchievementProgress",StateToString());
+			GameData.SetData(GameData.ACHIEVEMENT_PROGRESS,StateToString());
 			file.FileManager.Save();
 		}
 		/// <summary>
@@ -44,7 +44,7 @@ namespace DaldeRio.engineCore.achievements {
 		/// </summary>
 		public static void LoadAchievementProgress () {
 			//Gets the string value from the GameData key "AchievementProgress" and feeds it to the Achievement for processing.
-			StateFromString(GameData.GetData("AchievementProgress") as string);
+			StateFromString(GameData.GetData(GameData.ACHIEVEMENT_PROGRESS) as string);
 		}
 		/// <summary>
 		/// Initializes the achievements and tracked parameters.

@@ -88,7 +88,7 @@ namespace DaldeRio.engineCore.sound
 
                 // The key matches SaveData's SoundVolume field name, and the value is stored even
                 // when audio is unavailable.
-                GameData.SetData("SoundVolume", _sfxVol);
+                GameData.SetData(GameData.SOUND_VOLUME, _sfxVol);
             }
         }
 
@@ -111,7 +111,7 @@ namespace DaldeRio.engineCore.sound
                 }
 
                 // Stored under SaveData's MusicVolume field name, as with sfxVol.
-                GameData.SetData("MusicVolume", _bgmVol);
+                GameData.SetData(GameData.MUSIC_VOLUME, _bgmVol);
             }
         }
 
