@@ -182,7 +182,7 @@ namespace BrabeVik.objects
             // Load Level Data.
             parseLevel();
             // Return to Game.
-			if ((bool)GameData.GetData("NewGame"))
+			if ((bool)GameData.GetData(GameData.NEW_GAME))
 			{
 				GameData.ui.ShowScreen(UI.MenuScreen.HowToPlay_0);
 				EngineCore.DoMode(EngineCore.EngineMode.Menu);

@@ -161,7 +161,7 @@ namespace BrabeVik.ui
             tutSound = null;
             // The flag is cleared before the save so the tutorial is not shown as a new game on
             // the next start.
-            DaldeRio.engineCore.GameData.SetData("NewGame", false);
+            DaldeRio.engineCore.GameData.SetData(DaldeRio.engineCore.GameData.NEW_GAME, false);
             DaldeRio.engineCore.EngineCore.DoMode(EngineCore.EngineMode.Game);
             FileManager.Save();
             focusGroup.CurrentControlMode = FocusGroup.ControlMode.SPECIFIED;

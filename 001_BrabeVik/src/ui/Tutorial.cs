@@ -209,7 +209,7 @@ namespace BrabeVik.ui
                 {
                     // The flag is cleared before the mode change and the save, so the save records
                     // that the tutorial has been passed.
-                    GameData.SetData("NewGame", false);
+                    GameData.SetData(GameData.NEW_GAME, false);
                     EngineCore.DoMode(EngineCore.EngineMode.Game);
                     FileManager.Save();
                 }
