@@ -150,7 +150,7 @@ namespace BrabeVik.objects.bosses {
             Phase3.X = -Phase3.renderRect.Width / 2;
 
             bombData = new SpawnData() {
-                TypePool = new int[] { 7 },
+                TypePool = new int[] { (int)EnemyType.Bomb },
                 LevelPool = new uint[] { 0 },
                 LoadoutPool = new int[] { 0 },
                 ColorPool = new int[] { 0 },
@@ -163,7 +163,7 @@ namespace BrabeVik.objects.bosses {
             bombParameters = new SpawnParameters(bombData);
 
             enemyStraightData = new SpawnData() {
-                TypePool = new int[] { 0 },
+                TypePool = new int[] { (int)EnemyType.StraightDown },
                 LevelPool = new uint[] { 1 },
                 LoadoutPool = new int[] { 0 },
                 ColorPool = new int[] { 2, 3 },
@@ -176,7 +176,7 @@ namespace BrabeVik.objects.bosses {
             enemyStraightParameters = new SpawnParameters(enemyStraightData);
 
             enemySineData = new SpawnData() {
-                TypePool = new int[] { 1 },
+                TypePool = new int[] { (int)EnemyType.Sine },
                 LevelPool = new uint[] { 1 },
                 LoadoutPool = new int[] { 0 },
                 ColorPool = new int[] { 2, 3 },
@@ -189,7 +189,7 @@ namespace BrabeVik.objects.bosses {
             enemySineParameters = new SpawnParameters(enemySineData);
 
             enemyInvaderData = new SpawnData() {
-                TypePool = new int[] { 5 },
+                TypePool = new int[] { (int)EnemyType.SpaceInvader },
                 LevelPool = new uint[] { 1 },
                 LoadoutPool = new int[] { 0 },
                 ColorPool = new int[] { 2, 3 },
@@ -442,11 +442,11 @@ namespace BrabeVik.objects.bosses {
             // on the frame it is crossed. Example: with rate 800, step 1 fires when phaseT passes
             // 1200, because rounding turns 1.5 into 2 only there. The schedule loops every 40
             // steps.
-            double tt1 = Math.Round((phaseT - GameData.elapsedTime) % (sequenceLength * rate) / rate);
-            double tt2 = Math.Round(phaseT % (sequenceLength * rate) / rate);
-            if (tt1 != tt2) {
-                int t = (int)tt2;
-                switch (t) {
+            double previousStep = Math.Round((phaseT - GameData.elapsedTime) % (sequenceLength * rate) / rate);
+            double currentStep = Math.Round(phaseT % (sequenceLength * rate) / rate);
+            if (previousStep != currentStep) {
+                int step = (int)currentStep;
+                switch (step) {
                     case 1: spawnEnemy(Phase1_spawnPoints[ 7 - 1], bombParameters, bombRed); break;
                     case 4: spawnEnemy(Phase1_spawnPoints[14 - 1], bombParameters, bombBlue); break;
                     case 7: spawnEnemy(Phase1_spawnPoints[ 6 - 1], bombParameters, bombRed); spawnEnemy(Phase1_spawnPoints[ 7 - 1], bombParameters, bombRed); break;
@@ -461,15 +461,15 @@ namespace BrabeVik.objects.bosses {
                     case 26:
                     // Steps 19 to 27 index spawn points 0 to 8, sweeping from the left edge
                     // inward.
-                    case 27: spawnEnemy(Phase1_spawnPoints[t - 19], bombParameters, GameData.NewGamePlus ? bombANY : bombRedBlue); break;
+                    case 27: spawnEnemy(Phase1_spawnPoints[step - 19], bombParameters, GameData.NewGamePlus ? bombANY : bombRedBlue); break;
                     case 30:
                     case 31:
                     case 33:
                     case 34:
                     case 36:
-                    // Steps 30 to 37 index 20 + (29 - t) - 1, so step 30 uses index 18 and step 37
+                    // Steps 30 to 37 index 20 + (29 - step) - 1, so step 30 uses index 18 and step 37
                     // uses index 11, sweeping from the right edge inward.
-                    case 37: spawnEnemy(Phase1_spawnPoints[20 + (29 - t) - 1], bombParameters, GameData.NewGamePlus ? bombANY : bombRedBlue); break;
+                    case 37: spawnEnemy(Phase1_spawnPoints[20 + (29 - step) - 1], bombParameters, GameData.NewGamePlus ? bombANY : bombRedBlue); break;
                 }
             }
         }
@@ -487,11 +487,11 @@ namespace BrabeVik.objects.bosses {
             // Same stepping as PHASE1, but the schedule loops every 45 steps. The trailing numbers
             // on the cases are 1-based spawn slots.
             const int sequenceLength = 45;
-            double tt1 = Math.Round((phaseT - GameData.elapsedTime) % (sequenceLength * rate) / rate);
-            double tt2 = Math.Round(phaseT % (sequenceLength * rate) / rate);
-            if (tt1 != tt2) {
-                int t = (int)tt2;
-                switch (t) {
+            double previousStep = Math.Round((phaseT - GameData.elapsedTime) % (sequenceLength * rate) / rate);
+            double currentStep = Math.Round(phaseT % (sequenceLength * rate) / rate);
+            if (previousStep != currentStep) {
+                int step = (int)currentStep;
+                switch (step) {
                     case 1: // 4 7 9
                         spawnEnemy(Phase2_spawnPoints[3], enemyStraightParameters);
                         spawnEnemy(Phase2_spawnPoints[6], enemyStraightParameters);
