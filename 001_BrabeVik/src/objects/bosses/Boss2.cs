@@ -233,27 +233,27 @@ namespace BrabeVik.objects.bosses
         /// </summary>
         protected void destroyFist(bool hitPlayer, bool leftFist)
         {
-            HitArea a = leftFist ? LeftFistHitArea : RightFistHitArea;
-            int c = leftFist ? LeftFistHitColor : RightFistHitColor;
-            RenderObject f = leftFist ? LeftFist : RightFist;
-            RenderObject j = leftFist ? LeftFistColor : RightFistColor;
+            HitArea hitArea = leftFist ? LeftFistHitArea : RightFistHitArea;
+            int hitColor = leftFist ? LeftFistHitColor : RightFistHitColor;
+            RenderObject fist = leftFist ? LeftFist : RightFist;
+            RenderObject fistColor = leftFist ? LeftFistColor : RightFistColor;
 
             PlayerStatus.ControllerFeedback(1, 1);
 
-            this.explosion.X = a.X;
-            this.explosion.Y = a.Y;
+            this.explosion.X = hitArea.X;
+            this.explosion.Y = hitArea.Y;
             
-            this.explosion.Width = a.Width;
-            this.explosion.Height = a.Height;
+            this.explosion.Width = hitArea.Width;
+            this.explosion.Height = hitArea.Height;
 
-            this.explosion.colorStart = GameData.ColorRef[c];
+            this.explosion.colorStart = GameData.ColorRef[hitColor];
             this.explosion.colorEnd = Color.Black;
 
             this.explosion.burst(30);
 
             // The fist jumps back to fistSpawn (10) near the body. The next Cycle phase lowers it
             // again from there.
-            f.Y = j.Y = this.fistSpawn;
+            fist.Y = fistColor.Y = this.fistSpawn;
 
             if (hitPlayer)
             {
@@ -280,11 +280,11 @@ namespace BrabeVik.objects.bosses
                     this.rightWingHP -= 1;
                 }
 
-                int r = leftFist ? this.leftWingHP : this.rightWingHP;
+                int wingHP = leftFist ? this.leftWingHP : this.rightWingHP;
 
                 // A wing at 0 HP stops rendering, and Wait skips its side when choosing the next
                 // cycle.
-                if (r <= 0)
+                if (wingHP <= 0)
                 {
                     Utils.flash.start(Color.White, 1);
                     Utils.quake.start(0.8f, 500);
@@ -338,9 +338,9 @@ namespace BrabeVik.objects.bosses
             }
 
             // Only the Bomber centre, or hits outside the fist phases, reduce HP.
-            float r =  base.ReceiveDamage(damage);
+            float points =  base.ReceiveDamage(damage);
 
-            if (this.HP <= 0 && r > 0)
+            if (this.HP <= 0 && points > 0)
             {
                 // Runs only on the killing hit; later hits on the beaten boss remove no HP.
                 PlayerStatus.BonusKills += 2;
@@ -349,7 +349,7 @@ namespace BrabeVik.objects.bosses
                 Utils.flash.start(Color.White, 1);
                 Utils.quake.start(0.4f, 200);
             }
-            return r;
+            return points;
         }
 
         public Phases CurrentPhase
@@ -477,12 +477,12 @@ namespace BrabeVik.objects.bosses
             // A frame longer than mod can skip a crossing.
             if (Math.Round(this.phaseT / mod) != Math.Round((this.phaseT - GameData.elapsedTime) / mod))
             {
-                int old = this.centerColor;
-                while (old == this.centerColor)
+                int newColor = this.centerColor;
+                while (newColor == this.centerColor)
                 {
-                    old = (int)Utils.random.Next(4);
+                    newColor = Utils.random.Next(4);
                 }
-                this.centerColor = old;
+                this.centerColor = newColor;
 
                 this.CenterColor.color = GameData.ColorRef[this.centerColor];
 
@@ -561,20 +561,20 @@ namespace BrabeVik.objects.bosses
                 // Rerolls until the colour differs from the current one, so the fist always
                 // visibly changes. This relies on Next(4) giving 0..3 and on ColorRef holding at
                 // least four entries.
-                int old = colorIndex;
-                while (old == colorIndex)
+                int newColor = colorIndex;
+                while (newColor == colorIndex)
                 {
-                    old = (int)Utils.random.Next(4);
+                    newColor = Utils.random.Next(4);
                 }
-                colorIndex = old;
+                colorIndex = newColor;
 
                 if (Left)
                 {
-                    this.LeftFistHitColor = old;
+                    this.LeftFistHitColor = newColor;
                 }
                 else
                 {
-                    this.RightFistHitColor = old;
+                    this.RightFistHitColor = newColor;
                 }
             }
 
@@ -600,15 +600,15 @@ namespace BrabeVik.objects.bosses
             if (this.phaseT > 0 && Math.Round(this.phaseT / spawnTime) != Math.Round((this.phaseT - GameData.elapsedTime) / spawnTime))
             {
                 SpawnParameters spawnParameters = this.SplitterParameters;
-                int old = colorIndex;
-                while (old == colorIndex)
+                int minionColor = colorIndex;
+                while (minionColor == colorIndex)
                 {
-                    old = (int)Utils.random.Next(4);
+                    minionColor = Utils.random.Next(4);
                 }
 
                 // This writes into the shared SplitterData-derived parameters rather than a copy,
                 // so the next GenerateEnemy from this object sees this value.
-                spawnParameters.ColorPool[0] = old;
+                spawnParameters.ColorPool[0] = minionColor;
                 this.world.add(Enemy.GenerateEnemy(spawnParameters));
             }
 
@@ -685,17 +685,17 @@ namespace BrabeVik.objects.bosses
             if (Math.Round(this.phaseT / spawnTime) != Math.Round((this.phaseT - GameData.elapsedTime) / spawnTime))
             {
                 SpawnParameters spawnParameters = this.SplitterParameters;
-                int old = Left ? this.LeftFistHitColor : this.RightFistHitColor;
-                while (old == (Left ? this.LeftFistHitColor : this.RightFistHitColor))
+                int minionColor = Left ? this.LeftFistHitColor : this.RightFistHitColor;
+                while (minionColor == (Left ? this.LeftFistHitColor : this.RightFistHitColor))
                 {
-                    old = (int)Utils.random.Next(4);
+                    minionColor = Utils.random.Next(4);
                 }
 
-                spawnParameters.ColorPool[0] = old;
+                spawnParameters.ColorPool[0] = minionColor;
 
-                var ni = Enemy.GenerateEnemy(spawnParameters);
-                this.SpawnedEnemies.Add(ni);
-                this.world.add(ni);
+                var enemy = Enemy.GenerateEnemy(spawnParameters);
+                this.SpawnedEnemies.Add(enemy);
+                this.world.add(enemy);
             }
         }
 
