@@ -84,16 +84,16 @@ namespace BrabeVik.objects.bosses
             switch (PlayerStatus.TotalPlayers)
             {
                 case 1:
-                    powerModifier =  GameData.NewGamePlus ? (float)6 : 1;
+                    powerModifier =  GameData.NewGamePlus ? 6 : 1;
                     break;
                 case 2:
-                    powerModifier =  GameData.NewGamePlus ? (float)4 : 1.5f;
+                    powerModifier =  GameData.NewGamePlus ? 4 : 1.5f;
                     break;
                 case 3:
-                    powerModifier = GameData.NewGamePlus ? (float)5.2 : 2.5f;
+                    powerModifier = GameData.NewGamePlus ? 5.2f : 2.5f;
                     break;
                 case 4:
-                    powerModifier = GameData.NewGamePlus ? (float)6 : 2.5f;
+                    powerModifier = GameData.NewGamePlus ? 6 : 2.5f;
                     break;
             }
 
@@ -305,16 +305,16 @@ namespace BrabeVik.objects.bosses
             switch (PlayerStatus.TotalPlayers)
             {
                 case 1:
-                    mod = GameData.NewGamePlus ? (float)(0.5) : 5;
+                    mod = GameData.NewGamePlus ? 0.5f : 5;
                     break;
                 case 2:
-                    mod = GameData.NewGamePlus ? (float)0.9 : 4;
+                    mod = GameData.NewGamePlus ? 0.9f : 4;
                     break;
                 case 3:
-                    mod = GameData.NewGamePlus ? (float)0.75 : 3;
+                    mod = GameData.NewGamePlus ? 0.75f : 3;
                     break;
                 case 4:
-                    mod = GameData.NewGamePlus ? (float)0.5 : 2;
+                    mod = GameData.NewGamePlus ? 0.5f : 2;
                     break;
             }
 
@@ -525,16 +525,16 @@ namespace BrabeVik.objects.bosses
             switch (PlayerStatus.TotalPlayers)
             {
                 case 1:
-                    this.sineSpawnTime = GameData.NewGamePlus ? (float)400 : 1700;
+                    this.sineSpawnTime = GameData.NewGamePlus ? 400 : 1700;
                     break;
                 case 2:
-                    this.sineSpawnTime = GameData.NewGamePlus ? (float)375 : 1500;
+                    this.sineSpawnTime = GameData.NewGamePlus ? 375 : 1500;
                     break;
                 case 3:
-                    this.sineSpawnTime = GameData.NewGamePlus ? (float)360 : 1300;
+                    this.sineSpawnTime = GameData.NewGamePlus ? 360 : 1300;
                     break;
                 case 4:
-                    this.sineSpawnTime = GameData.NewGamePlus ? (float)350 : 1100;
+                    this.sineSpawnTime = GameData.NewGamePlus ? 350 : 1100;
                     break;
             }
             if (Math.Round(this.phaseT / this.sineSpawnTime) != Math.Round((this.phaseT - GameData.elapsedTime) / this.sineSpawnTime))
@@ -834,7 +834,7 @@ namespace BrabeVik.objects.bosses
 
                     // Eases the bottom toward y 240 by a tenth of the gap each frame, plus a small
                     // bob.
-                    this.velocity.Y = (float)(240 - this.bottom) / 10;
+                    this.velocity.Y = (240 - this.bottom) / 10;
                     this.velocity.Y += -(float)(Math.Cos(this.t / 250) * 1);
 
                     this.bombPhase();
