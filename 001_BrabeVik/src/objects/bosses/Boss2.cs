@@ -158,7 +158,7 @@ namespace BrabeVik.objects.bosses
 
             this.bombData = new SpawnData()
             {
-                TypePool = new int[] { 7 },
+                TypePool = new int[] { (int)EnemyType.Bomb },
                 LevelPool = new uint[] { 0 },
                 LoadoutPool = new int[] { 0 },
                 ColorPool = new int[] { 0, 1, 2, 3 },
@@ -172,7 +172,7 @@ namespace BrabeVik.objects.bosses
 
             this.KamikazeData = new SpawnData()
             {
-                TypePool = new int[] { 3 },
+                TypePool = new int[] { (int)EnemyType.Kamikaze },
                 LevelPool = new uint[] { 1 },
                 LoadoutPool = new int[] { 0 },
                 ColorPool = new int[] { 0 },
@@ -186,7 +186,7 @@ namespace BrabeVik.objects.bosses
 
             this.SplitterData = new SpawnData()
             {
-                TypePool = new int[] { 1 },
+                TypePool = new int[] { (int)EnemyType.Sine },
                 LevelPool = new uint[] { 1 },
                 LoadoutPool = new int[] { 0 },
                 ColorPool = new int[] { 0 },
@@ -200,7 +200,7 @@ namespace BrabeVik.objects.bosses
 
             this.SineData = new SpawnData()
             {
-                TypePool = new int[] { 1 },
+                TypePool = new int[] { (int)EnemyType.Sine },
                 LevelPool = new uint[] { 1 },
                 LoadoutPool = new int[] { 0 },
                 ColorPool = new int[] { 0, 1, 2, 3 },
