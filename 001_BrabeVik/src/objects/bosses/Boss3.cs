@@ -11,7 +11,7 @@ using DaldeRio.engineCore.sound;
 using BrabeVik.effects;
 using DaldeRio.engineCore.render;
 
-using BombData = dataClasses.levelStructure.SpawnData;
+using dataClasses.levelStructure;
 
 namespace BrabeVik.objects.bosses
 {
@@ -82,13 +82,13 @@ namespace BrabeVik.objects.bosses
 		protected double t;
 		protected int initialGemHP = 100;
 
-		protected BombData bombData;
+		protected SpawnData bombData;
 		protected Enemy.SpawnParameters bombParameters;
-		protected BombData SplitterData;
+		protected SpawnData SplitterData;
 		protected Enemy.SpawnParameters SplitterParameters;
-		protected BombData SineData;
+		protected SpawnData SineData;
 		protected Enemy.SpawnParameters SineParameters;
-		protected BombData StraightData;
+		protected SpawnData StraightData;
 		protected Enemy.SpawnParameters StraightParameters;
 		Enemy.SpawnParameters Splitter_Split_Left;
 		Enemy.SpawnParameters Splitter_Split_Right;
@@ -178,7 +178,7 @@ namespace BrabeVik.objects.bosses
 			JawColor = new RenderObject(this) {layerOffset = 1.6e-06f, Y = skullFistStart};
 			JawColor.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss3/Boss3XML", "BOSS3_JAW_COLOR"));
 
-			bombData = new BombData()
+			bombData = new SpawnData()
 			{
 				TypePool = new int[]{ 7 },
 				LevelPool = new uint[] { 2 },
@@ -192,7 +192,7 @@ namespace BrabeVik.objects.bosses
 			bombData.PathPool = editor.Game3Editor.getPathFromData(bombData);
 			bombParameters = new Enemy.SpawnParameters(bombData);
 
-			SineData = new BombData()
+			SineData = new SpawnData()
 			{
 				TypePool = new int[]{ 1 },
 				LevelPool = new uint[] { 2 },
@@ -206,7 +206,7 @@ namespace BrabeVik.objects.bosses
 			SineData.PathPool = editor.Game3Editor.getPathFromData(SineData);
 			SineParameters = new Enemy.SpawnParameters(SineData);
 
-			SplitterData = new BombData()
+			SplitterData = new SpawnData()
 			{
 				TypePool = new int[]{ 1 },
 				LevelPool = new uint[] { 2 },
@@ -220,7 +220,7 @@ namespace BrabeVik.objects.bosses
 			SplitterData.PathPool = editor.Game3Editor.getPathFromData(SplitterData);
 			SplitterParameters = new Enemy.SpawnParameters(SplitterData);
 
-			StraightData = new BombData()
+			StraightData = new SpawnData()
 			{
 				TypePool = new int[]{ 0 },
 				LevelPool = new uint[] { 2 },
@@ -234,7 +234,7 @@ namespace BrabeVik.objects.bosses
 			StraightData.PathPool = editor.Game3Editor.getPathFromData(StraightData);
 			StraightParameters = new Enemy.SpawnParameters(StraightData);
 
-			BombData splitData = new BombData()
+			SpawnData splitData = new SpawnData()
 			{
 				TypePool = new int[]{ 8 },
 				LevelPool = new uint[] { 3 },
@@ -248,7 +248,7 @@ namespace BrabeVik.objects.bosses
 			splitData.PathPool = editor.Game3Editor.getPathFromData(splitData);
 			Splitter_Split_Left = new Enemy.SpawnParameters(splitData);
 
-			splitData = new BombData()
+			splitData = new SpawnData()
 			{
 				TypePool = new int[]{ 8 },
 				LevelPool = new uint[] { 3 },
