@@ -112,7 +112,7 @@ namespace BrabeVik.objects.bosses
 		public Boss3()
 			:base(GameData.ACTIVEAREA.Center.X, -300)
 		{
-			ContentType = 0;
+			ContentType = AssetLoader.ContentType.Level;
 
 			_ai = new ai.EnemyAI(GameData.ColorRef[0], GameData.ColorRef, this, null);
 			base.type = "BOSS";
@@ -180,7 +180,7 @@ namespace BrabeVik.objects.bosses
 
 			bombData = new SpawnData()
 			{
-				TypePool = new int[]{ 7 },
+				TypePool = new int[]{ (int)EnemyType.Bomb },
 				LevelPool = new uint[] { 2 },
 				LoadoutPool = new int[] { 0 },
 				ColorPool = new int[] { 0 },
@@ -194,7 +194,7 @@ namespace BrabeVik.objects.bosses
 
 			SineData = new SpawnData()
 			{
-				TypePool = new int[]{ 1 },
+				TypePool = new int[]{ (int)EnemyType.Sine },
 				LevelPool = new uint[] { 2 },
 				LoadoutPool = new int[] { 0 },
 				ColorPool = new int[] { 0, 1, 2, 3 },
@@ -208,7 +208,7 @@ namespace BrabeVik.objects.bosses
 
 			SplitterData = new SpawnData()
 			{
-				TypePool = new int[]{ 1 },
+				TypePool = new int[]{ (int)EnemyType.Sine },
 				LevelPool = new uint[] { 2 },
 				LoadoutPool = new int[] { 0 },
 				ColorPool = new int[] { 0 },
@@ -222,7 +222,7 @@ namespace BrabeVik.objects.bosses
 
 			StraightData = new SpawnData()
 			{
-				TypePool = new int[]{ 0 },
+				TypePool = new int[]{ (int)EnemyType.StraightDown },
 				LevelPool = new uint[] { 2 },
 				LoadoutPool = new int[] { 0 },
 				ColorPool = new int[] { 0, 1, 2, 3 },
@@ -236,7 +236,7 @@ namespace BrabeVik.objects.bosses
 
 			SpawnData splitData = new SpawnData()
 			{
-				TypePool = new int[]{ 8 },
+				TypePool = new int[]{ (int)EnemyType.Splitter },
 				LevelPool = new uint[] { 3 },
 				LoadoutPool = new int[] { 1 },
 				ColorPool = new int[] { 0, 1, 2, 3 },
@@ -250,7 +250,7 @@ namespace BrabeVik.objects.bosses
 
 			splitData = new SpawnData()
 			{
-				TypePool = new int[]{ 8 },
+				TypePool = new int[]{ (int)EnemyType.Splitter },
 				LevelPool = new uint[] { 3 },
 				LoadoutPool = new int[] { 2 },
 				ColorPool = new int[] { 0, 1, 2, 3 },
@@ -392,7 +392,7 @@ namespace BrabeVik.objects.bosses
 						aoe.color = Color.White;
 						aoe.fromPlayer = -1;
 						aoe.damage = 100;
-						aoe.setHitbox(1280, 720);
+						aoe.setHitbox(GameData.bufferWidth, GameData.bufferHeight);
 						aoe.X = 0;
 						aoe.Y = 0;
 					}
