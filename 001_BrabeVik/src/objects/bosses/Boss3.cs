@@ -145,9 +145,9 @@ namespace BrabeVik.objects.bosses
 
 			explosion = ParticleDatabase.enemyExplosion();
 
-			Level l = EngineCore.activeWorlds.First(fl => fl is Level) as Level;
+			Level level = EngineCore.activeWorlds.First(fl => fl is Level) as Level;
 
-			l.EnemyAdded();
+			level.EnemyAdded();
 
 			//setup the render objects
 			TopOver = new RenderObject(this) {layerOffset = 4e-07f};
@@ -420,31 +420,27 @@ namespace BrabeVik.objects.bosses
 				case Phases.BombR:
 					fireReady = true;
 					GemR.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss3/Boss3XML", "BOSS3_RED_ACTIVE"));
-					var h = HitArea_BombR;
-					world.add(h);
-					HitAreas.Add(h);
+					world.add(HitArea_BombR);
+					HitAreas.Add(HitArea_BombR);
 					break;
 				case Phases.BombG:
 					fireReady = true;
 					GemG.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss3/Boss3XML", "BOSS3_GREEN_ACTIVE"));
 
-					h = HitArea_BombG;
-					world.add(h);
-					HitAreas.Add(h);
+					world.add(HitArea_BombG);
+					HitAreas.Add(HitArea_BombG);
 					break;
 				case Phases.BombB:
 					fireReady = true;
 					GemB.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss3/Boss3XML", "BOSS3_BLUE_ACTIVE"));
-					h = HitArea_BombB;
-					world.add(h);
-					HitAreas.Add(h);
+					world.add(HitArea_BombB);
+					HitAreas.Add(HitArea_BombB);
 					break;
 				case Phases.BombY:
 					fireReady = true;
 					GemY.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss3/Boss3XML", "BOSS3_YELLOW_ACTIVE"));
-					h = HitArea_BombY;
-					world.add(h);
-					HitAreas.Add(h);
+					world.add(HitArea_BombY);
+					HitAreas.Add(HitArea_BombY);
 					break;
 				case Phases.Phase1TransitionOut:
 					// Phase 1 exits immediately into the fist sequence, through a nested
@@ -464,9 +460,8 @@ namespace BrabeVik.objects.bosses
 						type = GetTargetEnemyTypeFromColor(GameData.ColorRef[skullFistColor]),
 						color = GameData.ColorRef[skullFistColor]
 					};
-					var hfpa = skullFistHitArea;
-					world.add(hfpa);
-					HitAreas.Add(hfpa);
+					world.add(skullFistHitArea);
+					HitAreas.Add(skullFistHitArea);
 
 					break;
 				case Phases.FistFace_Wait:
@@ -492,9 +487,8 @@ namespace BrabeVik.objects.bosses
 						type = GetTargetEnemyTypeFromColor(GameData.ColorRef[skullFistColor]),
 						color = GameData.ColorRef[skullFistColor]
 					};
-					var hfpa1 = skullFistHitArea;
-					world.add(hfpa1);
-					HitAreas.Add(hfpa1);
+					world.add(skullFistHitArea);
+					HitAreas.Add(skullFistHitArea);
 					break;
 			}
 		}
@@ -663,12 +657,12 @@ namespace BrabeVik.objects.bosses
 			if(Math.Round(phaseT / delayTime) != Math.Round((phaseT - GameData.elapsedTime) / delayTime))
 			{
 				//switch skull color
-				int prevColor = skullFistColor;
+				int newColor = skullFistColor;
 				// Rerolls until the color differs, so every switch is a visible change. This
 				// relies on Next(4) being able to return three other values.
-				while(prevColor == skullFistColor)
-					prevColor = Utils.random.Next(4);
-				skullFistColor = prevColor;
+				while(newColor == skullFistColor)
+					newColor = Utils.random.Next(4);
+				skullFistColor = newColor;
 				SkullColor.color = JawColor.color = GameData.ColorRef[skullFistColor];
 				skullFistHitArea.type = GetTargetEnemyTypeFromColor(GameData.ColorRef[skullFistColor]);
 				skullFistHitArea.color = GameData.ColorRef[skullFistColor];
@@ -711,11 +705,11 @@ namespace BrabeVik.objects.bosses
 		protected void spawnSplitters()
 		{
 			//pick a random color (except the current color)
-			int prevColor = skullFistColor;
-			while(prevColor == skullFistColor)
-				prevColor = Utils.random.Next(4);
+			int splitterColor = skullFistColor;
+			while(splitterColor == skullFistColor)
+				splitterColor = Utils.random.Next(4);
 			// Splitter color is never the skull's current color.
-			Splitter_Split_Left.ColorPool[0] = Splitter_Split_Right.ColorPool[0] = prevColor;
+			Splitter_Split_Left.ColorPool[0] = Splitter_Split_Right.ColorPool[0] = splitterColor;
 
 			//randomize it! (and invert the side it spawns from)
 			if(lastSplitter_Right)
@@ -753,10 +747,10 @@ namespace BrabeVik.objects.bosses
 			if(Math.Round(phaseT / 150) != Math.Round((phaseT - GameData.elapsedTime) / 150)) // <- seriously.
 			{
 				//switch skull color
-				int prevColor = skullFistColor;
-				while(prevColor == skullFistColor)
-					prevColor = Utils.random.Next(4);
-				skullFistColor = prevColor;
+				int newColor = skullFistColor;
+				while(newColor == skullFistColor)
+					newColor = Utils.random.Next(4);
+				skullFistColor = newColor;
 			}
 
 			switch(PlayerStatus.TotalPlayers)
