@@ -474,9 +474,9 @@ namespace BrabeVik.editor {
         /// Maps tier index to texture: 0 gives tier_1, 1 gives tier_2, 2 gives tier_3. Any other
         /// value falls back to tier_1.
         /// </summary>
-        public string getTier(uint e = 0)
+        public string getTier(uint tier = 0)
         {
-            switch (e)
+            switch (tier)
             {
                 case 1:
                     return "editor/tier_2";
@@ -492,9 +492,9 @@ namespace BrabeVik.editor {
         /// Maps enemy type to its editor texture. The three boss variants share one image, and
         /// unknown types, including the basic type, use the plain texture.
         /// </summary>
-        public string getPlaceHolder(int e = 0)
+        public string getPlaceHolder(int enemyType = 0)
         {
-            switch (e)
+            switch (enemyType)
             {
                 case (int)enemyData.typePool.sine:
                     return "editor/waveEntity_sine";
@@ -857,7 +857,7 @@ namespace BrabeVik.editor {
                 case (int)enemyData.typePool.kamikaze:
                     // kamikaze
                     r.Type = (int)pathData.type.positional;
-                    r.Dir = 0;
+                    r.Dir = (int)pathData.dir.none;
                     r.Cycle = false;
                     // Random start and turn points inside the area x 150 to 1129 and y 100 to 599.
                     // Random.Next excludes its upper bound.
@@ -891,7 +891,7 @@ namespace BrabeVik.editor {
                 case (int)enemyData.typePool.bonus:
 
                     r.Type = (int)pathData.type.positional;
-                    r.Dir = 0;
+                    r.Dir = (int)pathData.dir.none;
                     r.Cycle = false;
                     // Loadout none, and any value other than hyman, enters at the left edge and
                     // flies right. hyman enters at the right edge and flies left. The ±9999 end x
