@@ -352,7 +352,7 @@ namespace BrabeVik.editor {
             GameData.SPRITEBATCH.Draw(pixel, GameData.ACTIVEAREA, null, Color.DimGray, 0f, Vector2.Zero, SpriteEffects.None, 1f);
 
             // dividing lines
-            GameData.SPRITEBATCH.Draw(pixel, new Rectangle(1000, 0, 1, 720), Color.Black);
+            GameData.SPRITEBATCH.Draw(pixel, new Rectangle(1000, 0, 1, GameData.bufferHeight), Color.Black);
             
             // new enemy sep
             GameData.SPRITEBATCH.Draw(pixel, new Rectangle(1000, 200, 280, 1), Color.Black);
@@ -364,17 +364,17 @@ namespace BrabeVik.editor {
             for(int i = 670; i > 0; i -= (int) (1000 / WaveEntity.timeCompression)) { 
                 // The width covers the 1280 px play width scaled down by spaceCompression, plus 10
                 // px of overhang.
-                GameData.SPRITEBATCH.Draw(pixel, new Rectangle(95, i, (int)(1280f / WaveEntity.spaceCompression) + 10, 2), new Color(0, 0, 0, 40));
+                GameData.SPRITEBATCH.Draw(pixel, new Rectangle(95, i, (int)(GameData.bufferWidth / WaveEntity.spaceCompression) + 10, 2), new Color(0, 0, 0, 40));
             }
 
             // lines representing space
-            GameData.SPRITEBATCH.Draw(pixel, new Rectangle(100 + (int) ((1280f / WaveEntity.spaceCompression) / 4f), 0, 2, 675), new Color(0, 0, 0, 40));
-            GameData.SPRITEBATCH.Draw(pixel, new Rectangle(100 + (int) ((1280f / WaveEntity.spaceCompression) / 2f), 0, 2, 675), new Color(0, 0, 0, 40));
-            GameData.SPRITEBATCH.Draw(pixel, new Rectangle(100 + (int) ((1280f * 3 / WaveEntity.spaceCompression) / 4f), 0, 2, 675), new Color(0, 0, 0, 40));
+            GameData.SPRITEBATCH.Draw(pixel, new Rectangle(100 + (int) ((GameData.bufferWidth / WaveEntity.spaceCompression) / 4f), 0, 2, 675), new Color(0, 0, 0, 40));
+            GameData.SPRITEBATCH.Draw(pixel, new Rectangle(100 + (int) ((GameData.bufferWidth / WaveEntity.spaceCompression) / 2f), 0, 2, 675), new Color(0, 0, 0, 40));
+            GameData.SPRITEBATCH.Draw(pixel, new Rectangle(100 + (int) ((GameData.bufferWidth * 3 / WaveEntity.spaceCompression) / 4f), 0, 2, 675), new Color(0, 0, 0, 40));
 
             // limits
             GameData.SPRITEBATCH.Draw(pixel, new Rectangle(100, 0, 1, 1280), Color.Black);
-            GameData.SPRITEBATCH.Draw(pixel, new Rectangle(100 + (int) (1280f / WaveEntity.spaceCompression) , 0, 1, 1280), Color.Black);
+            GameData.SPRITEBATCH.Draw(pixel, new Rectangle(100 + (int) (GameData.bufferWidth / WaveEntity.spaceCompression) , 0, 1, 1280), Color.Black);
 
             base.render();
         }
