@@ -84,16 +84,16 @@ namespace BrabeVik.objects.bosses
             switch (PlayerStatus.TotalPlayers)
             {
                 case 1:
-                    powerModifier =  GameData.NewGamePlus ? (float)6 : 1;
+                    powerModifier =  GameData.NewGamePlus ? 6 : 1;
                     break;
                 case 2:
-                    powerModifier =  GameData.NewGamePlus ? (float)4 : 1.5f;
+                    powerModifier =  GameData.NewGamePlus ? 4 : 1.5f;
                     break;
                 case 3:
-                    powerModifier = GameData.NewGamePlus ? (float)5.2 : 2.5f;
+                    powerModifier = GameData.NewGamePlus ? 5.2f : 2.5f;
                     break;
                 case 4:
-                    powerModifier = GameData.NewGamePlus ? (float)6 : 2.5f;
+                    powerModifier = GameData.NewGamePlus ? 6 : 2.5f;
                     break;
             }
 
@@ -158,7 +158,7 @@ namespace BrabeVik.objects.bosses
 
             this.bombData = new SpawnData()
             {
-                TypePool = new int[] { 7 },
+                TypePool = new int[] { (int)EnemyType.Bomb },
                 LevelPool = new uint[] { 0 },
                 LoadoutPool = new int[] { 0 },
                 ColorPool = new int[] { 0, 1, 2, 3 },
@@ -172,7 +172,7 @@ namespace BrabeVik.objects.bosses
 
             this.KamikazeData = new SpawnData()
             {
-                TypePool = new int[] { 3 },
+                TypePool = new int[] { (int)EnemyType.Kamikaze },
                 LevelPool = new uint[] { 1 },
                 LoadoutPool = new int[] { 0 },
                 ColorPool = new int[] { 0 },
@@ -186,7 +186,7 @@ namespace BrabeVik.objects.bosses
 
             this.SplitterData = new SpawnData()
             {
-                TypePool = new int[] { 1 },
+                TypePool = new int[] { (int)EnemyType.Sine },
                 LevelPool = new uint[] { 1 },
                 LoadoutPool = new int[] { 0 },
                 ColorPool = new int[] { 0 },
@@ -200,7 +200,7 @@ namespace BrabeVik.objects.bosses
 
             this.SineData = new SpawnData()
             {
-                TypePool = new int[] { 1 },
+                TypePool = new int[] { (int)EnemyType.Sine },
                 LevelPool = new uint[] { 1 },
                 LoadoutPool = new int[] { 0 },
                 ColorPool = new int[] { 0, 1, 2, 3 },
@@ -233,27 +233,27 @@ namespace BrabeVik.objects.bosses
         /// </summary>
         protected void destroyFist(bool hitPlayer, bool leftFist)
         {
-            HitArea a = leftFist ? LeftFistHitArea : RightFistHitArea;
-            int c = leftFist ? LeftFistHitColor : RightFistHitColor;
-            RenderObject f = leftFist ? LeftFist : RightFist;
-            RenderObject j = leftFist ? LeftFistColor : RightFistColor;
+            HitArea hitArea = leftFist ? LeftFistHitArea : RightFistHitArea;
+            int hitColor = leftFist ? LeftFistHitColor : RightFistHitColor;
+            RenderObject fist = leftFist ? LeftFist : RightFist;
+            RenderObject fistColor = leftFist ? LeftFistColor : RightFistColor;
 
             PlayerStatus.ControllerFeedback(1, 1);
 
-            this.explosion.X = a.X;
-            this.explosion.Y = a.Y;
+            this.explosion.X = hitArea.X;
+            this.explosion.Y = hitArea.Y;
             
-            this.explosion.Width = a.Width;
-            this.explosion.Height = a.Height;
+            this.explosion.Width = hitArea.Width;
+            this.explosion.Height = hitArea.Height;
 
-            this.explosion.colorStart = GameData.ColorRef[c];
+            this.explosion.colorStart = GameData.ColorRef[hitColor];
             this.explosion.colorEnd = Color.Black;
 
             this.explosion.burst(30);
 
             // The fist jumps back to fistSpawn (10) near the body. The next Cycle phase lowers it
             // again from there.
-            f.Y = j.Y = this.fistSpawn;
+            fist.Y = fistColor.Y = this.fistSpawn;
 
             if (hitPlayer)
             {
@@ -280,11 +280,11 @@ namespace BrabeVik.objects.bosses
                     this.rightWingHP -= 1;
                 }
 
-                int r = leftFist ? this.leftWingHP : this.rightWingHP;
+                int wingHP = leftFist ? this.leftWingHP : this.rightWingHP;
 
                 // A wing at 0 HP stops rendering, and Wait skips its side when choosing the next
                 // cycle.
-                if (r <= 0)
+                if (wingHP <= 0)
                 {
                     Utils.flash.start(Color.White, 1);
                     Utils.quake.start(0.8f, 500);
@@ -305,16 +305,16 @@ namespace BrabeVik.objects.bosses
             switch (PlayerStatus.TotalPlayers)
             {
                 case 1:
-                    mod = GameData.NewGamePlus ? (float)(0.5) : 5;
+                    mod = GameData.NewGamePlus ? 0.5f : 5;
                     break;
                 case 2:
-                    mod = GameData.NewGamePlus ? (float)0.9 : 4;
+                    mod = GameData.NewGamePlus ? 0.9f : 4;
                     break;
                 case 3:
-                    mod = GameData.NewGamePlus ? (float)0.75 : 3;
+                    mod = GameData.NewGamePlus ? 0.75f : 3;
                     break;
                 case 4:
-                    mod = GameData.NewGamePlus ? (float)0.5 : 2;
+                    mod = GameData.NewGamePlus ? 0.5f : 2;
                     break;
             }
 
@@ -338,9 +338,9 @@ namespace BrabeVik.objects.bosses
             }
 
             // Only the Bomber centre, or hits outside the fist phases, reduce HP.
-            float r =  base.ReceiveDamage(damage);
+            float points =  base.ReceiveDamage(damage);
 
-            if (this.HP <= 0 && r > 0)
+            if (this.HP <= 0 && points > 0)
             {
                 // Runs only on the killing hit; later hits on the beaten boss remove no HP.
                 PlayerStatus.BonusKills += 2;
@@ -349,7 +349,7 @@ namespace BrabeVik.objects.bosses
                 Utils.flash.start(Color.White, 1);
                 Utils.quake.start(0.4f, 200);
             }
-            return r;
+            return points;
         }
 
         public Phases CurrentPhase
@@ -477,12 +477,12 @@ namespace BrabeVik.objects.bosses
             // A frame longer than mod can skip a crossing.
             if (Math.Round(this.phaseT / mod) != Math.Round((this.phaseT - GameData.elapsedTime) / mod))
             {
-                int old = this.centerColor;
-                while (old == this.centerColor)
+                int newColor = this.centerColor;
+                while (newColor == this.centerColor)
                 {
-                    old = (int)Utils.random.Next(4);
+                    newColor = Utils.random.Next(4);
                 }
-                this.centerColor = old;
+                this.centerColor = newColor;
 
                 this.CenterColor.color = GameData.ColorRef[this.centerColor];
 
@@ -525,16 +525,16 @@ namespace BrabeVik.objects.bosses
             switch (PlayerStatus.TotalPlayers)
             {
                 case 1:
-                    this.sineSpawnTime = GameData.NewGamePlus ? (float)400 : 1700;
+                    this.sineSpawnTime = GameData.NewGamePlus ? 400 : 1700;
                     break;
                 case 2:
-                    this.sineSpawnTime = GameData.NewGamePlus ? (float)375 : 1500;
+                    this.sineSpawnTime = GameData.NewGamePlus ? 375 : 1500;
                     break;
                 case 3:
-                    this.sineSpawnTime = GameData.NewGamePlus ? (float)360 : 1300;
+                    this.sineSpawnTime = GameData.NewGamePlus ? 360 : 1300;
                     break;
                 case 4:
-                    this.sineSpawnTime = GameData.NewGamePlus ? (float)350 : 1100;
+                    this.sineSpawnTime = GameData.NewGamePlus ? 350 : 1100;
                     break;
             }
             if (Math.Round(this.phaseT / this.sineSpawnTime) != Math.Round((this.phaseT - GameData.elapsedTime) / this.sineSpawnTime))
@@ -561,20 +561,20 @@ namespace BrabeVik.objects.bosses
                 // Rerolls until the colour differs from the current one, so the fist always
                 // visibly changes. This relies on Next(4) giving 0..3 and on ColorRef holding at
                 // least four entries.
-                int old = colorIndex;
-                while (old == colorIndex)
+                int newColor = colorIndex;
+                while (newColor == colorIndex)
                 {
-                    old = (int)Utils.random.Next(4);
+                    newColor = Utils.random.Next(4);
                 }
-                colorIndex = old;
+                colorIndex = newColor;
 
                 if (Left)
                 {
-                    this.LeftFistHitColor = old;
+                    this.LeftFistHitColor = newColor;
                 }
                 else
                 {
-                    this.RightFistHitColor = old;
+                    this.RightFistHitColor = newColor;
                 }
             }
 
@@ -600,15 +600,15 @@ namespace BrabeVik.objects.bosses
             if (this.phaseT > 0 && Math.Round(this.phaseT / spawnTime) != Math.Round((this.phaseT - GameData.elapsedTime) / spawnTime))
             {
                 SpawnParameters spawnParameters = this.SplitterParameters;
-                int old = colorIndex;
-                while (old == colorIndex)
+                int minionColor = colorIndex;
+                while (minionColor == colorIndex)
                 {
-                    old = (int)Utils.random.Next(4);
+                    minionColor = Utils.random.Next(4);
                 }
 
                 // This writes into the shared SplitterData-derived parameters rather than a copy,
                 // so the next GenerateEnemy from this object sees this value.
-                spawnParameters.ColorPool[0] = old;
+                spawnParameters.ColorPool[0] = minionColor;
                 this.world.add(Enemy.GenerateEnemy(spawnParameters));
             }
 
@@ -685,17 +685,17 @@ namespace BrabeVik.objects.bosses
             if (Math.Round(this.phaseT / spawnTime) != Math.Round((this.phaseT - GameData.elapsedTime) / spawnTime))
             {
                 SpawnParameters spawnParameters = this.SplitterParameters;
-                int old = Left ? this.LeftFistHitColor : this.RightFistHitColor;
-                while (old == (Left ? this.LeftFistHitColor : this.RightFistHitColor))
+                int minionColor = Left ? this.LeftFistHitColor : this.RightFistHitColor;
+                while (minionColor == (Left ? this.LeftFistHitColor : this.RightFistHitColor))
                 {
-                    old = (int)Utils.random.Next(4);
+                    minionColor = Utils.random.Next(4);
                 }
 
-                spawnParameters.ColorPool[0] = old;
+                spawnParameters.ColorPool[0] = minionColor;
 
-                var ni = Enemy.GenerateEnemy(spawnParameters);
-                this.SpawnedEnemies.Add(ni);
-                this.world.add(ni);
+                var enemy = Enemy.GenerateEnemy(spawnParameters);
+                this.SpawnedEnemies.Add(enemy);
+                this.world.add(enemy);
             }
         }
 
@@ -834,7 +834,7 @@ namespace BrabeVik.objects.bosses
 
                     // Eases the bottom toward y 240 by a tenth of the gap each frame, plus a small
                     // bob.
-                    this.velocity.Y = (float)(240 - this.bottom) / 10;
+                    this.velocity.Y = (240 - this.bottom) / 10;
                     this.velocity.Y += -(float)(Math.Cos(this.t / 250) * 1);
 
                     this.bombPhase();

@@ -11,7 +11,7 @@ using DaldeRio.engineCore.sound;
 using BrabeVik.effects;
 using DaldeRio.engineCore.render;
 
-using BombData = dataClasses.levelStructure.SpawnData;
+using dataClasses.levelStructure;
 
 namespace BrabeVik.objects.bosses
 {
@@ -82,13 +82,13 @@ namespace BrabeVik.objects.bosses
 		protected double t;
 		protected int initialGemHP = 100;
 
-		protected BombData bombData;
+		protected SpawnData bombData;
 		protected Enemy.SpawnParameters bombParameters;
-		protected BombData SplitterData;
+		protected SpawnData SplitterData;
 		protected Enemy.SpawnParameters SplitterParameters;
-		protected BombData SineData;
+		protected SpawnData SineData;
 		protected Enemy.SpawnParameters SineParameters;
-		protected BombData StraightData;
+		protected SpawnData StraightData;
 		protected Enemy.SpawnParameters StraightParameters;
 		Enemy.SpawnParameters Splitter_Split_Left;
 		Enemy.SpawnParameters Splitter_Split_Right;
@@ -112,7 +112,7 @@ namespace BrabeVik.objects.bosses
 		public Boss3()
 			:base(GameData.ACTIVEAREA.Center.X, -300)
 		{
-			ContentType = 0;
+			ContentType = AssetLoader.ContentType.Level;
 
 			_ai = new ai.EnemyAI(GameData.ColorRef[0], GameData.ColorRef, this, null);
 			base.type = "BOSS";
@@ -145,9 +145,9 @@ namespace BrabeVik.objects.bosses
 
 			explosion = ParticleDatabase.enemyExplosion();
 
-			Level l = EngineCore.activeWorlds.First(fl => fl is Level) as Level;
+			Level level = EngineCore.activeWorlds.First(fl => fl is Level) as Level;
 
-			l.EnemyAdded();
+			level.EnemyAdded();
 
 			//setup the render objects
 			TopOver = new RenderObject(this) {layerOffset = 4e-07f};
@@ -178,9 +178,9 @@ namespace BrabeVik.objects.bosses
 			JawColor = new RenderObject(this) {layerOffset = 1.6e-06f, Y = skullFistStart};
 			JawColor.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss3/Boss3XML", "BOSS3_JAW_COLOR"));
 
-			bombData = new BombData()
+			bombData = new SpawnData()
 			{
-				TypePool = new int[]{ 7 },
+				TypePool = new int[]{ (int)EnemyType.Bomb },
 				LevelPool = new uint[] { 2 },
 				LoadoutPool = new int[] { 0 },
 				ColorPool = new int[] { 0 },
@@ -192,9 +192,9 @@ namespace BrabeVik.objects.bosses
 			bombData.PathPool = editor.Game3Editor.getPathFromData(bombData);
 			bombParameters = new Enemy.SpawnParameters(bombData);
 
-			SineData = new BombData()
+			SineData = new SpawnData()
 			{
-				TypePool = new int[]{ 1 },
+				TypePool = new int[]{ (int)EnemyType.Sine },
 				LevelPool = new uint[] { 2 },
 				LoadoutPool = new int[] { 0 },
 				ColorPool = new int[] { 0, 1, 2, 3 },
@@ -206,9 +206,9 @@ namespace BrabeVik.objects.bosses
 			SineData.PathPool = editor.Game3Editor.getPathFromData(SineData);
 			SineParameters = new Enemy.SpawnParameters(SineData);
 
-			SplitterData = new BombData()
+			SplitterData = new SpawnData()
 			{
-				TypePool = new int[]{ 1 },
+				TypePool = new int[]{ (int)EnemyType.Sine },
 				LevelPool = new uint[] { 2 },
 				LoadoutPool = new int[] { 0 },
 				ColorPool = new int[] { 0 },
@@ -220,9 +220,9 @@ namespace BrabeVik.objects.bosses
 			SplitterData.PathPool = editor.Game3Editor.getPathFromData(SplitterData);
 			SplitterParameters = new Enemy.SpawnParameters(SplitterData);
 
-			StraightData = new BombData()
+			StraightData = new SpawnData()
 			{
-				TypePool = new int[]{ 0 },
+				TypePool = new int[]{ (int)EnemyType.StraightDown },
 				LevelPool = new uint[] { 2 },
 				LoadoutPool = new int[] { 0 },
 				ColorPool = new int[] { 0, 1, 2, 3 },
@@ -234,9 +234,9 @@ namespace BrabeVik.objects.bosses
 			StraightData.PathPool = editor.Game3Editor.getPathFromData(StraightData);
 			StraightParameters = new Enemy.SpawnParameters(StraightData);
 
-			BombData splitData = new BombData()
+			SpawnData splitData = new SpawnData()
 			{
-				TypePool = new int[]{ 8 },
+				TypePool = new int[]{ (int)EnemyType.Splitter },
 				LevelPool = new uint[] { 3 },
 				LoadoutPool = new int[] { 1 },
 				ColorPool = new int[] { 0, 1, 2, 3 },
@@ -248,9 +248,9 @@ namespace BrabeVik.objects.bosses
 			splitData.PathPool = editor.Game3Editor.getPathFromData(splitData);
 			Splitter_Split_Left = new Enemy.SpawnParameters(splitData);
 
-			splitData = new BombData()
+			splitData = new SpawnData()
 			{
-				TypePool = new int[]{ 8 },
+				TypePool = new int[]{ (int)EnemyType.Splitter },
 				LevelPool = new uint[] { 3 },
 				LoadoutPool = new int[] { 2 },
 				ColorPool = new int[] { 0, 1, 2, 3 },
@@ -392,7 +392,7 @@ namespace BrabeVik.objects.bosses
 						aoe.color = Color.White;
 						aoe.fromPlayer = -1;
 						aoe.damage = 100;
-						aoe.setHitbox(1280, 720);
+						aoe.setHitbox(GameData.bufferWidth, GameData.bufferHeight);
 						aoe.X = 0;
 						aoe.Y = 0;
 					}
@@ -420,31 +420,27 @@ namespace BrabeVik.objects.bosses
 				case Phases.BombR:
 					fireReady = true;
 					GemR.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss3/Boss3XML", "BOSS3_RED_ACTIVE"));
-					var h = HitArea_BombR;
-					world.add(h);
-					HitAreas.Add(h);
+					world.add(HitArea_BombR);
+					HitAreas.Add(HitArea_BombR);
 					break;
 				case Phases.BombG:
 					fireReady = true;
 					GemG.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss3/Boss3XML", "BOSS3_GREEN_ACTIVE"));
 
-					h = HitArea_BombG;
-					world.add(h);
-					HitAreas.Add(h);
+					world.add(HitArea_BombG);
+					HitAreas.Add(HitArea_BombG);
 					break;
 				case Phases.BombB:
 					fireReady = true;
 					GemB.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss3/Boss3XML", "BOSS3_BLUE_ACTIVE"));
-					h = HitArea_BombB;
-					world.add(h);
-					HitAreas.Add(h);
+					world.add(HitArea_BombB);
+					HitAreas.Add(HitArea_BombB);
 					break;
 				case Phases.BombY:
 					fireReady = true;
 					GemY.useSpriteSheet(SpriteSheet.getSpriteSheet("enemies/boss3/Boss3XML", "BOSS3_YELLOW_ACTIVE"));
-					h = HitArea_BombY;
-					world.add(h);
-					HitAreas.Add(h);
+					world.add(HitArea_BombY);
+					HitAreas.Add(HitArea_BombY);
 					break;
 				case Phases.Phase1TransitionOut:
 					// Phase 1 exits immediately into the fist sequence, through a nested
@@ -464,9 +460,8 @@ namespace BrabeVik.objects.bosses
 						type = GetTargetEnemyTypeFromColor(GameData.ColorRef[skullFistColor]),
 						color = GameData.ColorRef[skullFistColor]
 					};
-					var hfpa = skullFistHitArea;
-					world.add(hfpa);
-					HitAreas.Add(hfpa);
+					world.add(skullFistHitArea);
+					HitAreas.Add(skullFistHitArea);
 
 					break;
 				case Phases.FistFace_Wait:
@@ -492,9 +487,8 @@ namespace BrabeVik.objects.bosses
 						type = GetTargetEnemyTypeFromColor(GameData.ColorRef[skullFistColor]),
 						color = GameData.ColorRef[skullFistColor]
 					};
-					var hfpa1 = skullFistHitArea;
-					world.add(hfpa1);
-					HitAreas.Add(hfpa1);
+					world.add(skullFistHitArea);
+					HitAreas.Add(skullFistHitArea);
 					break;
 			}
 		}
@@ -663,12 +657,12 @@ namespace BrabeVik.objects.bosses
 			if(Math.Round(phaseT / delayTime) != Math.Round((phaseT - GameData.elapsedTime) / delayTime))
 			{
 				//switch skull color
-				int prevColor = skullFistColor;
+				int newColor = skullFistColor;
 				// Rerolls until the color differs, so every switch is a visible change. This
 				// relies on Next(4) being able to return three other values.
-				while(prevColor == skullFistColor)
-					prevColor = Utils.random.Next(4);
-				skullFistColor = prevColor;
+				while(newColor == skullFistColor)
+					newColor = Utils.random.Next(4);
+				skullFistColor = newColor;
 				SkullColor.color = JawColor.color = GameData.ColorRef[skullFistColor];
 				skullFistHitArea.type = GetTargetEnemyTypeFromColor(GameData.ColorRef[skullFistColor]);
 				skullFistHitArea.color = GameData.ColorRef[skullFistColor];
@@ -711,11 +705,11 @@ namespace BrabeVik.objects.bosses
 		protected void spawnSplitters()
 		{
 			//pick a random color (except the current color)
-			int prevColor = skullFistColor;
-			while(prevColor == skullFistColor)
-				prevColor = Utils.random.Next(4);
+			int splitterColor = skullFistColor;
+			while(splitterColor == skullFistColor)
+				splitterColor = Utils.random.Next(4);
 			// Splitter color is never the skull's current color.
-			Splitter_Split_Left.ColorPool[0] = Splitter_Split_Right.ColorPool[0] = prevColor;
+			Splitter_Split_Left.ColorPool[0] = Splitter_Split_Right.ColorPool[0] = splitterColor;
 
 			//randomize it! (and invert the side it spawns from)
 			if(lastSplitter_Right)
@@ -753,10 +747,10 @@ namespace BrabeVik.objects.bosses
 			if(Math.Round(phaseT / 150) != Math.Round((phaseT - GameData.elapsedTime) / 150)) // <- seriously.
 			{
 				//switch skull color
-				int prevColor = skullFistColor;
-				while(prevColor == skullFistColor)
-					prevColor = Utils.random.Next(4);
-				skullFistColor = prevColor;
+				int newColor = skullFistColor;
+				while(newColor == skullFistColor)
+					newColor = Utils.random.Next(4);
+				skullFistColor = newColor;
 			}
 
 			switch(PlayerStatus.TotalPlayers)
