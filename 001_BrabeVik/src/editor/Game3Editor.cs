@@ -966,7 +966,7 @@ namespace BrabeVik.editor {
 
                 case (int)enemyData.typePool.invader:
                     // space invader
-                    uint sic = spawnData.LevelPool[0];
+                    uint invaderTier = spawnData.LevelPool[0];
                     r.Type = (int)pathData.type.harmonic;
                     r.Dir = (int)pathData.dir.down;
                     r.Cycle = false;
@@ -1035,7 +1035,7 @@ namespace BrabeVik.editor {
 
                 case (int)enemyData.typePool.sine:
                     // sine
-                    uint sc = spawnData.LevelPool[0];
+                    uint sineTier = spawnData.LevelPool[0];
                     r.Type = (int)pathData.type.sine;
                     r.Dir = (int)pathData.dir.down;
                     r.Cycle = false;
